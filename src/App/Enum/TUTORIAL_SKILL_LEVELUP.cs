@@ -1,0 +1,11 @@
+using System;
+
+namespace App.Enum
+{
+    public enum TUTORIAL_SKILL_LEVELUP
+    {
+        Enter = 1,
+        CharSelect = 2,
+        SkillLevelUp = 3,
+    }
+}

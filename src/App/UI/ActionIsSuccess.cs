@@ -1,0 +1,4 @@
+namespace App.UI
+{
+    public delegate void ActionIsSuccess(bool isSuccess);
+}

@@ -1,0 +1,5 @@
+using App.Enum;
+namespace Platform
+{
+    public delegate void OnAdvResult(App.Enum.ADS_RESULT result);
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+
+using UnityEngine;
+using UnityEngine.Networking;
+
+using OrderedProperties = Table.OrderedProperties;
+
+namespace Table.Sheet
+{
+	[System.Serializable]
+	public class IAP
+	{
+		protected readonly Dictionary<int, Item> items = new Dictionary<int, Item>();
+
+		public IAP(string body)
+		{
+			var bodys = body.Split('\n');
+
+			foreach (var row in bodys)
+			{
+				var item = new Item(row);
+				items[item.Key] = item;
+			}
+		}
+
+		public Dictionary<int, Item> Items => items;
+
+	    [System.Serializable]
+	    public class Item
+	    {
+
+	        protected string[] _items;
+	        public object Tag;
+
+	        public Item(string row)
+	        {
+	            _items = row.Split(',');
+	        }
+
+	        public int Key {
+				get { return Index; }
+			}
+	        public int Index => Convert.ToInt32(_items[0]);
+	        public int ProductID => Convert.ToInt32(_items[1]);
+	        public string Nation => System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(_items[2]));
+	        public int Market => Convert.ToInt32(_items[3]);
+	        public string Price => System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(_items[4]));
+	    }// Item
+	}
+}

@@ -1,0 +1,8 @@
+namespace Welmeza.Tracker
+{
+    public enum JSONTextMode
+    {
+        Compact = 0,
+        Indent = 1
+    }
+}
