@@ -8,7 +8,7 @@ using App.UI;
 using App.Enum;
 
 using App.Net;
-using App.Net.GetRank;
+using static App.Net.GetRank;
 
 
 public class CharacterScoreRankItem : MonoBehaviour

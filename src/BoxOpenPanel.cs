@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using Core.Utils;
 
-using UI.Unit;
 using App.UI;
 using App.Manager;
 using App.Net;
 using App.Data;
 using Core.BigInt;
 using App.Enum;
-using App.Logics;
-using UI.Util;
 
 public class BoxOpenPanel : TSBasePanel
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using App.Scene;
 using Core.Utils;
 
 public class BubbleTooltip : MonoBehaviour

@@ -6,7 +6,7 @@ using App.UI;
 using Core.BigInt;
 using Core.Utils;
 using Table;
-using Table.Sheet.Shop;
+using static Table.Sheet.Shop;
 using UnityEngine;
 
 public class BuffShopBuyPanel : TSBasePanel

@@ -5,9 +5,8 @@ using App.Net;
 using Core.BigInt;
 using Core.Utils;
 using Table;
-using Table.Sheet.Shop;
+using static Table.Sheet.Shop;
 using UnityEngine;
-using App.Game.Game;
 
 public class BuffShopItem : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using EGL = ClientCommon.EventGlobals.Client;
 using Core;
 using System.Collections.Generic;
 using Table;

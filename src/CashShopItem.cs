@@ -2,11 +2,10 @@ using System;
 using App.Enum;
 using App.Net;
 using Core.Utils;
-using Global;
-using Global.Manager;
+using static Global;
 using Platform;
 using Table;
-using Table.Sheet.ArmsBoxDesc;
+using static Table.Sheet.ArmsBoxDesc;
 using UnityEngine;
 
 public class CashShopItem : MonoBehaviour

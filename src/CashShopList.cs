@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Core.Utils;
 using Table;
 using Table.Ganerate;
-using Table.Sheet.Billing;
+using static Table.Sheet.Billing;
 using UnityEngine;
 using EnumAsset = App.Enum.ASSET;
 using UiEnum = App.Enum.UI_PANEL;

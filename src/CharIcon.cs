@@ -1,8 +1,5 @@
 using App.UI;
 using Core.Utils;
-using EFramework.Table;
-using Global.Data;
-using Global.Data.Define;
 using System.Collections.Generic;
 using UnityEngine;
 

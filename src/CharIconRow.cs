@@ -1,7 +1,4 @@
 using App.UI;
-using EFramework.Table;
-using Global.Data;
-using Global.Data.Define;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,7 +1,7 @@
 using App.Enum;
 using App.UI;
 using Core.Utils;
-using Global;
+using static Global;
 using UnityEngine;
 
 public class CharIntroducePanel : TSBasePanel

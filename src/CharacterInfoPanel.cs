@@ -6,13 +6,10 @@ using Table;
 using App;
 using App.UI;
 using App.Net;
-using Table.Sheet.Character;
-using Table.Sheet.Helper;
-using Table.Sheet.UI;
-using Table.Sheet.Weapon;
+using static Table.Sheet.Character;
+using static Table.Sheet.Helper;
 using App.Enum;
-using Table.Sheet.Costume;
-using App.Ads;
+using static Table.Sheet.Costume;
 using STATS_UNIT_TYPE = App.UI.Data.STATS_UNIT_TYPE;
 public class CharacterInfoPanel : TSBasePanel
 {

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using App.Net;
 using App.UI;
 using Core.Utils;
-using Global;
+using static Global;
 using Table;
 using Table.Sheet;
 

@@ -1,5 +1,4 @@
 using System;
-using Message;
 using UnityEngine;
 using App.Data;
 using App.UI;

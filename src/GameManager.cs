@@ -6,19 +6,13 @@ using System.IO;
 
 using App.Enum;
 using App.Manager;
-using UI;
 
 using KeyValue=System.Collections.Generic.KeyValuePair<int, int>;		// pair<nTableIndex, nCount>
 using Core.Utils;
-using NGUIClass;
-using App.GameData;
-using App.Net.Common;
-using App.Net.Account;
+using static App.Net.Account;
 using App.Game;
-using App.Mapdata;
 
 using App.Unit;
-using Framework;
 using System.Linq;
 using Table;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using App.Enum;
 using App.UI;
-using Table.Sheet.Shop;
+using static Table.Sheet.Shop;
 using Core.Utils;
 using Utils = Global.Utils;
 public class GameSpdSaleItem : MonoBehaviour

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Core.Utils;
 using App.Enum;
-using Table.Sheet.Shop;
+using static Table.Sheet.Shop;
 using App.UI;
 using Table;
 public class GameSpdSalePanel : TSBasePanel

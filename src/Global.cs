@@ -9,7 +9,6 @@ using System.IO;
 using App.Enum;
 using System.Diagnostics;
 using Platform;
-using Platform.Reward;
 using App;
 using Data = App.Data;
 using Net = App.Net;
@@ -311,6 +310,26 @@ public class Global
 	{
 		public IAPBase	IAP;
 		public Ads		Ads;		
+	}
+
+	public class Enum
+	{
+		/// <summary>
+		/// 결제 (App.Net.IAP.State): 서버가 거래 번호를 준 뒤 PURCHASED, 스토어 결제를 받아 서버에 알리는 중이면 RECEIVED.
+		/// </summary>
+		public enum Iap
+		{
+			PURCHASED = 1,
+			RECEIVED = 2,
+		}
+
+		/// <summary>
+		/// 길드장 투표 항목 (Data.Guild.Vote 의 idx).
+		/// </summary>
+		public static class VOTE
+		{
+			public const int ETC_1 = 1;
+		}
 	}
 	
 	public class CManager

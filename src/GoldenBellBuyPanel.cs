@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Table.Sheet.Goldenbell;
+using static Table.Sheet.Goldenbell;
 using App.Net;
 using App.Enum;
 using App.UI;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Table.Sheet.Goldenbell;
+using static Table.Sheet.Goldenbell;
 using App.Net;
 using App.Enum;
 using App.Data;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Core.Utils;
-using Table.Sheet.Goldenbell;
+using static Table.Sheet.Goldenbell;
 using App.Net;
 using App.Enum;
 using App.UI;

@@ -4,7 +4,7 @@ using App;
 using App.Net;
 using Const = App.Const;
 using Core.Utils;
-using Global;
+using static Global;
 using Json = Core.Utils.NJson;
 
 public class Goodnight : GameBase 

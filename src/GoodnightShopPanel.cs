@@ -7,7 +7,6 @@ using Core.Utils;
 using Core.BigInt;
 using Table;
 using App.Net;
-using App.Pref;
 
 public class GoodnightShopPanel : TSBasePanel
 {

@@ -7,7 +7,7 @@ using App.Net;
 using App.UI;
 using App.Enum;
 
-using App.Net.GetRankReward;
+using static App.Net.GetRankReward;
 
 
 public class GroupRankHelpRewardItem : MonoBehaviour

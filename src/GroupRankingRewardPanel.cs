@@ -10,7 +10,6 @@ using App;
 using App.Enum;
 using App.Define;
 using App.UI;
-using App.Pref;
 
 public class GroupRankingRewardPanel : TSBasePanel
 {

@@ -9,7 +9,7 @@ using App.UI;
 using App.Enum;
 
 using App.Net;
-using App.Net.GetRank;
+using static App.Net.GetRank;
 
 
 public class GuildCandyRankItem : MonoBehaviour

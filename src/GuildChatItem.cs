@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using App.UI;
 using App.Net;
-using App.Const;
+using static App.Const;
 using App.Enum;
 using Core.BigInt;
 

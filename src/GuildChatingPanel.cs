@@ -6,9 +6,8 @@ using App.Enum;
 using App.Net;
 using App.UI;
 using Core.BigInt;
-using Core.Types;
 using Core.Utils;
-using Table.Sheet.GuildCandy;
+using static Table.Sheet.GuildCandy;
 using UnityEngine;
 
 public class GuildChatingPanel : VerticalBasePanel

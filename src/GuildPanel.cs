@@ -1,18 +1,13 @@
 using App.Net;
-using EFSocket;
 using System.Collections.Generic;
 using System;
 using System.Net.Sockets;
 using UnityEngine;
 using Core.Utils;
 using Table;
-using ClientCommon.Packet;
 using App.UI;
 using App.Enum;
-using App.UI.Popup;
-using App.UI.LoadScreen;
 using System.Collections;
-using App.UI.RandomBoxOpen;
 using Table.Sheet;
 
 public class GuildPanel : TSBasePanel

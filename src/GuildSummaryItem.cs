@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using App.Enum;
 using App.Net;
-using App.Net.Guild;
+using static App.Net.Guild;
 using App.UI;
 using Core.Utils;
-using Global;
+using static Global;
 using UnityEngine;
 
 public class GuildSummaryItem : MonoBehaviour {

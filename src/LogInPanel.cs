@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using App.Enum;
 using App.UI;
-using Debug = Core.Utils.Debug;
 
 public class LogInPanel : TSBasePanel
 {

@@ -3,9 +3,8 @@ using System.Collections;
 using UnityEngine;
 
 using App;
-using Global;
+using static Global;
 using Const = App.Const;
-using String = App.String;
 using Json = Core.Utils.NJson;
 
 using Core.Utils;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Table;
 using App.UI;
 using App.Net;
-using Global;
+using static Global;
 using Core;
 using Core.Utils;
 using Core.BigInt;

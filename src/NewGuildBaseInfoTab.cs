@@ -2,7 +2,7 @@ using UnityEngine;
 using App.Net;
 using System.Collections.Generic;
 using Core.Utils;
-using Global;
+using static Global;
 using App.UI;
 using Core;
 using App.Enum;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using App.Net;
-using App.Net.Guild;
+using static App.Net.Guild;
 
 public class NewGuildCharacterRankItem : MonoBehaviour {
 

@@ -6,13 +6,9 @@ using App.Net;
 using App.UI;
 using Core.BigInt;
 using Core.Utils;
-using EF;
 using Table;
 using Table.Sheet;
-using AniPara;
-using BBTimer;
 using TNetSdk;
-using ARPG.DRAGON;
 
 public class NewGuildCreatePanel : TSBasePanel
 {

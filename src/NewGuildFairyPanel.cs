@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Core.Utils;
-using Core.Timers.Unity;
 using App.Enum;
 using App.Net;
 using App.Data;
 using App.UI;
-using BBTimer;
-using EF;
 
 public class NewGuildFairyPanel : BasePanel
 {

@@ -3,7 +3,7 @@ using App.Net;
 using App.UI;
 using Core.BigInt;
 using Core.Utils;
-using Global;
+using static Global;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,13 +2,11 @@ using App.Data;
 using App.Net;
 using App.UI;
 using Core.Utils;
-using Global.Data;
 using Table;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Global.Manager.UI.Panel;
 using Join = App.Net.Guild.Join;
 
 public class NewGuildRankTab : MonoBehaviour

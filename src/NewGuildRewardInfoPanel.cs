@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using App.UI;
-using Global.Event;
-using Global.Manager.UI;
-using Global.Manager.Sound;
 
 public class NewGuildRewardInfoPanel : TSBasePanel
 {

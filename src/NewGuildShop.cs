@@ -1,6 +1,6 @@
 using UnityEngine;
 using Core.Utils;
-using Global;
+using static Global;
 
 /// <summary>
 /// 길드상점

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using App.UI;
-using Global.Manager.UI;
 
 public class NewGuildStageRankItem : MonoBehaviour
 {

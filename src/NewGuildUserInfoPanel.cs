@@ -6,13 +6,10 @@ using System;
 using Core.BigInt;
 using App.Net;
 using App.UI;
-using App.Event;
-using App.Data.Guild;
-using Global;
+using static App.Data.Guild;
+using static Global;
 using App.Enum;
 using Table;
-using App.Data.Account;
-using App.Data.Summary;
 using Join = App.Net.Guild.Join;
 
 /// <summary> 유저정보패널 </summary>

@@ -4,8 +4,7 @@ using Core.Utils;
 using App.Net;
 using Table;
 using App.UI;
-using App.Data.Summary;
-using Global;
+using static Global;
 using Join = App.Net.Guild.Join;
 
 public class NewGuildWeaponRankItem : MonoBehaviour

@@ -1,9 +1,8 @@
 using UnityEngine;
 using Table;
 using System.Collections.Generic;
-using Global;
+using static Global;
 using Core.BigInt;
-using UI.Buff;
 using App.UI;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Core.Utils;
-using Table.Sheet.Language;
+using static Table.Sheet.Language;
 using UnityEngine;
 using App.Net;
 using App.Enum;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Core.Utils;
-using Global;
+using static Global;
 using UI.Info;
 using UnityEngine;
 

@@ -2,13 +2,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using Core.Utils;
-using Global;
+using static Global;
 using Table;
 using App.UI;
 using App;
 using App.Net;
 using App.Enum;
-using Table.Sheet.Billing;
+using static Table.Sheet.Billing;
 
 public class PremiumShopList
 {

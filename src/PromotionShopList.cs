@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System;
 using App.Net;
-using Table.Sheet.Billing;
+using static Table.Sheet.Billing;
 using UnityEngine;
-using Platform.IAPBase;
+using static Platform.IAPBase;
 
 using Core.Utils;
 using Table;

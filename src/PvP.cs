@@ -2,8 +2,7 @@ using System;
 using UnityEngine;
 
 using App;
-using String = App.String;
-using Global;
+using static Global;
 
 public class PvP : GameBase 
 {

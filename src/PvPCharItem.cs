@@ -1,14 +1,10 @@
 using Core.Utils;
-using GarriMex.GPGS;
 using System;
 using UnityEngine;
 using System.Collections.Generic;
 
-using App.Api;
 using App.Data;
-using App.GameMode;
 using App.UI;
-using App.UI.HeroStory;
 
 public class PvPCharItem : MonoBehaviour {
 	enum TYPE {BATTEL, DEAD, STAY};

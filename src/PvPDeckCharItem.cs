@@ -1,15 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using App.Api;
 using App.Data;
-using App.Data.Result;
-using App.GameMode;
 using App.UI;
-using App.UI.HeroStory;
 
 using Core.Utils;
-using GarriMex.GPGS;
 
 /// <summary>
 /// 캐릭터 덱아이템 컨트롤러

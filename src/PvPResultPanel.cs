@@ -2,7 +2,7 @@ using App.Enum;
 using App.Net;
 using Core.BigInt;
 using Core.Utils;
-using Global;
+using static Global;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using Core.Utils;
-using Global;
+using static Global;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -10,7 +10,7 @@ using Table;
 using App.Enum;
 using Table.Ganerate;
 using Table.Sheet;
-using Table.Sheet.ArmsShop;
+using static Table.Sheet.ArmsShop;
 using App.UI;
 public class PvPShopItem : MonoBehaviour {
 

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 using App;
-using Global;
+using static Global;
 
 public class Raid : GameBase 
 {

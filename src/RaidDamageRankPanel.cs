@@ -1,4 +1,4 @@
-using App.Net.RaidBoss;
+using static App.Net.RaidBoss;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -5,8 +5,8 @@ using Core.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Table.Sheet.Guild_Raid;
-using Table.Sheet.Monster;
+using static Table.Sheet.Guild_Raid;
+using static Table.Sheet.Monster;
 using UnityEngine;
 
 #endregion

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using App.UI;
-using App.IO;
 using App.Enum;
 
 public class RaidPartyItem

@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using App.UI;
-using App.IO;
 using App.Enum;
 
 public class RaidPartyListItem : MonoBehaviour

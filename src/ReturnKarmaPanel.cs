@@ -5,7 +5,7 @@ using Table;
 using Core.Utils;
 using App.Net;
 using Debug = Core.Utils.AppLogger;
-using Table.Sheet.Passive;
+using static Table.Sheet.Passive;
 
 public class ReturnKarmaPanel : TSBasePanel
 {

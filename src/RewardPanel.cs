@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UI.Unit;
-using UI.Util;
 using App.UI;
 using App.Manager;
 using App.Net;

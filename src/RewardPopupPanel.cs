@@ -3,14 +3,10 @@ using UnityEngine;
 
 using Core.BigInt;
 using Core.Utils;
-using UI.Unit;
-using UI.Scene;
-using UI.Util;
 using App.Net;
 using App.UI;
 using App.Manager;
 using App.Data;
-using App.Logics;
 using App.Enum;
 
 

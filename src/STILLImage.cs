@@ -2,7 +2,7 @@ using UnityEngine;
 
 using App;
 using Table;
-using Global;
+using static Global;
 
 public class StillImage : MonoBehaviour 
 {

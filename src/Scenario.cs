@@ -4,9 +4,8 @@ using App;
 using App.Game;
 using App.Net;
 using App.UI;
-using Global;
+using static Global;
 using Json = Core.Utils.NJson;
-using Resource = App.Resource;
 using Core.Utils;
 using App.Unit;
 

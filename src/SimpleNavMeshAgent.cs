@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
-using Global;
+using static Global;
 
 [RequireComponent(typeof(NavMeshAgent))]
 public class SimpleNavMeshAgent : MonoBehaviour

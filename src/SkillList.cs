@@ -2,7 +2,7 @@ using App.Enum;
 using App.UI;
 using Core.BigInt;
 using Core.Utils;
-using Global;
+using static Global;
 using System.Collections.Generic;
 using UnityEngine;
 

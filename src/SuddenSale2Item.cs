@@ -4,7 +4,6 @@ using Table.Sheet;
 using Core.Utils;
 using App.Enum;
 using App.Net;
-using Common.Global;
 using static Global;
 
 public class SuddenSale2Item : MonoBehaviour

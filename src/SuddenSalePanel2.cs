@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using JsonFx.Json;
 using App;
 using App.UI;
-using App.Message;
 using App.Enum;
 using App.Net;
 using Core.Utils;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Global;
+using static Global;
 using App.UI;
 using App.Enum;
 

@@ -2,7 +2,7 @@ using App;
 using App.Enum;
 using App.UI;
 using Core.BigInt;
-using Global;
+using static Global;
 using System.Collections.Generic;
 using Table.Sheet;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Core.Utils;
-using Global.Manager.UI;
 using Table;
 using Table.Sheet;
 using UnityEngine;

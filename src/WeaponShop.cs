@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using App;
-using App.Message;
 using App.Enum;
 using Core;
 using Core.BigInt;

@@ -11,12 +11,9 @@ using Core;
 using Core.Utils;
 using Core.BigInt;
 
-using Global;
-using UI;
+using static Global;
 
 using Table;
-using Table.Support;
-using Table.Generator;
 
 using Platform;
 

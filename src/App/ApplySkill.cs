@@ -3,9 +3,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Core.Utils;
-using Table.Sheet.Active;
-using Table.Sheet.Buff;
-using App.Data.Unit;
+using static Table.Sheet.Active;
+using static Table.Sheet.Buff;
+using static App.Data.Unit;
 
 using Table.Ganerate;
 

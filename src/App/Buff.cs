@@ -6,15 +6,12 @@ using UnityEngine;
 
 using Core.Utils;
 
-using App.Data.Unit;
+using static App.Data.Unit;
 
-using Table.Sheet.Buff;
+using static Table.Sheet.Buff;
 using App.Enum;
-using Game.Scene.Ingame;
 using Table.Ganerate;
-using App.Game.Artifact;
 using Core.BigInt;
-using Core.Log;
 using App.Game;
 
 #endregion

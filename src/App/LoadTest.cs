@@ -3,7 +3,7 @@ using System.Text;
 
 using UnityEngine;
 
-using Global;
+using static Global;
 
 
 namespace App

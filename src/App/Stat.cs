@@ -5,8 +5,8 @@
 
 using System.Collections.Generic;
 using Core.Utils;
-using Table.Sheet.ArmsLvUp;
-using Table.Sheet.ArmsPassive;
+using static Table.Sheet.ArmsLvUp;
+using static Table.Sheet.ArmsPassive;
 using App.Game;
 using Core.BigInt;
 using App.Enum;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PrivateDradevo.Helper;
-using SimpleJSON;
 using UnityEngine;
 
 namespace Dradevo

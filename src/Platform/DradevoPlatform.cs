@@ -366,7 +366,7 @@ namespace Platform
 
                     Dradevo.User.JLocalUser user = Dradevo.User.LocalUser;
 
-                    if(Global.Manager.UI.Panel.IsActivePanel(App.Enum.UI_PANEL.LOGIN_PANEL) != default(App.Enum.UI_ACTION))
+                    if(Global.Manager.UI.Panel.IsActivePanel(App.Enum.UI_PANEL.LOGIN_PANEL) != default(App.Enum.UI_PANEL))
                     {
                         GameObject loginPanel = Global.Manager.UI.Panel.GetPanel(App.Enum.UI_PANEL.LOGIN_PANEL);
                         if (loginPanel != null)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Core.Utils;
 using App.Enum;
 using System.IO;
-using Global;
+using static Global;
 
 namespace Table
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using App.Net;
 using App.UI;
 using App.Enum;
-using Global;
+using static Global;
 using Table;
 using Core;
 using Core.BigInt;

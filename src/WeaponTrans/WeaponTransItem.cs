@@ -1,5 +1,5 @@
 using UnityEngine;
-using Global;
+using static Global;
 using App.Net;
 using App.UI;
 using App.Enum;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Global;
+using static Global;
 using Core;
 using Core.BigInt;
 using App.Net;

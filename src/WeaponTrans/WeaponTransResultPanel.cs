@@ -4,7 +4,7 @@ namespace WeaponTrans
     using App.Data;
     using App.Enum;
     using App.UI;
-    using App.UI.Data;
+    using static App.UI.Data;
     using Core;
     using Core.BigInt;
     using Core.Utils;

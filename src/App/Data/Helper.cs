@@ -2,12 +2,10 @@ using System;
 using Core;
 using Table;
 using App.Net;
-using Core.DataStructures;
 using Core.Utils;
 using DrawerExt;
 using Protocol;
 using UnityEngine;
-using COLOR = Core.Constants.COLOR;
 
 namespace App.Data {
 	public class Helper : PC {

@@ -3,7 +3,6 @@ using App.Game;
 using App.Net;
 using App.Unit;
 using Core;
-using Core.DataStructures;
 using Core.Utils;
 using Table;
 using UnityEngine;

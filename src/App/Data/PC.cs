@@ -2,7 +2,6 @@ using System;
 using App.Enum;
 using Core;
 using Core.Utils;
-using Core.DataStructures;
 using Protocol;
 using Table;
 using App.Net;

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using Global;
+using static Global;
 
 using Core.Utils;
 
 using App.Net;
-using App.Net.RankTopList;
+using static App.Net.RankTopList;
 
 /////////////////////////////////////////////////////////////////////////////////////////////////////
 namespace App.Data

@@ -1,6 +1,6 @@
 using Core.Utils;
 using UnityEngine;
-using App.Const;
+using static App.Const;
 using App.Enum;
 using System;
 using System.Collections.Generic;

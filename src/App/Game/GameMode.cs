@@ -7,7 +7,6 @@ using UnityEngine;
 using App.Enum;
 using App.Data;
 using App.Unit;
-using App.ParticleUtility;
 using UnityEngine.SceneManagement;
 
 namespace App.Game

@@ -11,7 +11,7 @@ using Core.Utils;
 using Core.BigInt;
 using UnityEngine;
 
-using Global;
+using static Global;
 
 using Table;
 using Table.Sheet;

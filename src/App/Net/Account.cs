@@ -940,7 +940,7 @@ namespace App.Net
                 if (statsMap.ContainsKey(type) == false)
                     statsMap[type] = new StatsList();
 
-                Stats stats = Global.Pool.Stats.GetObject();
+                App.Stats stats = Global.Pool.Stats.GetObject();
 
                 stats.Init(passive_item);
 

@@ -5,7 +5,7 @@ namespace App.Net
     //==================================================================================
     // 그룹 시즌 랭킹 정보 요청
     //==================================================================================
-    public class GetRank
+    public partial class GetRank
     {
         public partial class Req : ReqBase
         {

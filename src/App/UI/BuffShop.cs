@@ -1,6 +1,5 @@
 using Core.Utils;
 using Table.Sheet;
-using Core.UI;
 
 namespace App.UI
 {

@@ -1,5 +1,4 @@
 using Core.BigInt;
-using Core.UI;
 using Core.Utils;
 using UnityEngine;
 

@@ -6,14 +6,11 @@ using UnityEngine;
 
 using Core.Utils;
 
-using Core.Chat;
 using JsonFx.Json;
 
 using Table;
-using Table.Utility;
 using Table.Sheet;
 
-using Node;
 using App.Manager;
 
 namespace App.UI

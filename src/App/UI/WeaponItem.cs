@@ -1,6 +1,5 @@
 using UnityEngine;
 using Core.Utils;
-using Core.UI;
 using Core.BigInt;
 using App.Enum;
 

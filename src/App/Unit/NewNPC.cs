@@ -5,10 +5,8 @@ using App.Manager;
 using App.Unit;
 using Core.BigInt;
 using Core.Utils;
-using DungeonLib;
 using System.Collections;
 using UnityEngine;
-using WorkAround;
 
 namespace App.Unit
 {

@@ -7,9 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Table.Sheet;
 using UnityEngine;
-using WorkAround;
 
-using StatEnum = Global.ItemManager.StatType;
 using SceneManager = UnityEngine.SceneManagement.SceneManager;
 
 namespace App.Unit

@@ -3,7 +3,6 @@ using App.Enum;
 using App.Game;
 using App.Manager;
 using DG.Tweening;
-using DungeonLib;
 using System;
 using UnityEngine;
 using static App.Unit.NewGameUnit;

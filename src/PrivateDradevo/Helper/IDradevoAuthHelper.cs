@@ -1,5 +1,5 @@
 using Dradevo;
-using Dradevo.Auth;
+using static Dradevo.Auth;
 
 namespace PrivateDradevo.Helper
 {

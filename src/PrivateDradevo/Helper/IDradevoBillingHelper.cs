@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Dradevo;
-using Dradevo.Common;
-using Dradevo.GoodsInventory;
+using static Dradevo.Common;
 using PrivateDradevo.Callback;
 
 namespace PrivateDradevo.Helper

@@ -1,6 +1,5 @@
 using Dradevo;
-using Dradevo.Common;
-using Dradevo.Common.Exception;
+using static Dradevo.Common;
 
 namespace PrivateDradevo.Helper
 {

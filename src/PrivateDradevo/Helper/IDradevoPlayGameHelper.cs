@@ -1,4 +1,3 @@
-using Dradevo.PlayGame;
 using PrivateDradevo.Callback;
 
 namespace PrivateDradevo.Helper

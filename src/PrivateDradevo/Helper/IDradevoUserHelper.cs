@@ -1,5 +1,5 @@
 using Dradevo;
-using Dradevo.User;
+using static Dradevo.User;
 
 namespace PrivateDradevo.Helper
 {

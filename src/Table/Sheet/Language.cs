@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 
-using OrderedProperties = Table.OrderedProperties;
 
 namespace Table.Sheet
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using App.Etc;
 namespace Core.Collections.Concurrent
 {
     public class ConcurrentDictionary<TKey,TValue> : IDictionary<TKey,TValue>

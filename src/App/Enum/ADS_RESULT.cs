@@ -1,0 +1,10 @@
+namespace App.Enum
+{
+	public enum ADS_RESULT
+	{
+		SUCCESS = 0,
+		FINISHED,
+		SKIPPED,
+		FAILED,
+	}
+}

@@ -1,0 +1,7 @@
+namespace App.Enum
+{
+	public enum BUFF_TRIGGER
+	{
+		DEBUFF = 1,
+	}
+}

@@ -1,0 +1,7 @@
+namespace App.Enum
+{
+	public enum CHAR
+	{
+		FIONA_FAIRY = 1007,	// 1007 Fiona
+	}
+}

@@ -1,0 +1,8 @@
+namespace App.Enum
+{
+	public enum CONDITION
+	{
+		DISABLE = 0,
+		ENABLE,
+	}
+}

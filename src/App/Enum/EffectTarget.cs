@@ -1,0 +1,9 @@
+namespace App.Enum
+{
+	public enum EffectTarget
+	{
+		None = 0,
+		Self,
+		Target,
+	}
+}

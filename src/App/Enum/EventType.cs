@@ -1,0 +1,7 @@
+namespace App.Enum
+{
+	public enum EventType
+	{
+		ATTENDANCE = 1,
+	}
+}

@@ -1,0 +1,7 @@
+namespace App.Enum
+{
+	public enum GOODS_TYPE
+	{
+		PremiumIAP = 1,
+	}
+}

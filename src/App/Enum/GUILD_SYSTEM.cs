@@ -1,0 +1,8 @@
+namespace App.Enum
+{
+	// ID of the Guild_Controller table
+	public enum GUILD_SYSTEM
+	{
+		SHOP = 1,
+	}
+}

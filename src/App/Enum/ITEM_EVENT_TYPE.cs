@@ -1,0 +1,10 @@
+namespace App.Enum
+{
+	public enum ITEM_EVENT_TYPE
+	{
+		RESET_PVP_POINT = 1,
+		RESET_PVP_TIME,
+		UNLOCK_1ST_COSTUME,
+		UNLOCK_2ND_COSTUME,
+	}
+}

@@ -1,0 +1,7 @@
+namespace App.Enum
+{
+	public enum MAIN_CAMERA_STATE
+	{
+		STOP = 0,
+	}
+}

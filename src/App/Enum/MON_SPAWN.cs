@@ -1,0 +1,7 @@
+namespace App.Enum
+{
+	public enum MON_SPAWN
+	{
+		BOSS = 1,
+	}
+}

@@ -1,0 +1,11 @@
+namespace App.Enum
+{
+	public enum PANEL_STATE
+	{
+		NONE = 0,
+		READY,
+		SHOW,
+		OPENED,
+		HIDE,
+	}
+}

@@ -1,0 +1,9 @@
+namespace App.Enum
+{
+	public enum SB_TYPE
+	{
+		CHARACTER = 1,
+		STONE,
+		HERO,
+	}
+}

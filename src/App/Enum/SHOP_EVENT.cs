@@ -1,0 +1,8 @@
+namespace App.Enum
+{
+	public enum SHOP_EVENT
+	{
+		GOODS = 1,
+		TICKET,
+	}
+}

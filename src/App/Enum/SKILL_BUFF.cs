@@ -1,0 +1,7 @@
+namespace App.Enum
+{
+	public enum SKILL_BUFF
+	{
+		NONE = 0,
+	}
+}

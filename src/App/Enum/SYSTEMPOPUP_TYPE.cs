@@ -1,0 +1,11 @@
+namespace App.Enum
+{
+	public enum SYSTEMPOPUP_TYPE
+	{
+		RECONNECT = 0,
+		CHECKINGSERVER,
+		EVENTNOTICE,
+		MIMIC_NOTIFY,
+		MIMIC_REWARD,
+	}
+}

@@ -1,0 +1,7 @@
+namespace App.Enum
+{
+	public enum ShopTap
+	{
+		MoneyTab = 0,
+	}
+}

@@ -1,0 +1,6 @@
+namespace App.Net
+{
+	public class DailyMissionMap : StringMap<DailyMission>
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace App.Net
+{
+	public class GoldenPigEventRewardMap : StringMap<GoldenPigEventReward>
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace App.Net
+{
+	public class RankingGroupMap : StringMap<RankingGroup>
+	{
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+// Plays a sound of the Sound table when its button is pressed (OnApply)
+public class EFUISoundPlay : MonoBehaviour
+{
+	public int soundIndex = 0;		// row of the Sound table, 0 = none
+
+	public void OnApply()
+	{
+		if (soundIndex == 0)
+			return;
+
+		NGUITools.PlaySound(Global.Manager.Resource.LoadAudioClip(soundIndex));
+	}
+}

@@ -1,0 +1,74 @@
+using UnityEngine;
+
+// Scroll list of the screens: the grid's children are reused item views. Each shown child gets the
+// real index (0 .. count-1) of the list row it shows through onInitializeItem; the first child shows firstIndex.
+public class EFUIWrapContent : MonoBehaviour
+{
+	public delegate void OnInitializeItem(GameObject go, int wrapIndex, int realIndex);
+
+	public OnInitializeItem onInitializeItem;
+
+	protected int minIndex = 0;
+	protected int maxIndex = -1;
+	protected int firstIndex = 0;
+
+	public void SetMinMaxIndex(int count)
+	{
+		minIndex = 0;
+		maxIndex = count - 1;
+	}
+
+	// back to the top of the list
+	public void ResetClipping()
+	{
+		firstIndex = minIndex;
+	}
+
+	public void SortBasedOnScrollMovement()
+	{
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			GameObject child = transform.GetChild(i).gameObject;
+			int realIndex = firstIndex + i;
+			if (realIndex < minIndex || realIndex > maxIndex)
+			{
+				child.SetActive(false);
+				continue;
+			}
+
+			child.SetActive(true);
+			if (onInitializeItem != null)
+				onInitializeItem(child, i, realIndex);
+		}
+	}
+
+	// scroll so that the row is in the middle of the shown children
+	public void SetFocusToCenter(int index)
+	{
+		SetFirstIndex(index - transform.childCount / 2);
+	}
+
+	// scroll so that the row is the first shown
+	public void SetFocus(int index)
+	{
+		SetFirstIndex(index);
+	}
+
+	// real index shown by a child, -1 when it is not one of the children
+	public int GetIndex(Transform item)
+	{
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			if (transform.GetChild(i) == item)
+				return firstIndex + i;
+		}
+		return -1;
+	}
+
+	protected void SetFirstIndex(int index)
+	{
+		int last = Mathf.Max(minIndex, maxIndex - transform.childCount + 1);
+		firstIndex = Mathf.Clamp(index, minIndex, last);
+		SortBasedOnScrollMovement();
+	}
+}

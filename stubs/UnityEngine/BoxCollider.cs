@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine's UnityEngine.BoxCollider: no physics runs; the box is kept.
+namespace UnityEngine
+{
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+	}
+}
