@@ -1041,7 +1041,7 @@ public class AssetPanel : BasePanel
             bool isAchivement = false;
             bool isTutorial = false;
 
-            foreach (Achievement info in Global.Data.User.Achievements.Values)
+            foreach (App.Net.Achievement info in Global.Data.User.Achievements.Values)
             {
                 if (Singleton<Table.Manager>.Inst.Data.pAchievement.Items[info.idx].MaxLevel <= info.level)
                 {
@@ -1131,7 +1131,7 @@ public class AssetPanel : BasePanel
 			clearStagePartcle = new EFUIPartclePlay(clearGrp.transform, "Effect/eff_shop_open");
 		}
 
-		if (Global.Manager.UI.Panel.IsActivePanel(Enum.UI_PANEL.DUNGEON_PANEL) == Enum.UI_PANEL.INVALID)
+		if (Global.Manager.UI.Panel.IsActivePanel(Enum.UI_PANEL.DUNGEON_PANEL) == Enum.UI_PANEL.NONE)
 		{
 			clearStagePartcle.Play();
 		}

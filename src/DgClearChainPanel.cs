@@ -482,11 +482,11 @@ public class DgClearChainPanel : TSBasePanel
 
             Global.Manager.UI.Panel.LoadScene("Dungeon", false);
 
-            int nTickTime = App.UI.Global.Manager.UI.Data.Dungeon.AutoDungeonTickTime * App.UI.Global.Manager.UI.Data.Dungeon.MaxAutoStageCnt;
+            int nTickTime = Global.Manager.UI.Data.Dungeon.AutoDungeonTickTime * Global.Manager.UI.Data.Dungeon.MaxAutoStageCnt;
             int nLevel = Global.Manager.UI.Data.Dungeon.dungeon.MaxLevel - 1;
             int nIndex = Global.Manager.UI.Data.Dungeon.idx;
             
-            App.UI.Dungeon dungeon = App.UI.Global.Manager.UI.Data.Dungeon;
+            App.UI.Dungeon dungeon = Global.Manager.UI.Data.Dungeon;
             if (dungeon == null)
             {
                 return;
@@ -494,13 +494,13 @@ public class DgClearChainPanel : TSBasePanel
 
             dungeon.SetDungeon(nIndex, nLevel, true);
             dungeon.ClearAutoDungeonRewardList(nIndex);
-            dungeon.SetAutoDungeon(1, App.UI.Global.Manager.UI.Data.Dungeon.MaxAutoStageCnt, false);
+            dungeon.SetAutoDungeon(1, Global.Manager.UI.Data.Dungeon.MaxAutoStageCnt, false);
             Global.Manager.UI.Panel.ShowPanel(UI_PANEL.DUNGEON_AUTO_PANEL, new object[] 
             {
                 nTickTime,
                 nTickTime,
                 1,
-                App.UI.Global.Manager.UI.Data.Dungeon.MaxAutoStageCnt,
+                Global.Manager.UI.Data.Dungeon.MaxAutoStageCnt,
                 nIndex,
                 1,
                 null,
@@ -510,7 +510,7 @@ public class DgClearChainPanel : TSBasePanel
 
             Global.Data.User.DungeonTicket.Set(ack.ticket);
 
-            Global.GLog_EnterAutoDungeon(nLevel, App.UI.Global.Manager.UI.Data.Dungeon.MaxAutoStageCnt, nTickTime);
+            Global.GLog_EnterAutoDungeon(nLevel, Global.Manager.UI.Data.Dungeon.MaxAutoStageCnt, nTickTime);
         }
         catch (Exception e)
         {

@@ -157,7 +157,7 @@ public class DgClearItem : MonoBehaviour {
 
                 if (itemIconSprite)
                 {
-                    itemIconSprite.atlas = App.UI.Global.Manager.UI.Data.AtlasPool.Get("Atlas/Common/NewDungeonAtlas");
+                    itemIconSprite.atlas = Global.Manager.UI.Data.AtlasPool.Get("Atlas/Common/NewDungeonAtlas");
                     itemIconSprite.spriteName = "Dungeon_Reward_Icon_Stone_Big";
                 }
 
@@ -179,7 +179,7 @@ public class DgClearItem : MonoBehaviour {
 
                 if (itemIconSprite)
                 {
-                    itemIconSprite.atlas = App.UI.Global.Manager.UI.Data.AtlasPool.Get("Atlas/Common/NewDungeonAtlas");
+                    itemIconSprite.atlas = Global.Manager.UI.Data.AtlasPool.Get("Atlas/Common/NewDungeonAtlas");
                     itemIconSprite.spriteName = "Dungeon_Reward_Icon_Gold_Big";
                 }
 
@@ -201,7 +201,7 @@ public class DgClearItem : MonoBehaviour {
 
                 if (itemIconSprite)
                 {
-                    itemIconSprite.atlas = App.UI.Global.Manager.UI.Data.AtlasPool.Get("Atlas/Common/NewDungeonAtlas");
+                    itemIconSprite.atlas = Global.Manager.UI.Data.AtlasPool.Get("Atlas/Common/NewDungeonAtlas");
                     itemIconSprite.spriteName = "Dungeon_Reward_Icon_Dia_Big";
                 }
 
@@ -223,7 +223,7 @@ public class DgClearItem : MonoBehaviour {
 
                 if (WeaponIconSprite)
                 {
-                    WeaponIconSprite.atlas = App.UI.Global.Manager.UI.Data.AtlasPool.Get("Atlas/Common/" + strRewardAtlasName);
+                    WeaponIconSprite.atlas = Global.Manager.UI.Data.AtlasPool.Get("Atlas/Common/" + strRewardAtlasName);
                     WeaponIconSprite.spriteName = strRewardIconName;
                 }
 
@@ -244,7 +244,7 @@ public class DgClearItem : MonoBehaviour {
 
                 if (itemIconSprite)
                 {
-                    itemIconSprite.atlas = App.UI.Global.Manager.UI.Data.AtlasPool.Get("Atlas/Common/NewDungeonAtlas");
+                    itemIconSprite.atlas = Global.Manager.UI.Data.AtlasPool.Get("Atlas/Common/NewDungeonAtlas");
                     itemIconSprite.spriteName = "Dungeon_Reward_Icon_Soul_Big";
                 }
 

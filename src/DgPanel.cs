@@ -6,6 +6,7 @@ using UnityEngine;
 using Table;
 using Table.Sheet;
 using Debug = Core.Utils.AppLogger;
+using Core.Utils;
 
 public class DgPanel : TSBasePanel
 {

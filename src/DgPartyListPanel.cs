@@ -2,9 +2,12 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using Core;
+using Core.Utils;
 using App;
 using App.UI;
+using App.Enum;
 using Table;
+using Net = App.Net;
 
 public class DgPartyListPanel : TSBasePanel
 {

@@ -1,9 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Core;
+using Core.Utils;
 using App;
 using App.UI;
+using App.Enum;
 using Table;
+using Net = App.Net;
 
 public class DgPartySelecterItem : MonoBehaviour
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Core;
 using App;
 using App.UI;
+using App.Enum;
 using Table;
 
 public class DgPopupPanel : TSBasePanel

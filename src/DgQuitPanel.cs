@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using Core;
+using Core.Utils;
 using App;
 using App.UI;
+using App.Enum;
 using Table;
+using Net = App.Net;
 
 public class DgQuitPanel : TSBasePanel
 {

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using System;
 using Core;
+using Core.Utils;
 using App;
 using App.UI;
+using App.Enum;
 using Table;
 
 public class DgRewardInfoPanel : TSBasePanel

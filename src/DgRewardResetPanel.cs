@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using Core;
+using Core.Utils;
 using App;
 using App.UI;
+using App.Enum;
 using Table;
+using Net = App.Net;
 
 public class DgRewardResetPanel : TSBasePanel
 {
@@ -71,7 +74,7 @@ public class DgRewardResetPanel : TSBasePanel
     {
         Singleton<Net.ApiTrans>.Inst.IfErrorThrowException(result);
 
-        Net.DungeonReset.Ack res = Utils.NJson.Decode<Net.DungeonReset.Ack>(reply);
+        Net.DungeonReset.Ack res = NJson.Decode<Net.DungeonReset.Ack>(reply);
         
         if (res.remain != null)
         {

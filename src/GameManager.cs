@@ -979,7 +979,7 @@ public class GameManager : MonoBehaviour
 			}
 			if (Global.Manager.Battle.Now.Mode == GAME_MODE.SCENARIO)
 			{
-				(Global.Manager.Battle.Now as Scenario).SyncForGolds(true);
+				(Global.Manager.Battle.Now as App.Game.Scenario).SyncForGolds(true);
 			}
 			levelUpLast = 0;
 		}

@@ -349,7 +349,7 @@ public class Global
 		public Pool<Stats> Stats = new Pool<Stats>();		
 		public Pool<WaitTimer> Timer = new Pool<WaitTimer>();
 		public Pool<Net.RewardItem> RewardItem = new Pool<Net.RewardItem>();
-		public Pool<Buff> Buff = new Pool<Buff>();		
+		public Pool<App.Buff> Buff = new Pool<App.Buff>();		
 		public Pool<Net.WaitMsg> WaitMsg = new Pool<Net.WaitMsg>();
 		public Pool<App.Unit.Helper> Helper = new Pool<App.Unit.Helper>();
 

@@ -1054,7 +1054,7 @@ public class MainPanel : BasePanel
 			UIEventListener.Get(this.pvpBtnNodes["GOPvPStartGrp"].GameObject).onClick = new UIEventListener.VoidDelegate(this.ClickPvPStartBtn);
 			UIEventListener.Get(this.pvpBtnNodes["GOSearchIconGrp"].GameObject).onClick = new UIEventListener.VoidDelegate(this.ClickPvPCancelBtn);
 			UIEventListener.Get(this.pvpBtnNodes["GOChargeIconGrp"].GameObject).onClick = new UIEventListener.VoidDelegate(this.ClickPvPTicketBuyBtn);
-			if (Global.Manager.UI.Panel.IsActivePanel(UI_PANEL.ASSET_PANEL) != PANEL_STATE.NONE)
+			if (Global.Manager.UI.Panel.IsActivePanel(UI_PANEL.ASSET_PANEL) != UI_PANEL.NONE)
 			{
 				Global.Manager.UI.Panel.loadedPanel[UI_PANEL.ASSET_PANEL].GetComponent<AssetPanel>().SetData();
 			}
@@ -1230,12 +1230,12 @@ public class MainPanel : BasePanel
 		while (i < count)
 		{
 			int num = Global.Manager.UI.Data.SortedPC[i];
-			PC pC = Global.Data.User.PC[num];
+			App.Data.PC pC = Global.Data.User.PC[num];
 			GameObject gameObject = this.AllocateCharInfoBtn("UI/Character/PCItem", pC);
 			gameObject.transform.SetSiblingIndex(i);
 			i++;
 		}
-		Helper helper = Global.Data.User.Helper;
+		App.Data.Helper helper = Global.Data.User.Helper;
 		if (helper != null)
 		{
 			this.helperGo = this.AllocateCharInfoBtn("UI/Character/HelperItem", helper);
@@ -1635,7 +1635,7 @@ public class MainPanel : BasePanel
 		{
 			this.hotDealAlarm = this.shopInfoPanelBtn.transform.Find("AlarmGrp").gameObject;
 		}
-		HotDeal hotDeal = Global.Data.User.HotDeal;
+		App.Net.HotDeal hotDeal = Global.Data.User.HotDeal;
 		if (hotDeal.TTL != this.GetHotDealTTL())
 		{
 			this.SaveHotDealTTL(hotDeal.TTL);

@@ -17,7 +17,7 @@ public class StillImage : MonoBehaviour
 
     }
 
-    public void ShowImage(Sheet.StillImage.Item item)
+    public void ShowImage(Table.Sheet.StillImage.Item item)
     {
     }
 

@@ -130,8 +130,8 @@ public class SceneLoader : MonoBehaviour
         {
             Info.OffPauseTime = timeout;
             GameManager.Inst.SaveLog();
-            if (Global.Manager.Battle.Now.Mode == GAME_MODE.SCENARIO)
-                ((App.Game.Scenario)Global.Manager.Battle.Now).SyncForGolds(syncUserInfo:true);
+            if (Global.Manager.Battle.Now.Mode == App.Enum.GAME_MODE.SCENARIO)
+                ((App.Game.Scenario)Global.Manager.Battle.Now).SyncForGolds(bForce:true);
         }
     }
 

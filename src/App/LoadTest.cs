@@ -101,7 +101,7 @@ namespace App
                         break;
                 }
 
-                _LoadMapObj = Manager.Resource.LoadMapResource(_MapPath + 0, (EMapStyle)i);
+                _LoadMapObj = Global.Manager.Resource.LoadMapResource(_MapPath + 0, (EMapStyle)i);
                 GameManager.Inst.Map.SetObjectCasing(_LoadMapObj);
                 _LoadMapObj.transform.SetParent(GameManager.Inst.DictPoolMap[EMapStyle.EDungeon].transform);
                 _LoadMapObj.SetActive(false);
@@ -117,11 +117,11 @@ namespace App
         {
             for (int i = 0; i < 9; ++i)
             {
-                _LoadDefaultChar = Manager.Resource.LoadResourceOrg("PC/PC0" + i + "/PC0" + i + "_Character");
+                _LoadDefaultChar = Global.Manager.Resource.LoadResourceOrg("PC/PC0" + i + "/PC0" + i + "_Character");
                 _LoadDefaultChar.transform.SetParent(GameManager.Inst.GoOrgPool.transform);
                 _LoadDefaultChar.SetActive(false);
 
-                _LoadDefaultChar = Manager.Resource.LoadResourceOrg("Lobby_Character/PC/PC0" + i + "/PC0" + i + "_Chr_Lobby");
+                _LoadDefaultChar = Global.Manager.Resource.LoadResourceOrg("Lobby_Character/PC/PC0" + i + "/PC0" + i + "_Chr_Lobby");
                 _LoadDefaultChar.transform.SetParent(GameManager.Inst.GoOrgPool.transform);
                 _LoadDefaultChar.SetActive(false);
             }
@@ -139,7 +139,7 @@ namespace App
                 sb.Append("NewNPC/");
                 sb.Append(_NPCDefault[i]);
                 sb.Append("_Character");
-                _DefaultNPCObj = Manager.Resource.LoadResourceOrg(sb.ToString());
+                _DefaultNPCObj = Global.Manager.Resource.LoadResourceOrg(sb.ToString());
                 _DefaultNPCObj.transform.SetParent(GameManager.Inst.GoOrgPool.transform);
                 _DefaultNPCObj.SetActive(false);
             }
@@ -160,7 +160,7 @@ namespace App
                         sb.Append("NewNPC/");
                         sb.Append(_NPCList1[i]);
                         sb.Append("_Character");
-                        _NPCObj = Manager.Resource.LoadResourceOrg(sb.ToString());
+                        _NPCObj = Global.Manager.Resource.LoadResourceOrg(sb.ToString());
                         _NPCObj.transform.SetParent(GameManager.Inst.GoOrgPool.transform);
                         _NPCObj.SetActive(false);
                     }
@@ -174,7 +174,7 @@ namespace App
                         sb.Append("NewNPC/");
                         sb.Append(_NPCList2[i]);
                         sb.Append("_Character");
-                        _NPCObj = Manager.Resource.LoadResourceOrg(sb.ToString());
+                        _NPCObj = Global.Manager.Resource.LoadResourceOrg(sb.ToString());
                         _NPCObj.transform.SetParent(GameManager.Inst.GoOrgPool.transform);
                         _NPCObj.SetActive(false);
                     }
@@ -188,7 +188,7 @@ namespace App
                         sb.Append("NewNPC/");
                         sb.Append(_NPCList3[i]);
                         sb.Append("_Character");
-                        _NPCObj = Manager.Resource.LoadResourceOrg(sb.ToString());
+                        _NPCObj = Global.Manager.Resource.LoadResourceOrg(sb.ToString());
                         _NPCObj.transform.SetParent(GameManager.Inst.GoOrgPool.transform);
                         _NPCObj.SetActive(false);
                     }

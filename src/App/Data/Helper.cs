@@ -3,7 +3,6 @@ using Core;
 using Table;
 using App.Net;
 using Core.Utils;
-using DrawerExt;
 using Protocol;
 using UnityEngine;
 

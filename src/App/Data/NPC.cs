@@ -16,7 +16,7 @@ namespace App.Data {
 		public NewGameUnit Parent { get; set; }
 		public CActive ActiveSkill { get; set; }
 
-		protected override Stats GetStats() {
+		protected override App.Net.Stats GetStats() {
 			if (this.Parent == null) {
 				return base.GetStats();
 			}

@@ -44,7 +44,7 @@ namespace App.Data {
 
 		public void GradeUp(int grade) {
 			for (var i = 0; i <= grade; i++) {
-				foreach (var item in Singleton<Manager>.Inst.Data.pActive.Items) {
+				foreach (var item in Singleton<Table.Manager>.Inst.Data.pActive.Items) {
 					if (item.Value.charIdx != Idx || i < item.Value.OpenGrade || active.ContainsKey(item.Value.SeqNo)) {
 						continue;
 					}
@@ -53,14 +53,14 @@ namespace App.Data {
 					active[item.Value.SeqNo] = Global.Pool.ActiveSkill.GetObject(null);
 					active[item.Value.SeqNo].Init(Idx, new Skill(item.Value.SeqNo, skill.level));
 				}
-				foreach (var item in Singleton<Manager>.Inst.Data.pPassive.Items) {
+				foreach (var item in Singleton<Table.Manager>.Inst.Data.pPassive.Items) {
 					if (item.Value.charIdx != Idx || i < item.Value.OpenGrade || character.passive.ContainsKey(item.Value.ID)) {
 						continue;
 					}
 					var skill = new Skill(item.Value.ID, item.Value.OpenGrade==0 ? 1:0);
 					character.passive[item.Value.ID] = skill;
 				}
-				foreach (var item in Singleton<Manager>.Inst.Data.pStandby.Items) {
+				foreach (var item in Singleton<Table.Manager>.Inst.Data.pStandby.Items) {
 					if (item.Value.charIdx != Idx || i < item.Value.OpenGrade || character.standby.ContainsKey(item.Value.Index)) {
 						continue;
 					}
@@ -106,7 +106,7 @@ namespace App.Data {
 			if (!Global.Data.User.WeaponInven.ContainsKey(idx)) {
 				throw new Exception(string.Format("__not_has_weapon. idx:{0}", idx));
 			}
-			if (Singleton<Manager>.Inst.Data.pArms.Items[idx].Type != Type) {
+			if (Singleton<Table.Manager>.Inst.Data.pArms.Items[idx].Type != Type) {
 				throw new Exception(string.Format("__not_match_type. idx:{0}, pc:{1}", idx, Idx));
 			}
 			if (character.weapon > 0) {

@@ -7,6 +7,10 @@ using System.Collections.Generic;
 
 namespace App.Game
 {
+    using Sheet = Table.Sheet;
+    using Stats = App.Net.Stats;
+    using WeaponItem = App.Net.WeaponItem;
+
     public class GameStats
     {
         public class Result
@@ -108,7 +112,7 @@ namespace App.Game
                 }
                 Sheet.Arms.Item item = Table.Manager.Inst.Data.pArms.Items[it.Idx];
                 /// Get passive player
-                Table.Ganerate.ArmsPassiveList pList = Manager.Inst.GenData.ArmsPassive[it.Idx];
+                Table.Ganerate.ArmsPassiveList pList = Table.Manager.Inst.GenData.ArmsPassive[it.Idx];
                 /// Apply passive player
                 for (int i = 0, iEnd = pList.Count; i < iEnd; ++i)
                 {
@@ -339,13 +343,13 @@ namespace App.Game
                     continue;
                 }
                 /// Costume row inspection
-                if (!Manager.Inst.Data.pCostume.Items.ContainsKey(cos.idx))
+                if (!Table.Manager.Inst.Data.pCostume.Items.ContainsKey(cos.idx))
                 {
                     continue;
                 }
-                Sheet.Costume.Item cRow = Manager.Inst.Data.pCostume.Items[cos.idx];
+                Sheet.Costume.Item cRow = Table.Manager.Inst.Data.pCostume.Items[cos.idx];
                 /// Costume ability row inspection
-                if (!Manager.Inst.GenData.CostumeAblility.ContainsKey(cRow.Costume_GID))
+                if (!Table.Manager.Inst.GenData.CostumeAblility.ContainsKey(cRow.Costume_GID))
                 {
                     continue;
                 }
@@ -356,13 +360,13 @@ namespace App.Game
                 }
                 costumeGid[cRow.Costume_GID] = true;
                 /// Costume row inspection
-                if (!Manager.Inst.Data.pCostume.Items.ContainsKey(cos.idx))
+                if (!Table.Manager.Inst.Data.pCostume.Items.ContainsKey(cos.idx))
                 {
                     continue;
                 }
                 /// Costume ability list
                 List<Sheet.Costume_Ability.Item> aList;
-                aList = Manager.Inst.GenData.CostumeAblility[cRow.Costume_GID];
+                aList = Table.Manager.Inst.GenData.CostumeAblility[cRow.Costume_GID];
                 /// Costume passive value
                 for (int i = 0, iEnd = aList.Count; i < iEnd; ++i)
                 {
@@ -401,11 +405,11 @@ namespace App.Game
             while (shEtor.MoveNext())
             {
                 Shop sh = shEtor.Current.Value;
-                if (!Manager.Inst.Data.pShop.Items.ContainsKey(sh.Index))
+                if (!Table.Manager.Inst.Data.pShop.Items.ContainsKey(sh.Index))
                 {
                     continue;
                 }
-                Sheet.Shop.Item item = Manager.Inst.Data.pShop.Items[sh.Index];
+                Sheet.Shop.Item item = Table.Manager.Inst.Data.pShop.Items[sh.Index];
                 if (item.Lifetime > 0 && sh.TTL == 0)
                 {
                     continue;

@@ -235,8 +235,8 @@ namespace App.Game
 
 			this.dungeon = data;
 
-			desc = Singleton<Manager>.Inst.GenData.Dungeon.Get(data.Index, data.MaxLevel);
-			pLevel = Singleton<Manager>.Inst.GenData.DungeonLevelMapInfo.Find(desc.DungeonLevelSetID, data.MaxLevel);
+			desc = Singleton<Table.Manager>.Inst.GenData.Dungeon.Get(data.Index, data.MaxLevel);
+			pLevel = Singleton<Table.Manager>.Inst.GenData.DungeonLevelMapInfo.Find(desc.DungeonLevelSetID, data.MaxLevel);
 			stageNo = pLevel.ID;
 			stageNo = 1;
 			
@@ -362,7 +362,7 @@ namespace App.Game
 				nLevelData = pLevel.LevelData;
 				monLv = (int)pLevel.MonsterLevel;
 
-				if(false == Singleton<Manager>.Inst.Data.pLevelDesign.Items.ContainsKey(nLevelData))
+				if(false == Singleton<Table.Manager>.Inst.Data.pLevelDesign.Items.ContainsKey(nLevelData))
 				{
 					DebugX.LogWarning(string.Format("InitNPC. level:{0} is not existed..", nLevelData));
 					return;
@@ -372,13 +372,13 @@ namespace App.Game
 			if(monLv <= 0)
 				monLv = 1;
 			
-			if(false == Singleton<Manager>.Inst.Data.pLevelDesign.Items.ContainsKey(nLevelData))
+			if(false == Singleton<Table.Manager>.Inst.Data.pLevelDesign.Items.ContainsKey(nLevelData))
 			{
 				DebugX.LogWarning(string.Format("InitNPC. level:{0} is not existed..", nLevelData));
 				return;
 			}
 				
-			LevelDesign.Item table = Singleton<Manager>.Inst.Data.pLevelDesign.Items[nLevelData];
+			LevelDesign.Item table = Singleton<Table.Manager>.Inst.Data.pLevelDesign.Items[nLevelData];
 			for(int re=0; re < pLevel.Repeat; ++re)
 			{
 				for(int i=0; i < table.ID.Count; ++i)
@@ -402,8 +402,8 @@ namespace App.Game
 				while(sit.MoveNext()) {
 					Skill standbydata = sit.Current.Value;
 					if(standbydata.level < 1) continue;
-					if(false == Singleton<Manager>.Inst.Data.pStandby.Items.ContainsKey(standbydata.idx)) continue;
-					Standby.Item standbytable = Singleton<Manager>.Inst.Data.pStandby.Items[standbydata.idx];
+					if(false == Singleton<Table.Manager>.Inst.Data.pStandby.Items.ContainsKey(standbydata.idx)) continue;
+					Standby.Item standbytable = Singleton<Table.Manager>.Inst.Data.pStandby.Items[standbydata.idx];
 
 					if(standbytable.Type == 3)
 					{

@@ -2,7 +2,7 @@ using Net;
 
 namespace App.Net
 {
-	public class RaidBossInfo
+	public partial class RaidBossInfo
 	{
 		public class Ack
 		{

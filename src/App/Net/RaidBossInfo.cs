@@ -5,7 +5,7 @@ namespace App.Net
 	//==================================================================================
 	// 레이드 보스 - 정보
 	//==================================================================================
-	public class RaidBossInfo
+	public partial class RaidBossInfo
 	{
 		public partial class Req : ReqBase
 		{

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Table = global::Table;
 
 namespace App.UI
 {

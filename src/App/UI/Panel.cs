@@ -722,7 +722,7 @@ namespace App.UI
                 var it = Global.Data.User.IAPHistory.GetEnumerator();
                 while (it.MoveNext())
                 {
-                    IAP iap = it.Current.Value;
+                    App.Net.IAP iap = it.Current.Value;
                     if (iap.State == 2)
                     {
                         if (!Global.Info.IsShowIapPopUp)
@@ -2850,7 +2850,7 @@ namespace App.UI
         #endregion
 
         #region daily mission
-        public string GetDailyMissionName(DailyMission pItem)
+        public string GetDailyMissionName(App.Net.DailyMission pItem)
         {
             string strMissionName = string.Empty;
 

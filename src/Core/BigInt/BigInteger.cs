@@ -131,6 +131,14 @@ namespace Core.BigInt
 			}
 			return raw.Sign < 0 ? "-" + text : text;
 		}
+
+		/// <summary>
+		/// 정수부를 형식 문자열로 ("n0": 세 자리마다 쉼표).
+		/// </summary>
+		public string ToString(string format)
+		{
+			return (raw / SCALE).ToString(format, CultureInfo.InvariantCulture);
+		}
 		#endregion
 
 		#region Display

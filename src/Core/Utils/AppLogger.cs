@@ -39,7 +39,7 @@ namespace Core.Utils
 		/// <summary>
 		/// 예외 기록. report 면 예외 로그로 남겨 서버 보고(GameManager.HandleLog)까지 가고, 아니면 경고로만 남긴다.
 		/// </summary>
-		public static void OnException(Exception e, bool report = true)
+		public static void OnException(this Exception e, bool report = true)
 		{
 			if (report)
 			{
