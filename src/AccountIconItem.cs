@@ -7,10 +7,10 @@ using System.Collections.Generic;
 
 public class AccountIconItem : MonoBehaviour
 {
-    private Sheet.AccountLv.Item item;
+    private Table.Sheet.AccountLv.Item item;
     private Dictionary<string, App.UI.UnityNode> nodes;
 
-    public void Init(Sheet.AccountLv.Item item)
+    public void Init(Table.Sheet.AccountLv.Item item)
     {
         if (nodes == null)
             nodes = Global.Manager.UI.Util.GetAllChild(transform);

@@ -28,8 +28,8 @@ public class AchiItem : MonoBehaviour
             SetRewardData();
             return;
         }
-        Achievement achievenCk = Global.Data.User.Achievements[idx];
-        Sheet.Achievement.Item itemCk = Singleton<Manager>.Inst.Data.pAchievement.Items[idx];
+        App.Net.Achievement achievenCk = Global.Data.User.Achievements[idx];
+        Table.Sheet.Achievement.Item itemCk = Singleton<Manager>.Inst.Data.pAchievement.Items[idx];
         if (achievenCk.level >= itemCk.MaxLevel)
         {
             SetDisActiveData();
@@ -45,15 +45,15 @@ public class AchiItem : MonoBehaviour
     /// </summary>
     private void SetRewardData()
     {
-        Sheet.Achievement.Item itemCk = Singleton<Manager>.Inst.Data.pAchievement.Items[idx];
-        Achievement achievenCk;
+        Table.Sheet.Achievement.Item itemCk = Singleton<Manager>.Inst.Data.pAchievement.Items[idx];
+        App.Net.Achievement achievenCk;
         if (Global.Data.User.Achievements.ContainsKey(idx))
         {
             achievenCk = Global.Data.User.Achievements[idx];
         }
         else
         {
-            achievenCk = new Achievement();
+            achievenCk = new App.Net.Achievement();
             achievenCk.idx = itemCk.ID;
             achievenCk.level = 0;
             achievenCk.value = 0;

@@ -62,7 +62,7 @@ public class AchiList
             int achieveIdx = Data.Value.ID;
             if (Global.Data.User.Achievements.ContainsKey(Data.Value.ID))
             {
-                Achievement achievementCk = Global.Data.User.Achievements[achieveIdx];
+                App.Net.Achievement achievementCk = Global.Data.User.Achievements[achieveIdx];
                 if (Data.Value.MaxLevel <= achievementCk.level)
                 {
                     maxItem.Add(Data.Value.ID);

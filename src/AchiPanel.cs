@@ -155,7 +155,7 @@ public class AchiPanel : TSBasePanel
                     }
                     break;
                 case ACHIPANEL_SHOW.TutorialInfo:
-                    foreach (Achievement item in Global.Data.User.Achievements.Values)
+                    foreach (App.Net.Achievement item in Global.Data.User.Achievements.Values)
                     {
                         if (Singleton<Manager>.Inst.Data.pAchievement.Items[item.idx].MaxLevel > item.level && 
                             item.value >= Singleton<Manager>.Inst.Data.pAchievement.Items[item.idx].Ach_Level[item.level])

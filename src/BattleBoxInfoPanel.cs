@@ -354,7 +354,7 @@ public class BattleBoxInfoPanel : BasePanel
 		case App.Enum.REWARD_TYPE.ARMS:
 		{
 			Global.Manager.UI.Data.Weapon.Refreash(reward.value);
-			WeaponItem item = Global.Manager.UI.Data.Weapon.items[reward.value];
+			App.UI.WeaponItem item = Global.Manager.UI.Data.Weapon.items[reward.value];
 
 			string gradeTextIndex = string.Empty;
 

@@ -132,7 +132,7 @@ public class BoxOpenPanel : TSBasePanel
             {
                 if (rewardList[idx].type == (int)REWARD_TYPE.PC)
                 {
-                    Global.Manager.UI.Panel.PCUpdate(rewardList[idx].value);
+                    Global.Manager.UI.Panel.PCUpdate(rewardList[idx].value, 1);
                 }
 
                 if (nowList[nowIdx].type == rewardList[idx].type && nowList[nowIdx].value == rewardList[idx].value)

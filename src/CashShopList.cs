@@ -7,7 +7,6 @@ using static Table.Sheet.Billing;
 using UnityEngine;
 using EnumAsset = App.Enum.ASSET;
 using UiEnum = App.Enum.UI_PANEL;
-using Utils = Global.Utils;
 
 public class CashShopList
 {

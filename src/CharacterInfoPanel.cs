@@ -27,7 +27,7 @@ public class CharacterInfoPanel : TSBasePanel
     /// 한번 가져온 후 캐싱
     /// </summary>
     Table.Sheet.Character.Item charTableItem;
-    Unit currentUnit;
+    App.UI.Unit currentUnit;
 
     UIGrid BaseStatGrid;
     UIGrid UnitStatGrid;
@@ -484,7 +484,7 @@ public class CharacterInfoPanel : TSBasePanel
         if (Global.Manager.UI.Data.Unit[nowIdx].isHave)
         {
             App.Game.GameStats.Result statResult = Global.Data.User.GetGameStats();
-            Stats charStats = statResult.chars[nowIdx].stats;
+            App.Net.Stats charStats = statResult.chars[nowIdx].stats;
 
             atk = characterItem.ATK + charStats[STATS.BASE_ATK];
             def = characterItem.DEF + charStats[STATS.BASE_DEF];
@@ -515,7 +515,7 @@ public class CharacterInfoPanel : TSBasePanel
         Table.Sheet.Character.Item characterItem = Singleton<Table.Manager>.Inst.Data.pCharacter.Items[nowIdx];
 
         App.Game.GameStats.Result statResult = Global.Data.User.GetGameStats();
-        Stats charStats = statResult.chars[nowIdx].stats;
+        App.Net.Stats charStats = statResult.chars[nowIdx].stats;
 
         currentUnit = Global.Manager.UI.Data.Unit[nowIdx];
 
@@ -799,7 +799,7 @@ public class CharacterInfoPanel : TSBasePanel
 			{
 				if (pair.Key == STAT_TARGET.UNIT) continue;
 				
-                Stats stats = pair.Value;
+                App.Net.Stats stats = pair.Value;
                 if(stats.ContainsKey(stat))
                 {
                     statValue += stats[stat];
@@ -817,7 +817,7 @@ public class CharacterInfoPanel : TSBasePanel
                 {
                     if (pair.Key == STAT_TARGET.UNIT) continue;
 
-                    Stats stats = pair.Value;
+                    App.Net.Stats stats = pair.Value;
                     if (stats.ContainsKey(stat))
                     {
                         statValue += stats[stat];
@@ -847,7 +847,7 @@ public class CharacterInfoPanel : TSBasePanel
 			{
 				if (pair.Key == STAT_TARGET.UNIT) continue;
 
-                Stats stats = pair.Value;
+                App.Net.Stats stats = pair.Value;
 				if (stats.ContainsKey(stat))
 				{
 					statValue += stats[stat];

@@ -106,7 +106,7 @@ public class CostumeInfoPanel : TSBasePanel {
         List<string> costumeNameList = new List<string>();
         foreach(var item in Core.Utils.Singleton<Table.Manager>.Inst.Data.pCostume.Items)
         {
-            Costume.Item costume = item.Value;
+            Table.Sheet.Costume.Item costume = item.Value;
             if(costume.Costume_ID != costumeInfo.Costume_ID &&
                costume.Costume_GID == costumeInfo.Costume_GID)
             {

@@ -56,7 +56,7 @@ public class DgClearPanel : TSBasePanel
 			nodes["GOQuitBtnGrp"].transform.Find("TutorialDungeonClear").gameObject.SetActive(false);
 		}
 
-		Dungeon dungeon = Global.Data.User.GetDungeon(Global.Manager.UI.Data.Dungeon.idx);
+		App.Net.Dungeon dungeon = Global.Data.User.GetDungeon(Global.Manager.UI.Data.Dungeon.idx);
 		Global.Manager.UI.Data.Dungeon.level = dungeon.NowLevel;
 		Global.Manager.UI.Panel.LoadScene("DungeonJoin", false);
 

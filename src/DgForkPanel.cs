@@ -159,7 +159,7 @@ public class DgForkPanel : BasePanel
 		if (goResetItem == null)
 		{
 			GameObject go = Global.Manager.Resource.LoadUiResource("UI/Dungeon/DgForkResetItem");
-			Global.Manager.UI.Util.SetChild(nodes["GOForkGrid"].GameObject, go);
+			Global.Manager.UI.Util.SetChild(this.nodes["GOForkGrid"].GameObject, go);
 
 			Dictionary<string, UnityNode> nodes = Global.Manager.UI.Util.GetAllChild(go.transform);
 
@@ -218,7 +218,7 @@ public class DgForkPanel : BasePanel
 		int nextIdx = Convert.ToInt32(go.name);
 
 		int currentDungeon = Global.Data.User.CurrentDungeon;
-		int[] startIndex = Global.Manager.UI.Data.Dungeon.RouteStartIdx;
+		Dictionary<int, int> startIndex = Global.Manager.UI.Data.Dungeon.RouteStartIdx;
 		int stage = startIndex[nextIdx];
 
 		Global.Data.User.Dungeons[currentDungeon].SetNext(stage);

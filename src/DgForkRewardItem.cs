@@ -67,7 +67,7 @@ public class DgForkRewardItem : DgForkNextItemBase
 
 	private int CalcCount()
     {
-		Dungeon dungeon = Global.Data.User.Dungeons[Global.Data.User.CurrentDungeon];
+		App.Net.Dungeon dungeon = Global.Data.User.Dungeons[Global.Data.User.CurrentDungeon];
 		DungeonData.Item item = Table.Manager.Inst.Data.pDungeonData.Items[Global.Data.User.CurrentDungeon];
 
 		int count = Mathf.FloorToInt(item.RewardArm_Count + item.RewardArm_Count_Inc * dungeon.NowLevel);

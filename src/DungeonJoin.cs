@@ -27,7 +27,7 @@ public class DungeonJoin : GameBase
         }
     }
 
-	protected Dungeon     dungeon;
+	protected App.Net.Dungeon     dungeon;
 	protected DungeonData.Item desc;
 	
 	protected List<NewPC> units;
@@ -35,8 +35,8 @@ public class DungeonJoin : GameBase
 
 	public GameObject _DungeonJoin_Cameara;
 
-	protected Helper  helper;
-	protected Background bg;
+	protected App.Unit.Helper  helper;
+	protected App.Manager.Background bg;
     public List<int> AutoPC;
 
     protected float posY = -1.5f;

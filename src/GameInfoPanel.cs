@@ -5,8 +5,6 @@ using App.Enum;
 using App.Net;
 using Core.Utils;
 using Table;
-using ECM;
-using ECM.Example;
 
 public class GameInfoPanel : TSBasePanel
 {
@@ -645,7 +643,7 @@ public class GameInfoPanel : TSBasePanel
                 goTotalWeaponScoreGrp.SetActive(false);
                 goTotalCharacterScoreGrp.SetActive(true);
 
-                float fWeaponCountPoint = Global.Manager.UI.Data.GetTotalWeaponPoint();
+                float fWeaponCountPoint = Global.Manager.UI.Data.GetTotalWeaponPoint(true);
                 float fCharacterGradePoint = Global.Manager.UI.Data.GetTotalCharacterGradePoint();
                 float fSkillLvPoint = Global.Manager.UI.Data.GetTotalCharSkillPoint();
                 float fWeaponCount = fWeaponCountPoint + fCharacterGradePoint + fSkillLvPoint;

@@ -4,7 +4,7 @@ using App.Enum;
 using App.UI;
 using static Table.Sheet.Shop;
 using Core.Utils;
-using Utils = Global.Utils;
+using static Global;
 public class GameSpdSaleItem : MonoBehaviour
 {
     Dictionary<string, UnityNode> nodes;

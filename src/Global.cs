@@ -312,6 +312,14 @@ public class Global
 		public Ads		Ads;		
 	}
 
+	/// <summary>
+	/// 버프 능력치 종류 (BuffList.GetBuffValue 의 stats).
+	/// </summary>
+	public static class ENUM_BUFF
+	{
+		public const int HIT = (int)App.Enum.BUFF_TYPE.HIT;
+	}
+
 	public class Enum
 	{
 		/// <summary>

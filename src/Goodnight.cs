@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using App;
 using App.Net;
+using App.Enum;
 using Const = App.Const;
 using Core.Utils;
 using static Global;

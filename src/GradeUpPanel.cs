@@ -179,7 +179,7 @@ public class GradeUpPanel : TSBasePanel {
             return;
         }
 
-        Unit unit = Global.Manager.UI.Data.Unit[charIdx];
+        App.UI.Unit unit = Global.Manager.UI.Data.Unit[charIdx];
         PcGradeUp.Req req = new PcGradeUp.Req(unit.Base.Idx, unit.Base.Grade+1, unit.isHelper);
         Singleton<ApiTrans>.Inst.PushSync(req, OnReqGradeUp);
     }
@@ -193,7 +193,7 @@ public class GradeUpPanel : TSBasePanel {
             BigInteger cost = Singleton<Manager>.Inst.GetGradeCost(ack.grade);
             string costStr = cost == -1 ? "-" : cost.ToDisplay(false);
 
-            Unit unit = Global.Manager.UI.Data.Unit[charIdx];
+            App.UI.Unit unit = Global.Manager.UI.Data.Unit[charIdx];
             Global.GLog_PcGradeUp(unit.Base.Idx, unit.Base.Grade, ack.grade, costStr);
 
             Global.Manager.UI.Data.Unit[charIdx].SetGrade(ack.grade);
@@ -260,7 +260,7 @@ public class GradeUpPanel : TSBasePanel {
         iGradeUpMaxCount = 0;
         bIsTutorial = false;
 
-        Global.Manager.UI.Panel.ChangeTutorialDepthSorting(nodes["GOActiveBtn"].GameObject);
+        Global.Manager.UI.Panel.ChangeTutorialDepthSorting(nodes["GOActiveBtn"].GameObject, false);
     }
     /// <summary>
     /// 튜토리얼 : 화살표 추가.

@@ -405,7 +405,7 @@ public class GuildChatingPanel : VerticalBasePanel
 
 	private void RecvMimiCandy(Exception ex, ReqBase req)
 	{
-		if (Global.Manager.UI.Panel.IsActivePanel(UI_PANEL.GUILD_PANEL) != UIPanel.State.Close)
+		if (Global.Manager.UI.Panel.IsActivePanel(UI_PANEL.GUILD_PANEL) != UI_PANEL.NONE)
 		{
 			Global.Manager.UI.Panel.loadedPanel[UI_PANEL.GUILD_PANEL].GetComponent<GuildPanel>().SetCandyCost();
 		}

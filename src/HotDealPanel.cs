@@ -7,9 +7,7 @@ using UnityEngine;
 using App.Enum;
 using App.UI;
 using Table.Sheet;
-using Table;
-using Data = Global.Data;
-using Manager = Global.Manager;
+using static Global;
 using App.Net;
 using Core;
 
@@ -50,7 +48,7 @@ public class HotDealPanel : TSBasePanel
 	int nowWeaponIdx;
 	private void SetData ()
 	{
-		nowWeaponIdx = Data.User.HotDeal.Weapon;
+		nowWeaponIdx = Global.Data.User.HotDeal.Weapon;
 
         SetTitle ();
 		SetDetailInfo ();		
@@ -82,8 +80,8 @@ public class HotDealPanel : TSBasePanel
 		Transform equipGrp = detailInfoGrp.Find ("EquipStats").Find ("DescGrp");
 		Transform collectionGrp = detailInfoGrp.Find ("ColletionStats").Find ("DescGrp");
 
-		HotDeal.StatsList haveStats = Manager.UI.Data.HotDeal.GetWeaponStats(WEAPON_APPLY.HAVE);
-		HotDeal.StatsList equipStats = Manager.UI.Data.HotDeal.GetWeaponStats(WEAPON_APPLY.EQUIP);
+		App.UI.HotDeal.StatsList haveStats = Manager.UI.Data.HotDeal.GetWeaponStats(WEAPON_APPLY.HAVE);
+		App.UI.HotDeal.StatsList equipStats = Manager.UI.Data.HotDeal.GetWeaponStats(WEAPON_APPLY.EQUIP);
 
 		SetInfo(equipGrp, 1, equipStats);
 		SetInfo(collectionGrp, 1, haveStats);
@@ -103,7 +101,7 @@ public class HotDealPanel : TSBasePanel
 		iconNm = item.Arm_Icon.Substring(iconNmLen - 1);				
 		icon.spriteName = "icon_" + iconNm;		
 
-		int buyCount = Data.User.HotDeal.Count - Data.User.HotDeal.Buy;
+		int buyCount = Global.Data.User.HotDeal.Count - Global.Data.User.HotDeal.Buy;
 		iconFront.color = Manager.UI.Data.GradeInfo[item.Grade].inCir;
 		iconBack.color = Manager.UI.Data.GradeInfo[item.Grade].outCir;
 		count.text = buyCount.ToString();
@@ -146,7 +144,7 @@ public class HotDealPanel : TSBasePanel
 	/// <summary>
 	/// 무기 설정 변화 적용
 	/// </summary>
-	private void SetInfo (Transform go, int level, HotDeal.StatsList statsList)
+	private void SetInfo (Transform go, int level, App.UI.HotDeal.StatsList statsList)
 	{					
         int tag = 1;
         foreach(var stats in statsList)
@@ -182,7 +180,7 @@ public class HotDealPanel : TSBasePanel
 		Transform diaGrp = mainPanel.transform.Find ("DiaGrp").Find ("LabelGrp");
 		UILabel dia = diaGrp.Find ("Label").GetComponent<UILabel> ();
 		
-		dia.text = Data.User.Assets[ASSET.DIAMOND].Value.ToString("n0");
+		dia.text = Global.Data.User.Assets[ASSET.DIAMOND].Value.ToString("n0");
 	}
 
 	private void SetBtn()
@@ -198,7 +196,7 @@ public class HotDealPanel : TSBasePanel
 		Transform slodOutBtn = btnGrp.Find ("SlodOutBtn");
 
 		bool isCanBuy = Manager.UI.Data.HotDeal.isCanBuy ();
-		bool isSlodOut = (Data.User.HotDeal.Buy >= Data.User.HotDeal.Count);
+		bool isSlodOut = (Global.Data.User.HotDeal.Buy >= Global.Data.User.HotDeal.Count);
 
 		// 구매 가능
 		if (isCanBuy)
@@ -272,17 +270,17 @@ public class HotDealPanel : TSBasePanel
         }
 
         HotDealBuy.Ack ack = NJson.Decode<HotDealBuy.Ack> (reply);
-        Data.User.AddWeaponInven (ack.weapon.Idx, 1);
-        Data.User.HotDeal.Set(ack.hotDeal);
+        Global.Data.User.AddWeaponInven (ack.weapon.Idx, 1);
+        Global.Data.User.HotDeal.Set(ack.hotDeal);
 
-        Data.User.Assets[ASSET.DIAMOND].SetCost (ack.remain.value);
+        Global.Data.User.Assets[ASSET.DIAMOND].SetCost (ack.remain.value);
 
         SetProcess ();
         SetIcon ();
         SetBtn ();
         partyclePlay.Play ();
 
-        Manager.UI.Panel.RefrashWeapon(Data.User.HotDeal.Weapon);
+        Manager.UI.Panel.RefrashWeapon(Global.Data.User.HotDeal.Weapon);
 	}
 
     private void HotDealRefresh()
@@ -298,7 +296,7 @@ public class HotDealPanel : TSBasePanel
 
         HotDealGet.Ack ack = NJson.Decode<HotDealGet.Ack>(reply);
 
-        Data.User.HotDeal.Set(ack.hotDeal);
+        Global.Data.User.HotDeal.Set(ack.hotDeal);
 
 
         SetData();

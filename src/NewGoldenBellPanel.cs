@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 
 using Table;
+using Sheet = Table.Sheet;
 using App.UI;
 using App.Net;
 using static Global;
@@ -373,7 +374,7 @@ public class NewGoldenBellPanel : TSBasePanel
 
                     EndPanel();
 
-                    Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.NEW_GUILD_COMMON_PANEL, new object[] { NewGuildCommonPanel.PANEL_TYPE.GUILD_SHOP });
+                    Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.NEW_GUILD_COMMON_PANEL, new object[] { NewGuildCommonPanel.PANEL_TYPE.SHOP_CONFIRM });
                 }
             });
 

@@ -78,7 +78,7 @@ public class NewGuildBaseInfoTab : MonoBehaviour
         Guild data = Global.Data.Guild.Data;
 
         nodes["LBGuildType"].Label.text = SetGuildType(data.joinType, data.minLv);
-        nodes["LBGuildCapacity"].Label.text = (Data.Guild.Data.joins.Count) + "/" + (Singleton<TableConst>.Instance.Guild_Max_Member);
+        nodes["LBGuildCapacity"].Label.text = (Global.Data.Guild.Data.joins.Count) + "/" + (Singleton<TableConst>.Instance.Guild_Max_Member);
         nodes["LBTotalMaxStage"].Label.text = data.points.ToString();
         nodes["LBGulidDesc"].Label.text = data.notice;
     }

@@ -137,7 +137,7 @@ public class NewGuildBoxOpenPanel : TSBasePanel {
 			{
 				if (rewardList[i].type == 6)
 				{
-					Global.Manager.UI.Panel.PCUpdate(rewardList[i].value);
+					Global.Manager.UI.Panel.PCUpdate(rewardList[i].value, 1);
 				}
 
 				if (nowList[j].type == rewardList[i].type && nowList[j].value == rewardList[i].value)

@@ -8,7 +8,6 @@ using Core.BigInt;
 using Core.Utils;
 using Table;
 using Table.Sheet;
-using TNetSdk;
 
 public class NewGuildCreatePanel : TSBasePanel
 {
@@ -44,7 +43,7 @@ public class NewGuildCreatePanel : TSBasePanel
 			nodes["GOGuildNameInput"].transform.GetComponent<UIInput>().onChange.Add(new EventDelegate(OnNameChange));
 
 			SetEvent();
-			nowMinLv =  Core.Utils.Singleton<TableConst>.Instance.Guild_Limit;
+			nowMinLv =  (int)Core.Utils.Singleton<TableConst>.Instance.Guild_Limit;
 		}
 
 		base.Init(panel, data);
@@ -78,7 +77,7 @@ public class NewGuildCreatePanel : TSBasePanel
 	private void CreateData()
 	{
 		nowJoinType = 1;
-		nowMinLv = Core.Utils.Singleton<TableConst>.Instance.Guild_Limit;
+		nowMinLv = (int)Core.Utils.Singleton<TableConst>.Instance.Guild_Limit;
 		nowMark = 1;
 		nowBg = 1;
 		nowColor = 1;

@@ -493,7 +493,7 @@ public class NewGuildFairyTab : MonoBehaviour
     {
         while (true)
         {
-            if (Data.User.Guild != 0 && Data.User.GuildUUID != string.Empty)
+            if (Global.Data.User.Guild != 0 && Global.Data.User.GuildUUID != string.Empty)
             {
                 Global.Data.Guild.MimicCandy(RecvMimiCandy);
             }

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using Table.Sheet;
 using Core.Utils;
-using Table;
 using System;
-using App.UI;
+using UnityNode = App.UI.UnityNode;
 using App.Net;
 using App.Enum;
-using Data = Global.Data;
-using Manager = Global.Manager;
+using static Global;
 
 public class NewGuildGoldenBellShopItem : MonoBehaviour
 {

@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using App.UI;
 using Core.Utils;
-using Table;
 using System;
-using Manager = Global.Manager;
+using static Global;
 
 using Table.Sheet;
 

@@ -2,19 +2,17 @@ using System.Collections.Generic;
 using UnityEngine;
 using Table.Sheet;
 using Core.Utils;
-using Table;
 using System;
-using App.UI;
+using UnityNode = App.UI.UnityNode;
 using App.Net;
 using App.Enum;
-using Data = Global.Data;
-using Manager = Global.Manager;
+using static Global;
 
 public class NewGuildMasterShopItem : MonoBehaviour
 {
 	int BoxID;
 	int buyCount;
-	Shop.Item info;
+	Table.Sheet.Shop.Item info;
 	Dictionary<string, UnityNode> nodes;
 
 	GuildShop.Item item;

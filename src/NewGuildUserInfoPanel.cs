@@ -5,11 +5,9 @@ using Core.Utils;
 using System;
 using Core.BigInt;
 using App.Net;
-using App.UI;
 using static App.Data.Guild;
 using static Global;
 using App.Enum;
-using Table;
 using Join = App.Net.Guild.Join;
 
 /// <summary> 유저정보패널 </summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Core.Utils;
 using App.Net;
-using Table;
 using App.UI;
 using static Global;
 using Join = App.Net.Guild.Join;

@@ -227,7 +227,7 @@ public class NewbieDailyMissionPanel : TSBasePanel
             value = 0.0f;
         }
 
-        Sheet.ArmsBoxDesc.Item rewardItem = Singleton<Table.Manager>.Inst.GenData.ArmsBoxDesc[pItem.RewardArmBox];
+        Table.Sheet.ArmsBoxDesc.Item rewardItem = Singleton<Table.Manager>.Inst.GenData.ArmsBoxDesc[pItem.RewardArmBox];
         stepPanel.transform.Find("Sprite").GetComponent<UISprite>().spriteName = rewardItem.Icon_Sprite;
         stepPanel.transform.Find("Sprite").GetComponent<UISprite>().atlas = Global.Manager.UI.Data.AtlasPool.Get(rewardItem.Icon_Atlas);
 

@@ -135,7 +135,7 @@ public class NickNamePanel : TSBasePanel
 
         NickUpdate.Req req = (NickUpdate.Req)reqBase;
         Singleton<AppsFlyerPlatform>.Inst.NickNameLog(Global.Data.User.Nick,req.nick);
-        Global.Data.User.UpdateNick(req.nick);
+        Global.Data.User.UpdateNick(req.nick, null);
 
 
         SetData();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Table;
 using System.Collections.Generic;
-using static Global;
 using Core.BigInt;
 using App.UI;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Core.Utils;
 using static Global;
-using UI.Info;
 using UnityEngine;
 
 public class PremiumShopItem : MonoBehaviour
@@ -419,7 +418,7 @@ public class PremiumShopItem : MonoBehaviour
 			if (Manager.UI.Panel.IsActive(App.Enum.UI_PANEL.CONNECTING_PANEL))
 			{
 				var go = Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.CONNECTING_PANEL);
-				var ump = go.GetComponent<UI.Info.SubBasePanel>();
+				var ump = go.GetComponent<SubBasePanel>();
 				ump.EndPanel();
 				
 			}

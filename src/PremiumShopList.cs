@@ -183,16 +183,16 @@ public class PremiumShopList
                 return false;
 
         if(item.Condition_AccLv_Min != 0)
-            if (Data.User.PartyLv < item.Condition_AccLv_Min)
+            if (Global.Data.User.PartyLv < item.Condition_AccLv_Min)
                 return false;
 
         if(item.Condition_AccLv_Max != 0)
-            if (Data.User.PartyLv > item.Condition_AccLv_Max)
+            if (Global.Data.User.PartyLv > item.Condition_AccLv_Max)
                 return false;
 
         if(item.Condition_Reborn != 0)
         {
-            if (Data.User.Reborn.count >= item.Condition_Reborn)
+            if (Global.Data.User.Reborn.count >= item.Condition_Reborn)
                 return true;
             else
                 return false;
@@ -200,7 +200,7 @@ public class PremiumShopList
 
         if(item.Condition_Stage != 0)
         {
-            if (Data.User.Reborn.count >= item.Condition_Reborn && Data.User.MaxLv >= item.Condition_Stage)
+            if (Global.Data.User.Reborn.count >= item.Condition_Reborn && Global.Data.User.MaxLv >= item.Condition_Stage)
                 return true;
             else
                 return false;
@@ -647,7 +647,7 @@ public class PremiumShopList
 
 
             Global.Manager.UI.Panel.ShowPanel(UI_PANEL.CONNECTING_PANEL);
-            Data.User.Purchase (specialItem.ProductID, IAPResp);
+            Global.Data.User.Purchase (specialItem.ProductID, IAPResp);
         }
         catch (System.Exception ex)
         {

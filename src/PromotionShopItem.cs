@@ -174,7 +174,7 @@ public class PromotionShopItem : MonoBehaviour
             {
                 return;
             }
-            Costume.Item costume = Singleton<Table.Manager>.Inst.Data.pCostume.Items[boxItem.Class_Type[0]];
+            Table.Sheet.Costume.Item costume = Singleton<Table.Manager>.Inst.Data.pCostume.Items[boxItem.Class_Type[0]];
             if (costume == null)
             {
                 return;
@@ -404,7 +404,7 @@ public class PromotionShopItem : MonoBehaviour
             {
                 return;
             }
-            Costume.Item costume = Singleton<Table.Manager>.Inst.Data.pCostume.Items[boxItem.Class_Type[0]];
+            Table.Sheet.Costume.Item costume = Singleton<Table.Manager>.Inst.Data.pCostume.Items[boxItem.Class_Type[0]];
             if (costume != null)
             {
                 if (item.GoodsType == 11)

@@ -316,7 +316,7 @@ public class PromotionShopList
             return true;
         }
 
-        IAP iapInfo = Global.Manager.UI.Data.IAPInfo[item.ProductID];
+        App.Net.IAP iapInfo = Global.Manager.UI.Data.IAPInfo[item.ProductID];
         switch (item.Sale_Type)
         {
             case 0:

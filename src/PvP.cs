@@ -2,6 +2,8 @@ using System;
 using UnityEngine;
 
 using App;
+using App.Enum;
+using Core.Utils;
 using static Global;
 
 public class PvP : GameBase 

@@ -502,7 +502,7 @@ public class PvPInfoPanel : TSBasePanel
             rankListNodes["GOFlagGrp"].GameObject.SetActive(false);
         }
 
-        PvP             pvpInfo = Global.Data.User.PvP;
+        App.Net.PvP     pvpInfo = Global.Data.User.PvP;
         rankListNodes["LBPoint"].Label.text = pvpInfo.points.ToString();
         rankListNodes["LBRecord"].Label.text = pvpInfo.win + "/" + pvpInfo.tie + "/" + pvpInfo.lose;
 

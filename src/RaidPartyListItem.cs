@@ -123,7 +123,7 @@ public class RaidPartyListItem : MonoBehaviour
             return;
         }
 
-        if (Global.Manager.UI.Panel.IsActivePanel(UI_PANEL.RAID_PARTY_PANEL)) {
+        if (Global.Manager.UI.Panel.IsActivePanel(UI_PANEL.RAID_PARTY_PANEL) == UI_PANEL.RAID_PARTY_PANEL) {
             RaidPartyPanel raidpartyPanel = Global.Manager.UI.Panel.loadedPanel[UI_PANEL.RAID_PARTY_PANEL].GetComponent<RaidPartyPanel>();
             if (raidpartyPanel.IsSelectItem(this.charIdx)) {
                 raidpartyPanel.DeleteSelectPartyList(this.charIdx);

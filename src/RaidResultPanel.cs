@@ -82,7 +82,7 @@ public class RaidResultPanel : TSBasePanel
         nodes["LBBossNum"].Label.text = strRaidName;
         nodes["LBRaidLV"].Label.text = string.Format(Global.Manager.UI.Util.UIText("UI_RAID_29"), raidItem.Raid_Grade.ToString());
 
-        Raid raid = (Raid) Global.Manager.Battle.Now;
+        App.Game.Raid raid = (App.Game.Raid) Global.Manager.Battle.Now;
 
         Core.BigInt.BigInteger bigHpNow = (Core.BigInt.BigInteger)raid.GetBossHp();
         double totalHp = (double)bossItem.HP * raidItem.HP_Rate;
@@ -99,7 +99,7 @@ public class RaidResultPanel : TSBasePanel
         totalDamage = new Core.BigInt.BigInteger();
         damageMap = new Dictionary<int,Core.BigInt.BigInteger>();
 
-        Raid raid = (Raid) Global.Manager.Battle.Now;
+        App.Game.Raid raid = (App.Game.Raid) Global.Manager.Battle.Now;
         foreach ( KeyValuePair<string,string> eel in raid.GetDamage() )
         {
             int charIdx = Convert.ToInt32(eel.Key);

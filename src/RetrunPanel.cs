@@ -132,7 +132,7 @@ public class RetrunPanel : TSBasePanel
     //--- 버튼 설정 [ 배율 보상 버튼 , 기본 보상버튼 문구 입력 / 문구 변경 ] 
     void SetBtn()
     {
-        BigInteger rewardBig = Global.Manager.Battle.Scenario.RebornReward();
+        BigInteger rewardBig = Global.Manager.Battle.Scenario.RebornReward(false);
 
         nodes["LBRewardCostInfo"].Label.text = " + " + rewardBig.ToDisplay();
         nodes["LBTitleRewardCostInfo"].Label.text = " + " + rewardBig.ToDisplay();
@@ -246,7 +246,7 @@ public class RetrunPanel : TSBasePanel
             info += Global.Manager.UI.Util.UIText("UI_SLEEPMODE_01") + " : " + Global.Manager.UI.Util.ConvertSecToTimeTypeString(offline, 1) +"\n" ;
 
             //--- 획득한 카르마를 화면에 표시 [ 단위 시간당 획득 카르마 단위 표시 ]
-            BigInteger      byReward = Global.Manager.Battle.Scenario.RebornReward();
+            BigInteger      byReward = Global.Manager.Battle.Scenario.RebornReward(false);
 
             double doubleReward = Convert.ToDouble(byReward.ToString());
             double perMin       = (double)( doubleReward / (double)offline * 60f );
@@ -280,7 +280,7 @@ public class RetrunPanel : TSBasePanel
         int price = (int)Singleton<TableConst>.Instance.REBORN_REWARD_PRICE;
         int maxPrice = (int)Singleton<TableConst>.Instance.REBORN_REWARD_MAX;
 
-        BigInteger rewardBig = Global.Manager.Battle.Scenario.RebornReward();
+        BigInteger rewardBig = Global.Manager.Battle.Scenario.RebornReward(false);
 
         //--- (Reward / 10000000 올림) *  다이아 10 개 계산
         BigInteger priceBig = ((rewardBig / unit).Ceil()) * price;

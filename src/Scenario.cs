@@ -8,6 +8,7 @@ using static Global;
 using Json = Core.Utils.NJson;
 using Core.Utils;
 using App.Unit;
+using App.Enum;
 
 public class Scenario : GameBase
 {
@@ -41,7 +42,7 @@ public class Scenario : GameBase
         Manager.UI.SetMode();
         Manager.UI.SetBattleEvt();
         if (Global.Data.User.Guild > 0)
-            Data.Guild.OnChatRecv();
+            Global.Data.Guild.OnChatRecv();
         Manager.UI.Panel.StartSceneChange();
         if (scenario.Helper != null)
             scenario.Helper.pJumpSkill = null;
@@ -58,7 +59,7 @@ public class Scenario : GameBase
             ++step;
 
             scenario.LastStageNo = 0;
-            Global.Data.User.ApplyOffReward(ack);
+            Global.Data.User.ApplyOffReward(ack, true);
             ++step;
 
             Manager.UI.Panel.StartSceneChange();

@@ -325,7 +325,7 @@ public class SkillItem : MonoBehaviour
 
         bool isAlreadyOpen = skill.level > -1;
         bool isEnoughStone = false;
-        if (Data.User.Assets.Count != 0 && skill.cost <= Data.User.Assets[ASSET.KARMA].Value)
+        if (Global.Data.User.Assets.Count != 0 && skill.cost <= Global.Data.User.Assets[ASSET.KARMA].Value)
         {
             isEnoughStone = true;
         }
@@ -399,7 +399,7 @@ public class SkillItem : MonoBehaviour
             return;
 
         SetParticle();
-        if (Data.User.Assets[ASSET.KARMA].Value < skill.cost)
+        if (Global.Data.User.Assets[ASSET.KARMA].Value < skill.cost)
         {
             return;
         }

@@ -115,7 +115,7 @@ public class SkillList
 
         bool isAlreadyOpen = refSkill.level > -1;
         bool isEnoughStone = false;
-        if (Data.User.Assets.Count != 0 && refSkill.cost <= Data.User.Assets[ASSET.KARMA].Value)
+        if (Global.Data.User.Assets.Count != 0 && refSkill.cost <= Global.Data.User.Assets[ASSET.KARMA].Value)
         {
             isEnoughStone = true;
         }

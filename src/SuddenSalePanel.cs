@@ -1397,7 +1397,7 @@ public class SuddenSalePanel : TSBasePanel
 	}
 
 	private void ReleasePremiumItemReward(App.Net.RewardList retRewardList) {
-		Table.Sheet.ArmsBox.Item[] b = Table.Manager.Inst.GenData.ArmBox.GetBox(premiumItem.ArmsBoxID);
+		List<Table.Sheet.ArmsBox.Item> b = Table.Manager.Inst.GenData.ArmBox.GetBox(premiumItem.ArmsBoxID);
 		Table.Sheet.ArmsBox.Item Input_Item = b [0];
 
 		if (Input_Item.EventType == 17)

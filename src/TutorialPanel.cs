@@ -569,7 +569,7 @@ public class TutorialPanel : BasePanel {
 			}
 
 			bool bIsComfaris = false;
-			WeaponItem pWeaponItem = Global.Manager.UI.Data.Weapon.items [pItem.Type_Target];
+			App.UI.WeaponItem pWeaponItem = Global.Manager.UI.Data.Weapon.items [pItem.Type_Target];
 			int nWeaponItemCount = pWeaponItem.Base.Count;
 			int nLevelUpItemCount = pWeaponItem.GetLevelUpItemCount();
 			if (nWeaponItemCount < nLevelUpItemCount) {

@@ -14,7 +14,7 @@ public class UserCandyRankItem : MonoBehaviour
 
         if (nodes == null)
         {
-            this.nodes = Util.GetAllChild(this.transform);
+            this.nodes = Global.Manager.UI.Util.GetAllChild(this.transform);
         }
 
         SetData();
@@ -48,8 +48,8 @@ public class UserCandyRankItem : MonoBehaviour
 
             nodes["LBGuildName"].Label.text = item.guildName;
 
-            nodes["GOFlagBg"].Sprite.color = Util.ConvertColorHex(guildIconTable[item.guildEmblem.bg].BG_Color);
-            nodes["GOMark"].Sprite.color = Util.ConvertColorHex(guildIconTable[item.guildEmblem.color].Icon_Color);
+            nodes["GOFlagBg"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(guildIconTable[item.guildEmblem.bg].BG_Color);
+            nodes["GOMark"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(guildIconTable[item.guildEmblem.color].Icon_Color);
             nodes["GOMark"].Sprite.spriteName = guildIconTable[item.guildEmblem.mark].Icon;
         }
         else

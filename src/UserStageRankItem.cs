@@ -14,7 +14,7 @@ public class UserStageRankItem : MonoBehaviour
 
         if (nodes == null)
         {
-            this.nodes = Util.GetAllChild(this.transform);
+            this.nodes = Global.Manager.UI.Util.GetAllChild(this.transform);
         }
 
         SetData();
@@ -43,7 +43,7 @@ public class UserStageRankItem : MonoBehaviour
 
 			if (this.item.nick == string.Empty)
 			{
-				this.nodes["LBName"].Label.text = Util.UIText("UI_ETC_301");
+				this.nodes["LBName"].Label.text = Global.Manager.UI.Util.UIText("UI_ETC_301");
 			}
 			else
 			{
@@ -61,7 +61,7 @@ public class UserStageRankItem : MonoBehaviour
                     {
                         var ranking = this.item.ranking;
 
-                        var medalIconName = Util.GetStageRankMedalIconName(ranking);
+                        var medalIconName = Global.Manager.UI.Util.GetStageRankMedalIconName(ranking);
                         if (0 < medalIconName.Length)
                         {
                             this.nodes["SPMedal"].Sprite.gameObject.SetActive(true);
@@ -85,8 +85,8 @@ public class UserStageRankItem : MonoBehaviour
 
                 nodes["LBGuildName"].Label.text = item.guildName;
 
-                nodes["GOFlagBg"].Sprite.color = Util.ConvertColorHex(guildIconTable[item.guildEmblem.bg].BG_Color);
-                nodes["GOMark"].Sprite.color = Util.ConvertColorHex(guildIconTable[item.guildEmblem.color].Icon_Color);
+                nodes["GOFlagBg"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(guildIconTable[item.guildEmblem.bg].BG_Color);
+                nodes["GOMark"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(guildIconTable[item.guildEmblem.color].Icon_Color);
                 nodes["GOMark"].Sprite.spriteName = guildIconTable[item.guildEmblem.mark].Icon;
             }
             else

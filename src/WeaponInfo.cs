@@ -107,7 +107,7 @@ class WeaponInfo
         GameObject goLBMax = weaponInfo.Find("LBMax").gameObject;
 
         Table.Sheet.Arms.Item pArm = Core.Utils.Singleton<Table.Manager>.Inst.Data.pArms.Items[weaponIdx];
-        WeaponItem item = Manager.UI.Data.Weapon.items[weaponIdx];
+        App.UI.WeaponItem item = Manager.UI.Data.Weapon.items[weaponIdx];
 
         string atlasName = "Big "+Core.Utils.Singleton<Table.Manager>.Inst.Data.pArms.Items[weaponIdx].Atlas_Name;
         if (atlas == null || (atlas != null && atlas.name != atlasName))
@@ -226,7 +226,7 @@ class WeaponInfo
 
     private void SetEnchantGrp(int weaponIdx)
     {
-        WeaponItem item = Manager.UI.Data.Weapon.items[weaponIdx];
+        App.UI.WeaponItem item = Manager.UI.Data.Weapon.items[weaponIdx];
         int count = item.Base.Count;
 
         if (item.isMaxLv()) // 만렙이면 강화버튼 막자.

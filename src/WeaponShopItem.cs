@@ -262,7 +262,7 @@ public class WeaponShopItem : MonoBehaviour
 		GameObject goCantBuyBtnGrp = goBtnGrp.transform.Find("CantBuyBtnGrp").gameObject;
 
 		ASSET eAssetType = (ASSET)item.SellType;
-		Asset pAssetItem = Global.Data.User.Assets[eAssetType];
+		App.Data.Asset pAssetItem = Global.Data.User.Assets[eAssetType];
 		BigInteger bigGemCount = pAssetItem.Value;
 
 		int nPrice = Global.Data.User.ShopBoxMap.GetBuyPrice(item.Index);
@@ -516,7 +516,7 @@ public class WeaponShopItem : MonoBehaviour
 			Global.Manager.UI.Panel.ForceRefrashWeapon ();
 		}
 		
-		SubBasePanel shopPanel = Global.Manager.UI.Panel.Control[UI_PANEL.SHOP_PANEL];
+		BasePanel shopPanel = Global.Manager.UI.Panel.Control[UI_PANEL.SHOP_PANEL];
 		shopPanel.EndPanel();
 		Global.Manager.UI.Panel.ShowPanel(UI_PANEL.SHOP_PANEL);
 	}

@@ -35,7 +35,7 @@ public class WeaponShopList
 
     Transform buyTerms = null;
     UILabel buyTermsLabel = null;
-    Unit currentUnit = null;
+    App.UI.Unit currentUnit = null;
 
 
     public WeaponShopList(GameObject parent, int nCharIndex )
@@ -136,7 +136,7 @@ public class WeaponShopList
                         if( wDataBox == null )
                             continue;
 
-                        Costume.Item cosData = Singleton<Table.Manager>.Inst.Data.pCostume.Items[ wDataBox.Class_Type[0] ];
+                        Table.Sheet.Costume.Item cosData = Singleton<Table.Manager>.Inst.Data.pCostume.Items[ wDataBox.Class_Type[0] ];
                         if( cosData == null )
                             continue;
 
@@ -248,7 +248,7 @@ public class WeaponShopList
 
     public void SetHotDealItem()
     {
-        HotDeal deal = Global.Data.User.HotDeal;
+        App.Net.HotDeal deal = Global.Data.User.HotDeal;
 
         if ( deal.Buy < deal.Count )
         {
@@ -307,7 +307,7 @@ public class WeaponShopList
 
     public void SetHotDealTTL()
     {
-        HotDeal deal = Global.Data.User.HotDeal;
+        App.Net.HotDeal deal = Global.Data.User.HotDeal;
 
         if ( deal.TTL > 0  && (deal.TTL - Global.Utils.Secs() <= 0 )  )
         {
@@ -315,7 +315,7 @@ public class WeaponShopList
             var req = new App.Net.HotDealGet.Req();
             Singleton<ApiTrans>.Inst.AddWaitQueue( req, HotDealGetResp );
 
-            if (Global.Manager.UI.Panel.IsActivePanel( UI_PANEL.HOTDEAL_PANEL ) != false )
+            if (Global.Manager.UI.Panel.IsActive( UI_PANEL.HOTDEAL_PANEL ) != false )
             {
                 HotDealPanel hotdealPanel = ( HotDealPanel )Global.Manager.UI.Panel.Control[ UI_PANEL.HOTDEAL_PANEL ];
                 hotdealPanel.EndPanel();
@@ -354,7 +354,7 @@ public class WeaponShopList
 
         UILabel TimerText = SaleIcon.Find("timerGrp/Label").GetComponent<UILabel>();
         long TTL = Global.Data.User.HotDeal.TTL - Global.Utils.Secs();
-        TimerText.text = Global.Manager.UI.Util.ConvetSecToTimeString( TTL,UI_Util.TimeType.SEC_TO_DD_HH_MM_SS );
+        TimerText.text = Global.Manager.UI.Util.ConvetSecToTimeString( TTL, 1 );
     }
 
     void SetSoldOutTTL()
@@ -363,7 +363,7 @@ public class WeaponShopList
 
         UILabel TimerText = SoldOutIcon.Find("TimerGrp/Label").GetComponent<UILabel>();
         long TTL = Global.Data.User.HotDeal.TTL - Global.Utils.Secs();
-        TimerText.text = Global.Manager.UI.Util.ConvetSecToTimeString( TTL,UI_Util.TimeType.SEC_TO_DD_HH_MM_SS );
+        TimerText.text = Global.Manager.UI.Util.ConvetSecToTimeString( TTL, 1 );
     }
 
     void BuyHotDealClick( GameObject go )

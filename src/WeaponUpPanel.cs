@@ -70,7 +70,7 @@ public class WeaponUpPanel : TSBasePanel
         var detailInfoGrp = mainPanel.transform.Find("DetailInfoGrp");
         var holyDetailInfoGrp = mainPanel.transform.Find("HolyDetailInfoGrp");
         int nGrade = Global.Manager.UI.Data.Weapon.items[weaponIdx].GetGrade();
-        if( nGrade == (int)App.UI.Data.WEAPON_GRADE.HOLY )
+        if( nGrade == (int)App.Enum.WEAPON_GRADE.Holy )
         {
             detailInfoGrp.gameObject.SetActive(false);
             holyDetailInfoGrp.gameObject.SetActive(true);
@@ -172,7 +172,7 @@ public class WeaponUpPanel : TSBasePanel
     void SetBtn()
     {
         int grade = Global.Manager.UI.Data.Weapon.items[weaponIdx].GetGrade();
-        if( grade == (int)App.UI.Data.WEAPON_GRADE.HOLY )
+        if( grade == (int)App.Enum.WEAPON_GRADE.Holy )
         {
             SetHolyBtn();
             return;

@@ -36,6 +36,12 @@ namespace App
 	/// </summary>
 	public class Buff : PooledObject
 	{
+		// Shop.Type of the sleep-mode shop row (the Goodnight panels look it up by this)
+		public enum BUFF_TYPE
+		{
+			SLEEP = 34,	// after the last SHOP_BUFF type
+		}
+
 		//--------------------------------------------------
 		// VARIABLES
 		//--------------------------------------------------

@@ -29,6 +29,7 @@ namespace App
 		protected Table.Sheet.ArmsLvUp.Item _ArmLvUp;
 		protected Table.Sheet.ArmsPassive.Item _ArmsPassive;
 		public static float pADH1 = 0;
+		public const int IAP_VALID = 3;					// 결제 이력 상태 (Net.IAP.State): 받은 상품이 유효
 		//----------------------------------------------------------------------
 		// PROPERTIES
 		//----------------------------------------------------------------------

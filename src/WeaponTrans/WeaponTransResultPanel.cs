@@ -70,7 +70,7 @@ namespace WeaponTrans
             GameObject obj2 = Global.Manager.UI.Panel.LoadPanel(UI_PANEL.WEAPONTRANS_PANEL);
             if (obj2)
             {
-                obj2.GetComponent<WeaponTrans.WeaponTransPanel>().RepositWeaponTrans();
+                obj2.GetComponent<WeaponTransPanel>().RepositWeaponTrans();
             }
         }
 

@@ -152,6 +152,17 @@ namespace App.Data
             }
         }
 
+        // Net.Guild.Season.state values (int), as MimicEventPopupPanel reads them
+        public static class DataSeason
+        {
+            public static class EVENT_STEP
+            {
+                public const int PERSUATION = 1;        // 신청: the mimic event
+                public const int PICK_UP_BELL = 2;      // fairy fruit / golden bell
+                public const int END_PREV_SEASON = 3;   // rewards of the past season
+            }
+        }
+
         protected Net.Guild.Season season;
 
         public Net.Guild.Season Season

@@ -165,10 +165,10 @@ namespace App.Game
 			dungeonBegin.buffs.Clear();
 			if( Global.Data.User.IsLoaded )
 			{
-				List<Shop> timeBuffs = Global.Data.User.ShopTimeBuff;
+				List<Net.Shop> timeBuffs = Global.Data.User.ShopTimeBuff;
 				for( int i=0; i<timeBuffs.Count; ++i )
 				{
-					Shop buff = timeBuffs[i];
+					Net.Shop buff = timeBuffs[i];
 					dungeonBegin.AddBuffTime( buff.Index, (int)buff.TTL, (int)buff.CoolTime, buff.time );
 				}
 			}
@@ -203,7 +203,7 @@ namespace App.Game
 					return;
 				}
 
-				DungeonBegin.Ack ack = reply.Decode<DungeonBegin.Ack>();
+				DungeonBegin.Ack ack = NJson.Decode<DungeonBegin.Ack>(reply);
 				ClearReq.gameKey = ack.gameKey;
 				Global.Data.User.DungeonTicket.Set(ack.ticket);
 			}
@@ -515,7 +515,7 @@ namespace App.Game
 					throw new Exception(result);
 				}
 
-				DungeonClear.Ack ack = reply.Decode<DungeonClear.Ack>();
+				DungeonClear.Ack ack = NJson.Decode<DungeonClear.Ack>(reply);
 
 				Global.Data.User.Dungeons[ack.item.Index] = ack.item;
 				if(ack.boxID > 0)

@@ -187,7 +187,7 @@ namespace App.Game
             }
         }
           
-        public void OnSystemPopup(SYSTEMPOPUP_TYPE type,int param)
+        public void OnSystemPopup(SYSTEMPOPUP_TYPE type,int param = 0)
         {
             this.SystemPopup(type, param);
         }
@@ -483,9 +483,9 @@ namespace App.Game
             }
 
             //튜토리얼 진행상황확인하여 튜토리얼 16번의 슬라임박스가 나오지 않았을때 보상을 획득했었다면 무시
-            if (!Global.Manager.UI.Panel.IsTutorialCheckRewardWait((int)pANIM._FEVER_REWARD_END))
+            if (!Global.Manager.UI.Panel.IsTutorialCheckRewardWait((int)TUTORIAL_MAIN_INDEX.SlimeBox))
             { 
-                if (Global.Manager.UI.Panel.IsStartTutorial((int)pANIM._FEVER_REWARD_END))
+                if (Global.Manager.UI.Panel.IsStartTutorial((int)TUTORIAL_MAIN_INDEX.SlimeBox))
                     Global.Manager.UI.Panel.TutorialSlimeBox(false);
             }
             //피버가 걸린 상태는 00.02초 기다림
@@ -1230,8 +1230,8 @@ namespace App.Game
             }
         }
 
-        protected Helper helper;        
-        public Helper Helper { get { return this.helper; } }
+        protected App.Unit.Helper helper;        
+        public App.Unit.Helper Helper { get { return this.helper; } }
 
         protected CtrlList ctrlList = new CtrlList();
         public NewCtrlList newctrlList = new NewCtrlList();
@@ -1346,7 +1346,7 @@ namespace App.Game
                             break;
                         }
                     case UNIT_GENERIC.HELP_UNIT:
-                        Global.Pool.Helper.ReleaseObject((Helper)ctrl);           
+                        Global.Pool.Helper.ReleaseObject((App.Unit.Helper)ctrl);           
                         newctrlList.Remove(ctrl);
                         break;
                     case UNIT_GENERIC.SUMMON_UNIT:

@@ -61,7 +61,7 @@ namespace App.Game
             Global.Data.User.ModifyStats();
 
             this.timers.AddTimer(2.9f, this.readyEvt);
-            OnLoad();
+            OnLoad(0);
 
             // 용병 소환이나 궁극기 요기레..
             this.rage = new HelperSkillGauge();

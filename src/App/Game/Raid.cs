@@ -294,10 +294,10 @@ namespace App.Game
         {
             this.State = STAGE_STATE.IDLE;
             RaidBossEnd.Ack ack = new RaidBossEnd.Ack();
-            ack.buff = new Shop();
+            ack.buff = new Net.Shop();
             ack.killed = this.bKillBoss ? 1 : 0;
-            ack.diamond = new Asset();
-            ack.point = new Asset();
+            ack.diamond = new Net.Asset();
+            ack.point = new Net.Asset();
 
             Global.Manager.UI.Panel.ShowPanel(UI_PANEL.RAID_RESULT_PANEL, new object[] { ack });
         }

@@ -119,6 +119,24 @@ namespace App.Net
 					this[i].rank = i + 1;
 				}
 			}
+
+			/// <summary>
+			/// uuid 길드원의 닉네임 (없으면 빈 문자열).
+			/// </summary>
+			public string getNick(string uuid)
+			{
+				Join join = Find(x => x.uuid == uuid);
+				return join != null ? join.nick : string.Empty;
+			}
+
+			/// <summary>
+			/// uuid 길드원의 파티 레벨 (없으면 0).
+			/// </summary>
+			public int getPartyLevel(string uuid)
+			{
+				Join join = Find(x => x.uuid == uuid);
+				return join != null ? join.partyLv : 0;
+			}
 		}
 
 		/// <summary>

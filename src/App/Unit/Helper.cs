@@ -1095,7 +1095,7 @@ namespace App.Unit
 								Table.Ganerate.BuffList buffList = healer.ApplySkill.BuffList;
 								for(int i=0; i<buffList.Count; i++)
                                 {
-									Buff.Item item = buffList[i];
+									Table.Sheet.Buff.Item item = buffList[i];
 									if(item.Type == 1)
                                     {
 										if(item.Target == 2)

@@ -275,9 +275,9 @@ namespace App.Unit
 								GameManager.Inst.StopCoroutine(co_ContinuanceDamage);
 							}
 
-							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(2, 2f, isPushBack: false, 
-																										col: 2, dist: 10f, angle: 35f,
-																										useEffPos: true));
+							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(2, 2f, 
+																										type: 2, dist: 10f, degree: 35f,
+																										target: effect.transform));
 						}
 						break;
 					case 219106:
@@ -297,9 +297,9 @@ namespace App.Unit
 								GameManager.Inst.StopCoroutine(co_ContinuanceDamage);
 							}
 
-							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(1, 1.2f, isPushBack: true, 
-																										col: 3, dist: 4f, angle: 0f,
-																										useEffPos: true));
+							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(1, 1.2f, useSkill: true, 
+																										type: 3, dist: 4f, degree: 0f,
+																										target: effect.transform));
 						}
 						break;
 					case 223504:
@@ -318,7 +318,7 @@ namespace App.Unit
 						break;
 					case 233504:
 						{
-							FullRangeHit(3f, effect.transform, isPushBack: true);
+							FullRangeHit(3f, effect.transform, useSkill: true);
 						}
 						break;
 				}

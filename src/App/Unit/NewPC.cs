@@ -49,7 +49,7 @@ namespace App.Unit
 			ApplyCostume();
 
 			damageMeter = 0;
-			int wpnIdx = ((PC)unit).Weapon;
+			int wpnIdx = ((Data.PC)unit).Weapon;
 			if (wpnIdx > 0)
 				EquipWeapon(wpnIdx);
 
@@ -344,19 +344,19 @@ namespace App.Unit
 						break;
 					case 20102:
 						{
-							FullRangeHit(4f, isPushBack: true);
+							FullRangeHit(4f, useSkill: true);
 							PlaySound(301215);
 						}
 						break;
 					case 20103:
 						{
-							FullRangeHit(6f, isPushBack: true);
+							FullRangeHit(6f, useSkill: true);
 							PlaySound(301215);
 						}
 						break;
 					case 20201:
 						{
-							FullRangeHit(4f, effect.transform, isPushBack: true);
+							FullRangeHit(4f, effect.transform, useSkill: true);
 							PlaySound(302214);
 							PlaySound(302215);
 						}
@@ -368,23 +368,23 @@ namespace App.Unit
 								GameManager.Inst.StopCoroutine(co_ContinuanceDamage);
 							}
 
-							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(3, 0.4f, isPushBack: true, col: 2, 
-																										dist: 20f, angle: 50f,
-																										useEffPos: true));
+							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(3, 0.4f, useSkill: true, type: 2, 
+																										dist: 20f, degree: 50f,
+																										target: effect.transform));
 							PlaySound(302234);
 							PlaySound(302234);
 						}
 						break;
 					case 20301:
 						{
-							FullRangeHit(3f, effect.transform, isPushBack: true);
+							FullRangeHit(3f, effect.transform, useSkill: true);
 							PlaySound(303214);
 							PlaySound(303215);
 						}
 						break;
 					case 20302:
 						{
-							FullRangeHit(7f, isPushBack: true);
+							FullRangeHit(7f, useSkill: true);
 							PlaySound(303215);
 						}
 						break;
@@ -429,7 +429,7 @@ namespace App.Unit
 						break;
 					case 20502:
 						{
-							FullRangeHit(2f, isPushBack: true);
+							FullRangeHit(2f, useSkill: true);
 						}
 						break;
 					case 20503:
@@ -438,9 +438,9 @@ namespace App.Unit
 							{
 								GameManager.Inst.StopCoroutine(co_ContinuanceDamage);
 							}
-							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(4, 0.2f, isPushBack: false, col: 3, 
-																										dist: 10f, angle: 0f,
-																										useEffPos: true));
+							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(4, 0.2f, type: 3, 
+																										dist: 10f, degree: 0f,
+																										target: effect.transform));
 						}
 						break;
 					case 20601:
@@ -460,7 +460,7 @@ namespace App.Unit
 						break;
 					case 20701:
 						{
-							ForwardRangeHit(4f, 120f, true, useNextPos: true);
+							ForwardRangeHit(4f, 120f, true);
 						}
 						break;
 					case 20702:
@@ -486,8 +486,8 @@ namespace App.Unit
 								GameManager.Inst.StopCoroutine(co_ContinuanceDamage);
 							}
 
-							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(1, 0.6f, isPushBack: true, col: 2, 
-																										dist: 10f, angle: 50f, useEffPos: true));
+							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(1, 0.6f, useSkill: true, type: 2, 
+																										dist: 10f, degree: 50f, target: effect.transform));
 						}
 						break;
 					case 20802:
@@ -519,9 +519,9 @@ namespace App.Unit
 								GameManager.Inst.StopCoroutine(co_ContinuanceDamage);
 							}
 
-							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(4, 0.2f, isPushBack: false, col: 3, 
-																										dist: 10f, angle: 0f,
-																										useEffPos: true));
+							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(4, 0.2f, type: 3, 
+																										dist: 10f, degree: 0f,
+																										target: effect.transform));
 						}
 						break;
 					case 20902:
@@ -553,9 +553,8 @@ namespace App.Unit
 								GameManager.Inst.StopCoroutine(co_ContinuanceDamage);
 							}
 
-							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(2, 0.25f, isPushBack: true, col: 2, 
-																										dist: comNavMeshUnit.StopDistance, angle: 25f,
-																										useEffPos: false));
+							co_ContinuanceDamage = GameManager.Inst.StartCoroutine(ContinuanceDamage(2, 0.25f, useSkill: true, type: 2, 
+																										dist: comNavMeshUnit.StopDistance, degree: 25f));
 						}
 						break;
 				}
@@ -590,7 +589,7 @@ namespace App.Unit
 						continue; 
                     }
 
-					target.NewApplyEffect(skill.ApplySkill.BuffList[0].Effect, Vector3.zero, isSummonScale: true);
+					target.NewApplyEffect(skill.ApplySkill.BuffList[0].Effect, Vector3.zero);
 				}
 			}
 		}

@@ -2,7 +2,6 @@ using App.Data;
 using App.Enum;
 using App.Game;
 using App.Manager;
-using DG.Tweening;
 using System;
 using UnityEngine;
 using static App.Unit.NewGameUnit;
