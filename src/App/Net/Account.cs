@@ -979,6 +979,8 @@ namespace App.Net
     /// </summary>
     public class RewardItem : Core.Utils.PooledObject, IComparable<RewardItem>
     {
+        public object Tag;
+
         /// <summary>
         /// ÌÉÄÏûÖ.
         /// </summary>
