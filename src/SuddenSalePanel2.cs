@@ -9,8 +9,6 @@ using App.Enum;
 using App.Net;
 using Core.Utils;
 using Table.Sheet;
-using EnhancedUI;
-using EnhancedUI.EnhancedScroller;
 using Core;
 using Core.BigInt;
 using System.Security.Cryptography;

@@ -7,8 +7,6 @@ using Core;
 using Core.BigInt;
 using Table.Sheet;
 using Core.Utils;
-using EnhancedUI;
-using EnhancedUI.EnhancedScroller;
 
 /// <summary>
 /// 메인로비-게임상점-장비상자 panel

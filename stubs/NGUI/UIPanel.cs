@@ -6,6 +6,8 @@ public class UIPanel : UIRect
 	public int depth = 0;
 	public int sortingOrder = 0;
 	public Vector2 clipOffset = Vector2.zero;
+	// The clipped area: centre (x, y) and size (z, w); the whole screen here.
+	public Vector4 baseClipRegion = new Vector4(0f, 0f, Screen.width, Screen.height);
 
 	float mAlpha = 1f;
 

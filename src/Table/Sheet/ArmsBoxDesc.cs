@@ -75,6 +75,9 @@ namespace Table.Sheet
             public string FocusEffectColor => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(_items[24]));
             public string CircleEffectColor => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(_items[25]));
             public string InfoColor => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(_items[26]));
+            public string IconSpriteName => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(_items[27]));
+            public string UnitDescription => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(_items[28]));
+            public string AmountDescription => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(_items[29]));
             public class CItemAtlas
             {
                 public List<string> obj;

@@ -49,6 +49,10 @@ namespace Table.Sheet
 			{
 				get{  return System.Convert.ToInt32(_items[7]); }
 			}
+			public int EventReward_Set
+			{
+				get{  return System.Convert.ToInt32(_items[8]); }
+			}
 		}
 		protected readonly Dictionary<int, Item> items = new Dictionary<int, Item>();
 		public Ranking_Group(string body)

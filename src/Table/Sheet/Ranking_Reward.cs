@@ -53,6 +53,10 @@ namespace Table.Sheet
 			{
 				get{  return System.Convert.ToInt32(_items[8]); }
 			}
+			public int Reward_Value
+			{
+				get{  return System.Convert.ToInt32(_items[9]); }
+			}
 		}
 		protected readonly Dictionary<int, Item> items = new Dictionary<int, Item>();
 		public Ranking_Reward(string body)
