@@ -133,23 +133,26 @@ namespace App.Manager
                 }
             }
 
+            // 에셋번들 서버 주소 (플레이어가 바꿀 수 있다)
+            public static string BaseURL = "https://cdn.example/asset/";
+
             public void Set()
 			{
                 // 라이브
-                filePath = "https://cdn.example/asset/live/";
+                filePath = BaseURL + "live/";
                 platformPath = "AOS/";
                 fildDownloadPath = filePath + platformPath;
             }
 
             public void SetIosReviewPath()
             {
-                filePath = "https://cdn.example/asset/ios_review/";
+                filePath = BaseURL + "ios_review/";
                 fildDownloadPath = filePath + platformPath;
             }
 
             public void SetOnestoreReviewPath()
             {
-                filePath = "https://cdn.example/asset/onestore_review/";
+                filePath = BaseURL + "onestore_review/";
                 fildDownloadPath = filePath + platformPath;
             }
 

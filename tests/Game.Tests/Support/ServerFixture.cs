@@ -1,0 +1,49 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using App.Net;
+using Core.Utils;
+
+namespace Game.Tests.Support
+{
+	// The game server stand-in on a free loopback port, with the client's settings pointed at it.
+	public sealed class ServerFixture : IDisposable
+	{
+		public readonly GameServer.Server Server;
+
+		public ServerFixture(string dataDir = null)
+		{
+			Server = new GameServer.Server(dataDir);
+			Server.Start(0);
+			UnityEngine.Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(UnityEngine.Application.persistentDataPath);
+			Global.Info.InitCInfo();
+			Global.Info.URL = Server.WebSocketUrl;
+			Global.Info.S3 = Server.Url;
+			Global.Info.CDN = Server.Url;
+			Global.Info.Branch = "dev";
+			Global.Info.Language = "EN";
+			Singleton<ApiTrans>.Inst.Clear();
+		}
+
+		// Drives what the engine loop drives (ApiTrans.Work, TransQueue.Next) until `done` or 10 s.
+		public static bool Pump(Func<bool> done)
+		{
+			var watch = Stopwatch.StartNew();
+			while (!done() && watch.Elapsed < TimeSpan.FromSeconds(10))
+			{
+				Singleton<ApiTrans>.Inst.Work();
+				Singleton<TransQueue>.Inst.Next();
+				Thread.Sleep(5);
+			}
+			return done();
+		}
+
+		public void Dispose()
+		{
+			Singleton<ApiTrans>.Inst.Clear();
+			Server.Stop();
+		}
+	}
+}
