@@ -12,6 +12,13 @@ public class EFUIWrapContent : MonoBehaviour
 	protected int maxIndex = -1;
 	protected int firstIndex = 0;
 
+	// as NGUI's UIWrapContent: the children added before the first frame get their rows
+	void Start()
+	{
+		if (maxIndex >= minIndex)
+			SortBasedOnScrollMovement();
+	}
+
 	public void SetMinMaxIndex(int count)
 	{
 		minIndex = 0;

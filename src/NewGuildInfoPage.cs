@@ -3,12 +3,13 @@ using UnityEngine;
 using App.UI;
 
 /// <summary>
-/// 길드 창의 정보 페이지: 기본 정보 탭, 요정 탭, 길드 채팅 목록.
+/// 길드 창의 정보 페이지: 기본 정보 탭, 요정 탭, 랭킹 탭, 길드 채팅 목록.
 /// </summary>
 public class NewGuildInfoPage : MonoBehaviour
 {
 	public GameObject BaseInfoTab;
 	public GameObject FairyTab;
+	public GameObject RankTab;
 	public GameObject chatGrid;
 	public EFUIWrapContent chatWrap;
 	public int nowChatCnt = 0;
@@ -20,6 +21,7 @@ public class NewGuildInfoPage : MonoBehaviour
 	{
 		BaseInfoTab.GetComponent<NewGuildBaseInfoTab>().Init();
 		FairyTab.GetComponent<NewGuildFairyTab>().Init();
+		RankTab.GetComponent<NewGuildRankTab>().Init();
 		RefreshChatList();
 	}
 

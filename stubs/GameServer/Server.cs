@@ -14,6 +14,8 @@ namespace GameServer
 	public class Server
 	{
 		public const string NoMaintenance = "{\"flag\":0,\"langs\":{}}";
+		public const string Bundle = "views";
+		public const string PatchResultList = "{\"patchResultList\":[{\"bundleName\":\"" + Bundle + "\",\"bundleType\":\"prefab_bundle\",\"hash\":\"1\",\"version\":1,\"crc\":0,\"size\":5}]}";
 		public const string NoUrgentNotice = "{\"status\":0,\"error\":{\"code\":-700,\"message\":\"no notice\"}}";
 
 		protected readonly string dataDir;
@@ -164,6 +166,11 @@ namespace GameServer
 		/// </summary>
 		protected string Get(string path)
 		{
+			// The root answers, as the static host does: the client's first call (Logo) checks the network with it.
+			if (path == "/")
+			{
+				return "GameServer";
+			}
 			if (path.EndsWith("/game.json"))
 			{
 				return Maintenance;
@@ -171,6 +178,16 @@ namespace GameServer
 			if (path == "/urgent-notice/info")
 			{
 				return NoUrgentNotice;
+			}
+			// The asset-bundle CDN: /asset/{branch}/{platform}/{version}/PatchResultList.json names one bundle, fetched as
+			// /asset/.../{name}_bundle/{version}/{name}; the client's engine stand-in reads its assets from data/views.
+			if (path.StartsWith("/asset/") && path.EndsWith("/PatchResultList.json"))
+			{
+				return PatchResultList;
+			}
+			if (path.StartsWith("/asset/") && path.EndsWith("/" + Bundle + "_bundle/1/" + Bundle))
+			{
+				return Bundle;
 			}
 			// /{branch}/tbl/{Language}/version.{TableVersion}.tbl or /{branch}/tbl/{Language}/{Name}.tbl
 			string[] parts = path.Trim('/').Split('/');

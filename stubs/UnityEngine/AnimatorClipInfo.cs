@@ -3,6 +3,11 @@ namespace UnityEngine
 {
 	public struct AnimatorClipInfo
 	{
+		internal AnimatorClipInfo(AnimationClip clip)
+		{
+			this.clip = clip;
+		}
+
 		public AnimationClip clip { get; }
 	}
 }

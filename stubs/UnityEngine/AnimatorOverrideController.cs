@@ -31,7 +31,7 @@ namespace UnityEngine
 			set { overrides[name] = value; }
 		}
 
-		// The controller underneath has no clips, so there is nothing to override by clip.
+		// The clips of the controller underneath, each of which may be overridden.
 		public int overridesCount
 		{
 			get { return runtimeAnimatorController == null ? 0 : runtimeAnimatorController.animationClips.Length; }

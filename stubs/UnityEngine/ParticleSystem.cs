@@ -1,5 +1,8 @@
-// Stand-in for the Unity engine's UnityEngine.ParticleSystem: no particles are made. Play state and the playback
-// time are kept: game time since Play times simulationSpeed, held at duration (an effect plays once).
+// Stand-in for the Unity engine's UnityEngine.ParticleSystem: play state and the playback time are kept: game time
+// since Play times simulationSpeed, held at duration (an effect plays once). It plays when its object becomes
+// active (Unity's play on awake) and by Play. One particle is simulated, the first one emitted: it lives
+// startLifetime seconds of play from the start, flying from the system's origin along its forward axis at
+// startSpeed (local space). A view may set duration, startSpeed and startLifetime.
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
@@ -33,6 +36,8 @@ namespace UnityEngine
 		}
 
 		float duration = 5f;
+		float startSpeed = 5f;
+		float startLifetime = 5f;
 		int maxParticles = 1000;
 		float simulationSpeed = 1f;
 		bool playing;
@@ -80,10 +85,22 @@ namespace UnityEngine
 			playTime = 0f;
 		}
 
-		// No particle is ever alive here.
+		// The first particle while it lives.
 		public int GetParticles(Particle[] particles)
 		{
-			return 0;
+			SampleTime();
+			if (!playing || playTime >= startLifetime || particles.Length == 0)
+				return 0;
+			particles[0].position = Vector3.forward * (startSpeed * playTime);
+			return 1;
+		}
+
+		// The object became active (PlayerLoop).
+		internal void Awaken()
+		{
+			SampleTime();
+			playing = false;
+			Play();
 		}
 	}
 }

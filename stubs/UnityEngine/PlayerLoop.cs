@@ -10,8 +10,9 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-	// One Frame(deltaTime): pending scene load, clock, Start (once, before the first Update), Update,
-	// coroutines, due Invokes, LateUpdate, coroutines waiting for the end of the frame, then the
+	// One Frame(deltaTime): pending scene load, clock, trigger messages (Collider.cs), Start (once, before the
+	// first Update), Update, coroutines, the animation step (Animator.cs: clip events), due Invokes, LateUpdate,
+	// coroutines waiting for the end of the frame, then the
 	// Destroy()ed objects go (OnDisable, OnDestroy). Awake / OnEnable come when a behaviour is added to a
 	// live object or its object becomes active; OnEnable / OnDisable follow SetActive and enabled.
 	// Messages are methods found by name (any visibility); an exception is logged and the loop goes on.
@@ -47,6 +48,7 @@ namespace UnityEngine
 				Task.WaitAll(webTransfers.ToArray(), webWait);
 			SceneManager.LoadPending();
 			Time.Advance(deltaTime);
+			Collider.SendTriggers();
 
 			int count = behaviours.Count;
 			for (int i = 0; i < count; i++)
@@ -62,6 +64,7 @@ namespace UnityEngine
 			}
 			Send(count, "Update");
 			ResumeCoroutines();
+			Animator.Step();
 			RunInvocations();
 			Send(count, "LateUpdate");
 			inEndOfFrame = true;
@@ -158,7 +161,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		static MethodInfo FindMessage(Type type, string methodName)
+		internal static MethodInfo FindMessage(Type type, string methodName)
 		{
 			MethodInfo found;
 			if (messages.TryGetValue((type, methodName), out found))
@@ -186,6 +189,8 @@ namespace UnityEngine
 				MonoBehaviour behaviour = component as MonoBehaviour;
 				if (behaviour != null && !behaviour.destroyed && gameObject.isLive)
 					Wake(behaviour);
+				else if (component is ParticleSystem && gameObject.isLive)
+					((ParticleSystem)component).Awaken();
 			}
 			foreach (Transform child in gameObject.transform.ChildArray())
 			{

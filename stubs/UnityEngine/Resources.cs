@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's UnityEngine.Resources: views and text assets from data/views (see Views.cs), else a blank stand-in.
+// Stand-in for the Unity engine's UnityEngine.Resources: views, controllers and text assets from data/views (see Views.cs), else a blank stand-in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,6 +63,13 @@ namespace UnityEngine
 				if (!loaded.TryGetValue(file, out asset))
 					loaded[file] = asset = Views.Load(file);
 				return isComponent ? ((GameObject)asset).GetComponent(type) : asset;
+			}
+			file = type == typeof(Object) || type == typeof(RuntimeAnimatorController) ? Views.ControllerFile(path) : null;
+			if (file != null)
+			{
+				if (!loaded.TryGetValue(file, out asset))
+					loaded[file] = asset = RuntimeAnimatorController.Load(file);
+				return asset;
 			}
 			file = type == typeof(Object) || type == typeof(TextAsset) ? Views.TextFile(path) : null;
 			if (file == null)

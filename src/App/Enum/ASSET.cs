@@ -10,10 +10,10 @@ namespace App.Enum
 		STONE,
 		PVP_COIN,
 		RAID_POINT,
-		GUILD_CANDY1,
-		GUILD_CANDY2,
-		GUILD_CANDY3,
-		AD,	// price type: watch an ad
+		GUILD_CANDY1 = 7010,	// the candy ids of Guild.candy / Join.candy (Guild.MimicCandyAck)
+		GUILD_CANDY2 = 7020,
+		GUILD_CANDY3 = 7030,
+		AD = 11,	// price type: watch an ad
 		CASH,
 		PREMIUM_CASH,
 		GEM,

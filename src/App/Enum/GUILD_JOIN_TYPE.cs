@@ -2,7 +2,7 @@ namespace App.Enum
 {
 	public enum GUILD_JOIN_TYPE
 	{
-		PUBLIC = 0,
+		PUBLIC = 1,	// NewGuildCreatePanel: joinType 1, 2 (openType[joinType - 1])
 		INVITE,
 		PRIVATE,
 	}

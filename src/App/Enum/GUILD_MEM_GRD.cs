@@ -3,10 +3,10 @@ namespace App.Enum
 	public enum GUILD_MEM_GRD
 	{
 		QUIT = 0,
-		APPROVE,
-		NORMAL,
-		ELITE,
+		MASTER,		// Guild.Join.grade: 1 master ... 4 member (NewGuildBaseInfoTab, NewGuildUserInfoPanel)
 		ADMIN,
-		MASTER,
+		ELITE,
+		NORMAL,		// Guild.JoinAck: 4, joined at once
+		APPROVE,	// EditMem: accepts a join request
 	}
 }

@@ -55,6 +55,8 @@ namespace App.Net
 			public long seq;
 			public string result;
 			public string reply;
+			// 서버 시각 (초). Global.Utils.Secs() 가 이것을 따른다.
+			public long time;
 		}
 
 		protected readonly object sync = new object();
@@ -243,6 +245,7 @@ namespace App.Net
 				AppLogger.Debug("ApiTrans. {0} {1} {2}ms", msg.req.api, results[i].result, msg.__t2 - msg.__t1);
 				try
 				{
+					Global.Utils.ServerTime = results[i].time;
 					if (msg.recv != null)
 					{
 						msg.recv(results[i].result, results[i].reply, msg.req);

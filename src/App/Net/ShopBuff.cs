@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace App.Net
 {
 	//==================================================================================
-	// 상점 버프 합: 버프 종류 -> 값. 없는 버프는 0.
+	// 상점 버프 합: 버프 종류 -> 값. 없는 버프는 0, 게임 속도(TIME_SCALE_UP)만 보통 속도 1.
 	//==================================================================================
 	public class ShopBuff : Dictionary<App.Enum.SHOP_BUFF, float>
 	{
@@ -12,7 +12,9 @@ namespace App.Net
 			get
 			{
 				float value;
-				return TryGetValue(key, out value) ? value : 0f;
+				if (TryGetValue(key, out value))
+					return value;
+				return key == App.Enum.SHOP_BUFF.TIME_SCALE_UP ? 1f : 0f;
 			}
 			set { base[key] = value; }
 		}

@@ -4,6 +4,7 @@ namespace App.UI
 {
 	/// <summary>
 	/// 길드 채팅 화면 목록. 받은 채팅(Global.Data.Guild.ChatList)을 최신 것부터 한 줄씩 담는다.
+	/// 유저 채팅은 글 줄(rowNum 1)과 그 위의 닉네임 줄(rowNum 0) 두 줄이다 (NewGuildChatItem).
 	/// </summary>
 	public class GuildChat
 	{
@@ -29,6 +30,14 @@ namespace App.UI
 				Item item = new Item();
 				item.info = chats[i];
 				item.row = chats[i].msg;
+				if (chats[i].type == 1)
+				{
+					item.rowNum = 1;
+					chatList.Add(item);
+
+					item = new Item();
+					item.info = chats[i];
+				}
 				chatList.Add(item);
 			}
 		}

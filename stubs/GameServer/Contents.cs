@@ -1,0 +1,509 @@
+// Stand-in for the game server's dungeon, raid, PvP and ranking calls (the screens of those modes): kept in the account or in memory.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public partial class Apis
+	{
+		// REWARD_TYPE of the client.
+		protected const int REWARD_ARMS = 10;
+		// ASSET of the client (the account's _assets keys).
+		protected const string DIAMOND = "2";
+
+		// An auto dungeon run (DungeonAutoBegin): what it is, when it began and how long a stage takes.
+		protected class AutoRun
+		{
+			public int Idx;
+			public int Level;
+			public int Stages;
+			public int StageSeconds;
+			public long Begin;
+			public string GameKey;
+			public JArray Joins;
+		}
+
+		protected readonly Dictionary<Account, AutoRun> autoRuns = new Dictionary<Account, AutoRun>();
+		// Each guild's raid, as RaidBossInfo.Ack writes it, by guild id (0: no guild).
+		protected readonly Dictionary<long, JObject> raids = new Dictionary<long, JObject>();
+		// The fight power each account last sent (FightPowerSet): [character, weapon].
+		protected readonly Dictionary<Account, string[]> fightPowers = new Dictionary<Account, string[]>();
+		protected readonly Random random = new Random();
+		// Fills no Ack member from an account (see Subject).
+		protected readonly Account noAccount = new Account { State = new JObject { ["account"] = new JObject() } };
+
+		protected void AddContentHandlers()
+		{
+			handlers["_dungeon_info"] = DungeonInfo;
+			handlers["_dungeon_buy_ticket"] = DungeonTicketBuy;
+			handlers["_dungeon_auto_num_progress"] = DungeonAutoNumProgress;
+			handlers["_dungeon_auto_begin"] = DungeonAutoBegin;
+			handlers["_dungeon_auto_ongoing_entry"] = DungeonAutoOngoingEntry;
+			handlers["_dungeon_auto_end"] = DungeonAutoEnd;
+			handlers["_raid_boss_info"] = RaidBossInfo;
+			handlers["_raid_boss_open"] = RaidBossOpen;
+			handlers["_raid_boss_team"] = RaidBossTeam;
+			handlers["_raid_boss_begin"] = RaidBossBegin;
+			handlers["_raid_boss_now"] = RaidBossNow;
+			handlers["_raid_boss_cancel"] = RaidBossCancel;
+			handlers["_pvp_buy_ticket"] = PvPTicketBuy;
+			handlers["_pvp_team_set"] = PvPTeamSet;
+			handlers["_rank_data_get"] = RankDataGet;
+			handlers["_rank_top_list"] = RankTopList;
+			handlers["_fight_power_set"] = FightPowerSet;
+			handlers["_get_rank"] = GetRank;
+			// The raid calls answer the raid, not the account's fields of the same names (maxLv).
+			foreach (string api in new[] { "_raid_boss_info", "_raid_boss_open", "_raid_boss_cancel" })
+			{
+				subjects[api] = req => noAccount;
+			}
+		}
+
+		protected static long Now()
+		{
+			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+
+		protected static string Text(string base64)
+		{
+			return Encoding.UTF8.GetString(Convert.FromBase64String(base64));
+		}
+
+		// A ticket of the account (dungeonTicket: ContentPrice row 1, pvpTicket: row 2), full when never used. Its times stay 0
+		// and no serverTime is answered: the client counts the regeneration on its own clock (which no reply sets).
+		protected JObject Ticket(Account account, string field, int priceRow)
+		{
+			JObject ticket = account.Data[field] as JObject;
+			if (ticket == null || ticket["_c"] == null)
+			{
+				ticket = new JObject { ["_c"] = int.Parse(Row("ContentPrice", priceRow)[1]), ["_g"] = 0, ["_b"] = 0, ["_d2"] = 0 };
+				account.Data[field] = ticket;
+			}
+			return ticket;
+		}
+
+		// A ticket bought with diamonds at ContentPrice's price (Price + Price_Inc a purchase, up to Price_Max).
+		protected string BuyTicket(Account account, JObject ack, string field, int priceRow)
+		{
+			string[] price = Row("ContentPrice", priceRow);
+			JObject ticket = Ticket(account, field, priceRow);
+			int cost = Math.Min(int.Parse(price[4]) + int.Parse(price[5]) * ticket.Value<int>("_b"), int.Parse(price[6]));
+			long diamonds = long.Parse((string)account.Data["_assets"][DIAMOND] ?? "0");
+			if (diamonds < cost)
+			{
+				return "__not_enough_diamond";
+			}
+			account.Data["_assets"][DIAMOND] = (diamonds - cost).ToString();
+			ticket["_c"] = ticket.Value<int>("_c") + 1;
+			ticket["_b"] = ticket.Value<int>("_b") + 1;
+			ack["ticket"] = ticket.DeepClone();
+			ack["remain"] = new JObject { ["idx"] = int.Parse(DIAMOND), ["value"] = (diamonds - cost).ToString(), ["cost"] = (-cost).ToString() };
+			return SUCCESS;
+		}
+
+		#region dungeon
+
+		// Each dungeon of DungeonBasicData and its auto run: 0 none, 1 running (seconds left), 2 done.
+		protected string DungeonInfo(Account account, JObject req, JObject ack)
+		{
+			AutoRun run;
+			autoRuns.TryGetValue(account, out run);
+			JArray list = new JArray();
+			foreach (string[] row in tables.Rows("DungeonBasicData"))
+			{
+				int idx = int.Parse(row[0]);
+				int state = 0;
+				long remain = -1;
+				if (run != null && run.Idx == idx)
+				{
+					remain = run.Begin + (long)run.Stages * run.StageSeconds - Now();
+					state = remain > 0 ? 1 : 2;
+				}
+				list.Add(new JObject { ["idx"] = idx, ["iistate"] = state, ["iremainsecond"] = Math.Max(remain, -1) });
+			}
+			ack["listsubinfo"] = list;
+			return SUCCESS;
+		}
+
+		protected string DungeonTicketBuy(Account account, JObject req, JObject ack)
+		{
+			return BuyTicket(account, ack, "dungeonTicket", 1);
+		}
+
+		// The level's DungeonLevelInfo row (DungeonBasicData's DungeonLevelSetID and DungeonLevel).
+		protected string[] DungeonLevel(int idx, int level)
+		{
+			string set = Row("DungeonBasicData", idx)[8];
+			return tables.Rows("DungeonLevelInfo").Find(row => row[1] == set && int.Parse(row[2]) == Math.Max(level, 1));
+		}
+
+		// An auto stage takes the level's NeedTime_Min minutes.
+		protected int StageSeconds(int idx, int level)
+		{
+			return Math.Max(1, int.Parse(DungeonLevel(idx, level)[18])) * 60;
+		}
+
+		protected string DungeonAutoNumProgress(Account account, JObject req, JObject ack)
+		{
+			int seconds = StageSeconds(req.Value<int>("iIdx"), req.Value<int>("istageNo"));
+			ack["iCompletedSecond"] = seconds;
+			ack["iP_StagePerMin"] = Math.Max(1, 60 / seconds);
+			return SUCCESS;
+		}
+
+		protected string DungeonAutoBegin(Account account, JObject req, JObject ack)
+		{
+			JObject ticket = Ticket(account, "dungeonTicket", 1);
+			int stages = req.Value<int>("stageno");
+			if (stages < 1 || ticket.Value<int>("_c") < stages)
+			{
+				return "__not_enough_ticket";
+			}
+			ticket["_c"] = ticket.Value<int>("_c") - stages;
+			AutoRun run = new AutoRun();
+			run.Idx = req.Value<int>("idx");
+			run.Level = req.Value<int>("level");
+			run.Stages = stages;
+			run.StageSeconds = StageSeconds(run.Idx, run.Level);
+			run.Begin = Now();
+			run.GameKey = Guid.NewGuid().ToString("N");
+			run.Joins = (JArray)(req["joins"] ?? new JArray()).DeepClone();
+			autoRuns[account] = run;
+			ack["gameKey"] = run.GameKey;
+			ack["ticket"] = ticket.DeepClone();
+			return SUCCESS;
+		}
+
+		protected int ClearedStages(AutoRun run)
+		{
+			return (int)Math.Min(run.Stages, (Now() - run.Begin) / run.StageSeconds);
+		}
+
+		protected string DungeonAutoOngoingEntry(Account account, JObject req, JObject ack)
+		{
+			AutoRun run;
+			if (!autoRuns.TryGetValue(account, out run) || run.Idx != req.Value<int>("iIdx"))
+			{
+				return "__not_found_dungeon";
+			}
+			ack["iclearsecond"] = run.StageSeconds;
+			ack["iremainsecond"] = Math.Max(0, run.Begin + (long)run.Stages * run.StageSeconds - Now());
+			ack["itotalstage"] = run.Stages;
+			ack["iremainstage"] = run.Stages - ClearedStages(run);
+			ack["joins"] = run.Joins.DeepClone();
+			ack["gameKey"] = run.GameKey;
+			ack["rewardList"] = new JArray();
+			return SUCCESS;
+		}
+
+		// The run ends: each cleared stage draws once from the level's ArmBox; weapons join the inventory, the rest the assets.
+		protected string DungeonAutoEnd(Account account, JObject req, JObject ack)
+		{
+			AutoRun run;
+			if (!autoRuns.TryGetValue(account, out run) || run.GameKey != (string)req["gameKey"])
+			{
+				return "__invalid_game_key";
+			}
+			autoRuns.Remove(account);
+			JArray rewards = new JArray();
+			int box = int.Parse(DungeonLevel(run.Idx, run.Level)[12]);
+			for (int i = ClearedStages(run); i > 0; i--)
+			{
+				JObject reward = DrawBox(box);
+				if (reward != null)
+				{
+					Grant(account, reward);
+					rewards.Add(reward);
+				}
+			}
+			ack["rewardList"] = rewards;
+			return SUCCESS;
+		}
+
+		// One draw of an ArmsBox (BoxID column 1): an entry by Ratio, one of its reward ids, a count from Min to Max.
+		protected JObject DrawBox(int box)
+		{
+			List<string[]> entries = tables.Rows("ArmsBox").FindAll(row => int.Parse(row[1]) == box);
+			int roll = random.Next(Math.Max(1, entries.Sum(row => int.Parse(row[7]))));
+			foreach (string[] entry in entries)
+			{
+				roll -= int.Parse(entry[7]);
+				if (roll >= 0)
+				{
+					continue;
+				}
+				JArray ids = (JArray)JObject.Parse(Text(entry[9]))["obj"];
+				int count = random.Next(int.Parse(entry[10]), int.Parse(entry[11]) + 1);
+				return new JObject { ["type"] = int.Parse(entry[6]), ["value"] = ids[random.Next(ids.Count)], ["count"] = count };
+			}
+			return null;
+		}
+
+		// As the client's ArmBox.ApplyReward keeps it: assets by REWARD_TYPE (gold 1, diamond 2, stone 3, karma 4), weapons.
+		protected void Grant(Account account, JObject reward)
+		{
+			int type = reward.Value<int>("type");
+			int count = reward.Value<int>("count");
+			string asset = type == 1 ? "1" : type == 2 ? "2" : type == 3 ? "5" : type == 4 ? "3" : null;
+			if (asset != null)
+			{
+				JObject assets = (JObject)account.Data["_assets"];
+				assets[asset] = (long.Parse((string)assets[asset] ?? "0") + count).ToString();
+			}
+			else if (type == REWARD_ARMS || type == REWARD_ARMS - 1)
+			{
+				string idx = (string)reward["value"];
+				JObject weapon = account.Data["weaponInven"][idx] as JObject;
+				if (weapon == null)
+				{
+					account.Data["weaponInven"][idx] = new JObject { ["_i"] = int.Parse(idx), ["_c"] = count, ["_l"] = 1, ["_e"] = 0, ["_g"] = 0 };
+				}
+				else
+				{
+					weapon["_c"] = weapon.Value<int>("_c") + count;
+				}
+			}
+		}
+
+		#endregion
+
+		#region raid
+
+		// The guild's raid (RaidBossInfo.Ack): none open yet at first.
+		protected JObject Raid(Account account)
+		{
+			long gid = GidOf(account);
+			JObject raid;
+			if (!raids.TryGetValue(gid, out raid))
+			{
+				raid = new JObject { ["raid"] = null, ["openDate"] = 0, ["openNum"] = 0, ["maxLv"] = 0, ["now"] = null };
+				raids[gid] = raid;
+			}
+			return raid;
+		}
+
+		// The Guild_Raid rows of a grade (Raid_Grade column 1).
+		protected List<string[]> RaidRows(int grade)
+		{
+			return tables.Rows("Guild_Raid").FindAll(row => int.Parse(row[1]) == grade);
+		}
+
+		protected string RaidBossInfo(Account account, JObject req, JObject ack)
+		{
+			ack.Merge(Raid(account).DeepClone());
+			return SUCCESS;
+		}
+
+		// A raid of the grade opens: each of its bosses (Boss_ID column 5) at Monster HP (column 7) times HP_Rate (column 11).
+		protected string RaidBossOpen(Account account, JObject req, JObject ack)
+		{
+			JObject info = Raid(account);
+			int grade = req.Value<int>("idx");
+			List<string[]> rows = RaidRows(grade);
+			if (rows.Count == 0)
+			{
+				return "__invalid_raid";
+			}
+			if (info.Value<int>("openNum") >= tables.Const("Raid_Open_Count", 2))
+			{
+				return "__raid_open_count_over";
+			}
+			JObject bosses = new JObject();
+			foreach (string[] row in rows)
+			{
+				double hp = double.Parse(Row("Monster", int.Parse(row[5]))[7]) * double.Parse(row[11]);
+				bosses[row[5]] = ((long)hp).ToString();
+			}
+			info["raid"] = new JObject { ["grade"] = grade, ["state"] = 1, ["openDate"] = Now(), ["boss"] = bosses, ["joins"] = new JArray() };
+			info["openDate"] = Now();
+			info["openNum"] = info.Value<int>("openNum") + 1;
+			info["now"] = null;
+			ack.Merge(info.DeepClone());
+			return SUCCESS;
+		}
+
+		// The team for a boss, kept as the account's raids[Guild_Raid Index].
+		protected string RaidBossTeam(Account account, JObject req, JObject ack)
+		{
+			string[] row = RaidRows(req.Value<int>("idx")).Find(r => r[5] == (string)req["boss"]);
+			if (row == null)
+			{
+				return "__invalid_raid";
+			}
+			if (!(account.Data["raids"] is JObject))
+			{
+				account.Data["raids"] = new JObject();
+			}
+			account.Data["raids"][row[0]] = req["team"].DeepClone();
+			return SUCCESS;
+		}
+
+		// A battle begins on the first boss still alive; the guild sees who fights until the raid's time passes.
+		protected string RaidBossBegin(Account account, JObject req, JObject ack)
+		{
+			JObject info = Raid(account);
+			JObject raid = info["raid"] as JObject;
+			if (raid == null || raid.Value<int>("state") != 1)
+			{
+				return "__raid_closed";
+			}
+			JObject now = info["now"] as JObject;
+			if (now != null && (string)now["nick"] != (string)account.Data["nick"] && Now() - now.Value<long>("ttl") < tables.Const("Raid_Time", 60))
+			{
+				ack["battle"] = now.DeepClone();
+				return SUCCESS;
+			}
+			JProperty boss = ((JObject)raid["boss"]).Properties().FirstOrDefault(p => long.Parse((string)p.Value) > 0);
+			if (boss == null)
+			{
+				return "__raid_closed";
+			}
+			info["now"] = new JObject { ["nick"] = account.Data["nick"], ["ttl"] = Now() };
+			JObject member = GuildOf(account) != null ? MemberOf(GuildOf(account), Uid(account)) : null;
+			if (member != null)
+			{
+				member["raidNum"] = member.Value<int>("raidNum") + 1;
+			}
+			ack["practice"] = 0;
+			ack["gameKey"] = Guid.NewGuid().ToString("N");
+			ack["ttl"] = Now();
+			ack["boss"] = int.Parse(boss.Name);
+			ack["hp"] = boss.Value;
+			return SUCCESS;
+		}
+
+		protected string RaidBossNow(Account account, JObject req, JObject ack)
+		{
+			JObject now = Raid(account)["now"] as JObject;
+			ack["now"] = now != null && Now() - now.Value<long>("ttl") < tables.Const("Raid_Time", 60) ? now.DeepClone() : null;
+			return SUCCESS;
+		}
+
+		// The raid is given up (state 3).
+		protected string RaidBossCancel(Account account, JObject req, JObject ack)
+		{
+			JObject info = Raid(account);
+			if (info["raid"] is JObject)
+			{
+				info["raid"]["state"] = 3;
+			}
+			info["now"] = null;
+			ack.Merge(info.DeepClone());
+			return SUCCESS;
+		}
+
+		#endregion
+
+		#region PvP and ranking
+
+		protected string PvPTicketBuy(Account account, JObject req, JObject ack)
+		{
+			return BuyTicket(account, ack, "pvpTicket", 2);
+		}
+
+		protected JObject PvP(Account account)
+		{
+			JObject pvp = account.Data["pvp"] as JObject;
+			if (pvp == null)
+			{
+				// A new player is in the first league (AccountLv's PvPLeague, column 9).
+				pvp = new JObject { ["league"] = int.Parse(tables.Rows("AccountLv")[0][9]), ["points"] = 0, ["win"] = 0, ["tie"] = 0, ["lose"] = 0, ["team"] = new JArray() };
+				account.Data["pvp"] = pvp;
+			}
+			return pvp;
+		}
+
+		protected string PvPTeamSet(Account account, JObject req, JObject ack)
+		{
+			PvP(account)["team"] = req["team"]?.DeepClone() ?? new JArray();
+			return SUCCESS;
+		}
+
+		// The players of the account's league by PvP points.
+		protected List<Account> PvPRanking(Account account)
+		{
+			int league = PvP(account).Value<int>("league");
+			return byKey.Values.Where(a => PvP(a).Value<int>("league") == league).OrderByDescending(a => PvP(a).Value<int>("points")).ToList();
+		}
+
+		protected string RankDataGet(Account account, JObject req, JObject ack)
+		{
+			ack["ranking"] = PvPRanking(account).IndexOf(account) + 1;
+			ack["league"] = PvP(account)["league"];
+			ack["group"] = 0;
+			return SUCCESS;
+		}
+
+		protected string RankTopList(Account account, JObject req, JObject ack)
+		{
+			JArray ranker = new JArray();
+			foreach (Account other in PvPRanking(account))
+			{
+				JObject pvp = PvP(other);
+				JObject summary = Summary(other, ranker.Count + 1);
+				summary["guildName"] = string.Empty;
+				summary["points"] = pvp["points"];
+				summary["win"] = pvp["win"];
+				summary["tie"] = pvp["tie"];
+				summary["lose"] = pvp["lose"];
+				ranker.Add(summary);
+			}
+			ack["mine"] = PvPRanking(account).IndexOf(account) + 1;
+			ack["ranker"] = ranker;
+			return SUCCESS;
+		}
+
+		protected string FightPowerSet(Account account, JObject req, JObject ack)
+		{
+			fightPowers[account] = new[] { (string)req["characterPower"] ?? "0", (string)req["weaponPower"] ?? "0" };
+			return SUCCESS;
+		}
+
+		// A ranker as the rank lists write one; "0" names no guild (the PvP list: empty).
+		protected JObject Summary(Account account, int ranking)
+		{
+			return new JObject { ["idx"] = ranking - 1, ["ranking"] = ranking, ["nick"] = account.Data["nick"], ["level"] = account.Data["partyLv"], ["guildName"] = "0", ["RANK_TIER"] = 0, ["RANK_TIER_GROUP"] = 0 };
+		}
+
+		// The world rankings of every account: stage (max and reached stage), weapon and character power (FightPowerSet).
+		// Candy is gathered in guilds (none kept here); a group ranking lists the account's group, which a new account is in none of.
+		protected string GetRank(Account account, JObject req, JObject ack)
+		{
+			int type = req.Value<int>("type");
+			Func<Account, double> score;
+			switch (type)
+			{
+				case 1:
+					score = a => a.Data.Value<int>("maxLv");
+					break;
+				case 2:
+					score = a => fightPowers.ContainsKey(a) ? double.Parse(fightPowers[a][1]) : 0;
+					break;
+				case 3:
+					score = a => fightPowers.ContainsKey(a) ? double.Parse(fightPowers[a][0]) : 0;
+					break;
+				default:
+					ack["type"] = type;
+					return SUCCESS;
+			}
+			JArray ranker = new JArray();
+			foreach (Account other in byKey.Values.OrderByDescending(score))
+			{
+				JObject summary = Summary(other, ranker.Count + 1);
+				summary["MaxStage"] = other.Data["maxLv"];
+				summary["SumStage"] = other.Data["nowMax"];
+				summary["WeaponPower"] = type == 2 ? (int)score(other) : 0;
+				summary["CharacterPower"] = type == 3 ? (int)score(other) : 0;
+				ranker.Add(summary);
+			}
+			ack["type"] = type;
+			ack["ranker"] = ranker;
+			return SUCCESS;
+		}
+
+		#endregion
+	}
+}
