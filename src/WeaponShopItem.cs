@@ -66,6 +66,10 @@ public class WeaponShopItem : MonoBehaviour
 	}
 	public void SetData()
 	{
+		// an empty slot of the list (Init(parent)) stays closed
+		if (item == null)
+			return;
+
 		//타입 설정
 		SetObjectGroup(item.Type);
 			

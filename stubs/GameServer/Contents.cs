@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Numerics;
 using System.Text;
 using Newtonsoft.Json.Linq;
 
@@ -27,6 +28,8 @@ namespace GameServer
 		}
 
 		protected readonly Dictionary<Account, AutoRun> autoRuns = new Dictionary<Account, AutoRun>();
+		// The key of each account's dungeon run (DungeonBegin), awaited by its DungeonClear.
+		protected readonly Dictionary<Account, string> dungeonKeys = new Dictionary<Account, string>();
 		// Each guild's raid, as RaidBossInfo.Ack writes it, by guild id (0: no guild).
 		protected readonly Dictionary<long, JObject> raids = new Dictionary<long, JObject>();
 		// The fight power each account last sent (FightPowerSet): [character, weapon].
@@ -39,6 +42,8 @@ namespace GameServer
 		{
 			handlers["_dungeon_info"] = DungeonInfo;
 			handlers["_dungeon_buy_ticket"] = DungeonTicketBuy;
+			handlers["_dungeon_begin"] = DungeonBegin;
+			handlers["_dungeon_clear"] = DungeonClear;
 			handlers["_dungeon_auto_num_progress"] = DungeonAutoNumProgress;
 			handlers["_dungeon_auto_begin"] = DungeonAutoBegin;
 			handlers["_dungeon_auto_ongoing_entry"] = DungeonAutoOngoingEntry;
@@ -48,6 +53,7 @@ namespace GameServer
 			handlers["_raid_boss_team"] = RaidBossTeam;
 			handlers["_raid_boss_begin"] = RaidBossBegin;
 			handlers["_raid_boss_now"] = RaidBossNow;
+			handlers["_raid_boss_end"] = RaidBossEnd;
 			handlers["_raid_boss_cancel"] = RaidBossCancel;
 			handlers["_pvp_buy_ticket"] = PvPTicketBuy;
 			handlers["_pvp_team_set"] = PvPTeamSet;
@@ -131,6 +137,71 @@ namespace GameServer
 		protected string DungeonTicketBuy(Account account, JObject req, JObject ack)
 		{
 			return BuyTicket(account, ack, "dungeonTicket", 1);
+		}
+
+		// The account's dungeon as App.Net.Dungeon writes it (level _l reached, _l2 chosen, party _j), level 1 at first.
+		protected JObject Dungeon(Account account, int idx)
+		{
+			if (!(account.Data["dungeons"] is JObject))
+			{
+				account.Data["dungeons"] = new JObject();
+			}
+			JObject dungeon = account.Data["dungeons"][idx.ToString()] as JObject;
+			if (dungeon == null)
+			{
+				dungeon = new JObject { ["_i"] = idx, ["_t"] = 0, ["_l"] = 1, ["_l2"] = 1, ["_j"] = new JArray(), ["_c"] = new JArray(), ["_r"] = 0, ["_rr"] = new JObject(), ["_cr"] = new JArray(), ["_s"] = 0 };
+				account.Data["dungeons"][idx.ToString()] = dungeon;
+			}
+			return dungeon;
+		}
+
+		// A run takes a key (and a ticket, unless the auto run that shows it paid); the party is kept and the clear is awaited.
+		protected string DungeonBegin(Account account, JObject req, JObject ack)
+		{
+			JObject ticket = Ticket(account, "dungeonTicket", 1);
+			AutoRun run;
+			if (!autoRuns.TryGetValue(account, out run) || run.Idx != req.Value<int>("idx"))
+			{
+				if (ticket.Value<int>("_c") < 1)
+				{
+					return "__not_enough_ticket";
+				}
+				ticket["_c"] = ticket.Value<int>("_c") - 1;
+			}
+			JObject dungeon = Dungeon(account, req.Value<int>("idx"));
+			dungeon["_j"] = (req["joins"] ?? new JArray()).DeepClone();
+			dungeonKeys[account] = Guid.NewGuid().ToString("N");
+			ack["gameKey"] = dungeonKeys[account];
+			ack["ticket"] = ticket.DeepClone();
+			return SUCCESS;
+		}
+
+		// A cleared run: the chosen level, when it is the highest reached, opens the next (up to MaxDungeonLevel), and the
+		// reward is one of DungeonData's RewardArm_Info weapons, RewardArm_Count + RewardArm_Count_Inc x level of them.
+		protected string DungeonClear(Account account, JObject req, JObject ack)
+		{
+			int idx = req.Value<int>("idx");
+			JObject dungeon = Dungeon(account, idx);
+			string key;
+			if (!dungeonKeys.TryGetValue(account, out key) || key != (string)req["gameKey"])
+			{
+				return "__invalid_game_key";
+			}
+			dungeonKeys.Remove(account);
+			int level = dungeon.Value<int>("_l2");
+			if (req.Value<int>("clear") != 0 && level == dungeon.Value<int>("_l") && level < int.Parse(Row("DungeonBasicData", idx)[7]))
+			{
+				dungeon["_l"] = dungeon["_l2"] = level + 1;
+			}
+			string[] data = Row("DungeonData", idx);
+			JArray arms = (JArray)JObject.Parse(Text(data[27]))["obj"];
+			JObject reward = new JObject { ["type"] = REWARD_ARMS, ["value"] = arms[random.Next(arms.Count)], ["count"] = (int)Math.Floor(double.Parse(data[25]) + double.Parse(data[26]) * level) };
+			Grant(account, reward);
+			ack["item"] = dungeon.DeepClone();
+			ack["arm"] = reward["value"];
+			ack["count"] = reward["count"];
+			ack["boxID"] = 0;
+			return SUCCESS;
 		}
 
 		// The level's DungeonLevelInfo row (DungeonBasicData's DungeonLevelSetID and DungeonLevel).
@@ -321,6 +392,18 @@ namespace GameServer
 			info["openDate"] = Now();
 			info["openNum"] = info.Value<int>("openNum") + 1;
 			info["now"] = null;
+			// Each member is mailed (category 8, no items: the mail's button goes to the raid, PostItem.ClickGoRaid).
+			JObject guild = GuildOf(account);
+			foreach (JToken join in guild != null ? (JArray)guild["joins"] : new JArray())
+			{
+				Account member = ByUid((string)join["uuid"]);
+				JArray inbox = member?.State["inbox"] as JArray ?? new JArray();
+				if (member != null)
+				{
+					member.State["inbox"] = inbox;
+					inbox.Add(new JObject { ["gid"] = inbox.Count + 1, ["category"] = 8, ["name"] = guild["name"], ["title"] = string.Empty, ["body"] = new JObject { ["opener"] = account.Data["nick"], ["grade"] = grade.ToString() }.ToString(Newtonsoft.Json.Formatting.None), ["date"] = Now(), ["state"] = 1, ["items"] = null });
+				}
+			}
 			ack.Merge(info.DeepClone());
 			return SUCCESS;
 		}
@@ -375,6 +458,62 @@ namespace GameServer
 			return SUCCESS;
 		}
 
+		// A battle ends: its damage comes off the boss and is kept for the guild's damage ranks; the Guild_Raid row pays
+		// Battle_Reward_RP (column 13) raid points, Battle_Reward_Gem (14) diamonds, Battle_Reward_Speedx3 (15) minutes of x3
+		// speed (shop buff 5) and the Battle_Reward_Box (16). The raid closes when every boss is down.
+		protected string RaidBossEnd(Account account, JObject req, JObject ack)
+		{
+			JObject info = Raid(account);
+			JObject raid = info["raid"] as JObject;
+			string boss = (string)req["boss"];
+			if (raid == null || raid["boss"][boss] == null)
+			{
+				return "__raid_closed";
+			}
+			BigInteger damage = BigInteger.Zero;
+			foreach (JProperty hit in ((JObject)req["damage"] ?? new JObject()).Properties())
+			{
+				damage += BigInteger.Parse((string)hit.Value);
+			}
+			BigInteger hp = BigInteger.Max(BigInteger.Zero, BigInteger.Parse((string)raid["boss"][boss]) - damage);
+			raid["boss"][boss] = hp.ToString();
+			info["now"] = null;
+			string[] row = RaidRows(raid.Value<int>("grade")).Find(r => r[5] == boss);
+			JObject team = account.Data["raids"]?[row[0]] as JObject ?? new JObject();
+			JObject joins = new JObject();
+			JObject standBy = new JObject();
+			foreach (JToken idx in (JArray)team["join"] ?? new JArray())
+			{
+				joins[idx.ToString()] = account.Data["characters"][idx.ToString()]?["grade"] ?? 0;
+			}
+			foreach (JToken idx in (JArray)team["standBy"] ?? new JArray())
+			{
+				standBy[idx.ToString()] = account.Data["characters"][idx.ToString()]?["grade"] ?? 0;
+			}
+			((JArray)raid["joins"]).Add(new JObject { ["uuid"] = Uid(account), ["boss"] = int.Parse(boss), ["damage"] = damage.ToString(), ["joins"] = joins, ["standBy"] = standBy });
+			if (((JObject)raid["boss"]).Properties().All(p => BigInteger.Parse((string)p.Value) <= 0))
+			{
+				raid["state"] = 3;
+				info["maxLv"] = Math.Max(info.Value<int>("maxLv"), raid.Value<int>("grade"));
+			}
+			JObject assets = (JObject)account.Data["_assets"];
+			assets["7"] = (long.Parse((string)assets["7"] ?? "0") + int.Parse(row[13])).ToString();
+			assets[DIAMOND] = (long.Parse((string)assets[DIAMOND] ?? "0") + int.Parse(row[14])).ToString();
+			JObject buff = new JObject { ["_i"] = 5, ["_l"] = 1, ["_t"] = int.Parse(row[15]) * 60, ["_c"] = 0, ["time"] = 0 };
+			if (!(account.Data["shops"] is JObject))
+			{
+				account.Data["shops"] = new JObject();
+			}
+			account.Data["shops"]["5"] = buff.DeepClone();
+			ack["point"] = new JObject { ["idx"] = 7, ["value"] = assets["7"], ["cost"] = row[13] };
+			ack["diamond"] = new JObject { ["idx"] = int.Parse(DIAMOND), ["value"] = assets[DIAMOND], ["cost"] = row[14] };
+			ack["boxID"] = int.Parse(row[16]);
+			ack["buff"] = buff;
+			ack["killed"] = hp <= 0 ? 1 : 0;
+			ack["bossNum"] = ((JObject)raid["boss"]).Properties().Count(p => BigInteger.Parse((string)p.Value) <= 0);
+			return SUCCESS;
+		}
+
 		protected string RaidBossNow(Account account, JObject req, JObject ack)
 		{
 			JObject now = Raid(account)["now"] as JObject;
@@ -404,13 +543,18 @@ namespace GameServer
 			return BuyTicket(account, ack, "pvpTicket", 2);
 		}
 
+		// A new player's record: the first league (AccountLv's PvPLeague, column 9), no games, no defence team.
+		protected JObject NewPvP()
+		{
+			return new JObject { ["league"] = int.Parse(tables.Rows("AccountLv")[0][9]), ["points"] = 0, ["win"] = 0, ["tie"] = 0, ["lose"] = 0, ["team"] = new JArray() };
+		}
+
 		protected JObject PvP(Account account)
 		{
 			JObject pvp = account.Data["pvp"] as JObject;
 			if (pvp == null)
 			{
-				// A new player is in the first league (AccountLv's PvPLeague, column 9).
-				pvp = new JObject { ["league"] = int.Parse(tables.Rows("AccountLv")[0][9]), ["points"] = 0, ["win"] = 0, ["tie"] = 0, ["lose"] = 0, ["team"] = new JArray() };
+				pvp = NewPvP();
 				account.Data["pvp"] = pvp;
 			}
 			return pvp;
@@ -454,6 +598,24 @@ namespace GameServer
 			ack["mine"] = PvPRanking(account).IndexOf(account) + 1;
 			ack["ranker"] = ranker;
 			return SUCCESS;
+		}
+
+		// The rank service's daily PvP file of a league, /{branch}/rank/pvp/pvp.rank.{yyMMdd}.{league}.{group} (Ranking.GetPvPTop):
+		// RankTopList.PvPAck as Zlib text.
+		public string PvPRankFile(string path)
+		{
+			lock (sync)
+			{
+				string[] parts = path.Split('.');
+				Account any = byKey.Values.FirstOrDefault(a => PvP(a).Value<int>("league").ToString() == parts[parts.Length - 2]);
+				JObject file = new JObject { ["ttl"] = 0, ["mine"] = 0, ["ranker"] = new JArray() };
+				if (any != null)
+				{
+					RankTopList(any, new JObject(), file);
+					file["mine"] = 0;
+				}
+				return Core.Utils.Zlib.Zip(file.ToString(Newtonsoft.Json.Formatting.None));
+			}
 		}
 
 		protected string FightPowerSet(Account account, JObject req, JObject ack)

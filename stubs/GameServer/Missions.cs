@@ -61,21 +61,28 @@ namespace GameServer
 				}
 				return result;
 			};
-			// A stage cleared moves the stage achievement on (the client reads it with the next AccountGet).
-			Handler scenarioEnd = handlers["_scenario_end"];
-			handlers["_scenario_end"] = (account, req, ack) =>
+			// A stage begun or cleared moves the stage achievement on (the client reads it with the next AccountGet).
+			foreach (string api in new[] { "_scenario_begin", "_scenario_end" })
 			{
-				string result = scenarioEnd(account, req, ack);
-				Achievement(account, 1);
-				return result;
-			};
+				Handler stage = handlers[api];
+				handlers[api] = (account, req, ack) =>
+				{
+					string result = stage(account, req, ack);
+					Achievement(account, 1);
+					return result;
+				};
+			}
 		}
 
-		// What a new account starts with here: the newbie check-in (Attendance EventID 1), the first newbie mission day and the
-		// golden pig period (PeriodEvent type 1, two weeks).
-		protected static void NewEvents(JObject account)
+		// What a new account starts with here: the newbie check-in (Attendance EventID 1), the first newbie mission day, the
+		// golden pig period (PeriodEvent type 1, two weeks), full rock-paper-scissors tickets, today's helper dance count and
+		// no Facebook share yet.
+		protected void NewEvents(JObject account)
 		{
 			long now = Now();
+			account["fbPost"] = new JObject { ["_d"] = string.Empty, ["_c"] = 0 };
+			account["danceReward"] = new JObject { ["_d"] = DateTime.UtcNow.ToString("yyyy-M-d", CultureInfo.InvariantCulture), ["_c"] = 0 };
+			account["rpsTicket"] = new JObject { ["_c"] = int.Parse(Row("ContentPrice", 8)[1]), ["_g"] = now, ["_b"] = 0, ["_d2"] = 0 };
 			account["attendance"] = new JObject { ["1"] = new JObject { ["eventID"] = 1, ["step"] = 0, ["joinDate"] = 0, ["expiredDate"] = now + 30 * DAY } };
 			account["newbiMission"] = new JObject { ["day"] = 1 };
 			account["periodEvent"] = new JObject { ["1"] = new JObject { ["type"] = 1, ["start_date"] = now - DAY, ["end_date"] = now + 13 * DAY } };
@@ -508,16 +515,10 @@ namespace GameServer
 			return SUCCESS;
 		}
 
-		// The rock-paper-scissors tickets (ContentPrice row 8), full when never used; a game takes one, a win (result 1) gives
-		// the GameEvent row 1 box.
+		// The rock-paper-scissors tickets (NewEvents); a game takes one, a win (result 1) gives the GameEvent row 1 box.
 		protected JObject RPSTicketOf(Account account)
 		{
-			JObject ticket = account.Data["rpsTicket"] as JObject;
-			if (ticket == null || ticket["_c"] == null)
-			{
-				account.Data["rpsTicket"] = ticket = new JObject { ["_c"] = int.Parse(Row("ContentPrice", 8)[1]), ["_g"] = Now(), ["_b"] = 0, ["_d2"] = 0 };
-			}
-			return ticket;
+			return Child(account.Data, "rpsTicket");
 		}
 
 		protected string RPSTicket(Account account, JObject req, JObject ack)

@@ -175,6 +175,10 @@ namespace GameServer
 			{
 				return Maintenance;
 			}
+			if (path.Contains("/rank/pvp/pvp.rank."))
+			{
+				return apis.PvPRankFile(path);
+			}
 			if (path == "/urgent-notice/info")
 			{
 				return NoUrgentNotice;

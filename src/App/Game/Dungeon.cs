@@ -64,6 +64,7 @@ namespace App.Game
 				switch(State)
 				{
 				case STAGE_STATE.READY:
+					Works();
 					break;
 
 				case STAGE_STATE.BATTLE:	

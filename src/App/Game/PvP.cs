@@ -86,6 +86,9 @@ namespace App.Game
                 yield return null;
                 switch (this.State)
                 {
+                    case STAGE_STATE.READY:
+                        this.Works();
+                        break;
                     case STAGE_STATE.BATTLE:
                         this.remainTime -= Time.deltaTime * this.TimeScale;
                         if ((!this.isTimeout && this.remainTime <= 0f) || Global.Data.User.pvpInfo.ttl < Global.Utils.Secs())

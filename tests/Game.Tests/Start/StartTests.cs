@@ -1,0 +1,47 @@
+using System;
+using System.Text;
+using Game.Tests.Support;
+using Xunit;
+
+namespace Game.Tests.Start
+{
+	// The start as player/ joins it: the first scene's objects, the loop, the server stand-in.
+	public class StartTests : IDisposable
+	{
+		readonly GameServer.Server server = new GameServer.Server();
+
+		public StartTests()
+		{
+			server.Start(0);
+		}
+
+		public void Dispose()
+		{
+			server.Stop();
+		}
+
+		[Fact]
+		public void TheStartReachesTheMainSceneAgainstTheServerStandIn()
+		{
+			var run = PlayerRun.Start("--server", server.Url, "--seconds", "1");
+
+			Assert.Equal(0, run.ExitCode);
+			Assert.True(run.Shows("maintitle/LBProcess: 14 / 14"));
+			Assert.True(run.Shows("_account_get success"));
+			Assert.True(run.Shows("the main scene runs"));
+		}
+
+		[Fact]
+		public void MaintenanceShowsItsMessageAndTheStartStops()
+		{
+			string text = Convert.ToBase64String(Encoding.UTF8.GetBytes("Back soon"));
+			server.Maintenance = "{\"flag\":1,\"langs\":{\"EN\":\"" + text + "\"}}";
+
+			var run = PlayerRun.Start("--server", server.Url, "--seconds", "1");
+
+			Assert.Equal(1, run.ExitCode);
+			Assert.True(run.Shows("popuppanel/Main/LBMsg: Back soon"));
+			Assert.False(run.Shows("_device_login"));
+		}
+	}
+}
