@@ -41,21 +41,18 @@ namespace GameServer
 			raid["boss"][boss] = hp.ToString();
 			info["now"] = null;
 			string[] row = RaidRows(raid.Value<int>("grade")).Find(r => r[5] == boss);
-			ack["point"] = Pay(account, RAID_POINT, int.Parse(row[13]));
-			ack["diamond"] = Pay(account, DIAMOND, int.Parse(row[14]));
-			ack["boxID"] = 0;
+			ack["point"] = AddAsset(account, RAID_POINT, int.Parse(row[13]));
+			ack["diamond"] = AddAsset(account, DIAMOND, int.Parse(row[14]));
+			int box = int.Parse(row[16]);
+			if (box > 0)
+			{
+				GrantBox(account, box, 1);
+			}
+			ack["boxID"] = box;
 			ack["buff"] = new JObject { ["_i"] = 0 };
 			ack["killed"] = hp <= 0 ? 1 : 0;
 			ack["bossNum"] = ((JObject)raid["boss"]).Properties().Count(p => long.Parse((string)p.Value) <= 0);
 			return SUCCESS;
-		}
-
-		// Adds to an asset of the account; the asset as App.Net.Asset writes it (value: the new total, cost: what was added).
-		protected JObject Pay(Account account, string asset, long amount)
-		{
-			long value = long.Parse((string)account.Data["_assets"][asset] ?? "0") + amount;
-			account.Data["_assets"][asset] = value.ToString();
-			return new JObject { ["idx"] = int.Parse(asset), ["value"] = value.ToString(), ["cost"] = amount.ToString() };
 		}
 
 		// The next PvP opponent: another player of the account's league, or, alone in it, the account's own party.
@@ -93,7 +90,8 @@ namespace GameServer
 			return SUCCESS;
 		}
 
-		// The PvP battle ends: the side with more characters standing (HP not "0") wins; the points change by the result.
+		// The PvP battle ends: the side with more characters standing (HP not "0") wins; the points change by the result
+		// and the league's arena box (PvPReward's RewardBox, League column 1) is given.
 		protected string PvPBattleEnd(Account account, JObject req, JObject ack)
 		{
 			string key;
@@ -112,8 +110,14 @@ namespace GameServer
 			ack["pvpResult"] = result;
 			ack["point"] = pvpPoints[result];
 			ack["pvp"] = pvp.DeepClone();
-			ack["diamond"] = Pay(account, DIAMOND, 0);
-			ack["boxID"] = 0;
+			ack["diamond"] = AddAsset(account, DIAMOND, 0);
+			string[] reward = tables.Rows("PvPReward").Find(row => int.Parse(row[1]) == pvp.Value<int>("league"));
+			int box = reward != null ? Ints(reward[6])[0] : 0;
+			if (box > 0)
+			{
+				GrantBox(account, box, 1);
+			}
+			ack["boxID"] = box;
 			ack["buff"] = new JObject { ["_i"] = 0 };
 			ack["ranking"] = PvPRanking(account).IndexOf(account) + 1;
 			return SUCCESS;

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Numerics;
 using System.Text;
 using Newtonsoft.Json.Linq;
 
@@ -53,7 +52,6 @@ namespace GameServer
 			handlers["_raid_boss_team"] = RaidBossTeam;
 			handlers["_raid_boss_begin"] = RaidBossBegin;
 			handlers["_raid_boss_now"] = RaidBossNow;
-			handlers["_raid_boss_end"] = RaidBossEnd;
 			handlers["_raid_boss_cancel"] = RaidBossCancel;
 			handlers["_pvp_buy_ticket"] = PvPTicketBuy;
 			handlers["_pvp_team_set"] = PvPTeamSet;
@@ -455,62 +453,6 @@ namespace GameServer
 			ack["ttl"] = Now();
 			ack["boss"] = int.Parse(boss.Name);
 			ack["hp"] = boss.Value;
-			return SUCCESS;
-		}
-
-		// A battle ends: its damage comes off the boss and is kept for the guild's damage ranks; the Guild_Raid row pays
-		// Battle_Reward_RP (column 13) raid points, Battle_Reward_Gem (14) diamonds, Battle_Reward_Speedx3 (15) minutes of x3
-		// speed (shop buff 5) and the Battle_Reward_Box (16). The raid closes when every boss is down.
-		protected string RaidBossEnd(Account account, JObject req, JObject ack)
-		{
-			JObject info = Raid(account);
-			JObject raid = info["raid"] as JObject;
-			string boss = (string)req["boss"];
-			if (raid == null || raid["boss"][boss] == null)
-			{
-				return "__raid_closed";
-			}
-			BigInteger damage = BigInteger.Zero;
-			foreach (JProperty hit in ((JObject)req["damage"] ?? new JObject()).Properties())
-			{
-				damage += BigInteger.Parse((string)hit.Value);
-			}
-			BigInteger hp = BigInteger.Max(BigInteger.Zero, BigInteger.Parse((string)raid["boss"][boss]) - damage);
-			raid["boss"][boss] = hp.ToString();
-			info["now"] = null;
-			string[] row = RaidRows(raid.Value<int>("grade")).Find(r => r[5] == boss);
-			JObject team = account.Data["raids"]?[row[0]] as JObject ?? new JObject();
-			JObject joins = new JObject();
-			JObject standBy = new JObject();
-			foreach (JToken idx in (JArray)team["join"] ?? new JArray())
-			{
-				joins[idx.ToString()] = account.Data["characters"][idx.ToString()]?["grade"] ?? 0;
-			}
-			foreach (JToken idx in (JArray)team["standBy"] ?? new JArray())
-			{
-				standBy[idx.ToString()] = account.Data["characters"][idx.ToString()]?["grade"] ?? 0;
-			}
-			((JArray)raid["joins"]).Add(new JObject { ["uuid"] = Uid(account), ["boss"] = int.Parse(boss), ["damage"] = damage.ToString(), ["joins"] = joins, ["standBy"] = standBy });
-			if (((JObject)raid["boss"]).Properties().All(p => BigInteger.Parse((string)p.Value) <= 0))
-			{
-				raid["state"] = 3;
-				info["maxLv"] = Math.Max(info.Value<int>("maxLv"), raid.Value<int>("grade"));
-			}
-			JObject assets = (JObject)account.Data["_assets"];
-			assets["7"] = (long.Parse((string)assets["7"] ?? "0") + int.Parse(row[13])).ToString();
-			assets[DIAMOND] = (long.Parse((string)assets[DIAMOND] ?? "0") + int.Parse(row[14])).ToString();
-			JObject buff = new JObject { ["_i"] = 5, ["_l"] = 1, ["_t"] = int.Parse(row[15]) * 60, ["_c"] = 0, ["time"] = 0 };
-			if (!(account.Data["shops"] is JObject))
-			{
-				account.Data["shops"] = new JObject();
-			}
-			account.Data["shops"]["5"] = buff.DeepClone();
-			ack["point"] = new JObject { ["idx"] = 7, ["value"] = assets["7"], ["cost"] = row[13] };
-			ack["diamond"] = new JObject { ["idx"] = int.Parse(DIAMOND), ["value"] = assets[DIAMOND], ["cost"] = row[14] };
-			ack["boxID"] = int.Parse(row[16]);
-			ack["buff"] = buff;
-			ack["killed"] = hp <= 0 ? 1 : 0;
-			ack["bossNum"] = ((JObject)raid["boss"]).Properties().Count(p => BigInteger.Parse((string)p.Value) <= 0);
 			return SUCCESS;
 		}
 

@@ -15,6 +15,8 @@ namespace GameServer
 		// REWARD_TYPE of the client.
 		protected const int REWARD_CHARACTER = 12;
 		protected const int REWARD_COSTUME = 14;
+		// SUDDEN_EVENT_SALE_CATEGORY.ARMS_SHOP of the client: a weapon shop box on sale.
+		protected const int SALE_ARMS_SHOP = 1;
 		// SHOP_BUFF.GOLD_BUY of the client: the gold bag.
 		protected const string SHOP_GOLD_BUY = "26";
 
@@ -38,12 +40,14 @@ namespace GameServer
 			handlers["_hot_deal_get"] = HotDealGet;
 			handlers["_hot_deal_buy"] = HotDealBuy;
 			handlers["_shop_buy_goods"] = ShopBuyGoods;
+			handlers["_sudden_event_get"] = SuddenEventGet;
 		}
 
-		// What a new account has here besides (App.Net.Account makes the rest): no transcend list yet.
-		protected static void NewShops(JObject account)
+		// What a new account has here besides (App.Net.Account makes the rest): no transcend list yet, the day's hot deal.
+		protected void NewShops(JObject account)
 		{
 			account["transcendence"] = new JObject { ["date"] = 0, ["reset"] = 0, ["refresh"] = 0, ["items"] = new JArray() };
+			HotDeal(account);
 		}
 
 		// Pays an asset: its Asset (idx, value left, cost), or null when there is not enough.
@@ -465,6 +469,12 @@ namespace GameServer
 			{
 				cost = Math.Min(cost, int.Parse(item[12]));
 			}
+			JObject sale = SuddenEvents().Values().Cast<JObject>().FirstOrDefault(e => e.Value<int>("category") == SALE_ARMS_SHOP
+				&& e.Value<string>("price_type") == item[9] && e.Value<string>("shop_idx") == item[0]);
+			if (sale != null)
+			{
+				cost = cost * (100 - sale.Value<int>("sale_ratio")) / 100;
+			}
 			JObject remain = Spend(account, item[9], cost);
 			if (remain == null)
 			{
@@ -513,9 +523,9 @@ namespace GameServer
 
 		// The hot deal of the day: a weapon that the Arms table offers (Hotdeal column 11), its count from the HotDeal row of
 		// its RealGrade (Min_Count 6, Max_Count 7, Lifetime 8).
-		protected JObject HotDeal(Account account)
+		protected JObject HotDeal(JObject account)
 		{
-			JObject deal = Child(account.Data, "hotDeal");
+			JObject deal = Child(account, "hotDeal");
 			if (deal.Value<long>("_t") <= Now())
 			{
 				List<string[]> weapons = tables.Rows("Arms").Where(r => r[11] == "1").ToList();
@@ -532,14 +542,14 @@ namespace GameServer
 
 		protected string HotDealGet(Account account, JObject req, JObject ack)
 		{
-			ack["hotDeal"] = HotDeal(account).DeepClone();
+			ack["hotDeal"] = HotDeal(account.Data).DeepClone();
 			return SUCCESS;
 		}
 
 		// One copy of the deal's weapon for the HotDeal row's PricePerCount (column 5) diamonds.
 		protected string HotDealBuy(Account account, JObject req, JObject ack)
 		{
-			JObject deal = HotDeal(account);
+			JObject deal = HotDeal(account.Data);
 			if (deal.Value<int>("_w") != req.Value<int>("weapon") || deal.Value<int>("_b") >= deal.Value<int>("_c"))
 			{
 				return "__hot_deal_sold_out";
@@ -595,6 +605,34 @@ namespace GameServer
 				ack["shop"]["golds"] = AddAsset(account, ASSET_GOLD, Long((string)req["golds"] ?? "0"));
 			}
 			ack["remain"] = remain;
+			return SUCCESS;
+		}
+
+		#endregion
+
+		#region sudden sale
+
+		// The sales of the SuddenEvent table that are on now (Sale_Enable 1, StartDay..EndDay), as App.Net.SuddenEvent by Index.
+		protected JObject SuddenEvents()
+		{
+			JObject events = new JObject();
+			long now = Now();
+			foreach (string[] row in tables.Rows("SuddenEvent"))
+			{
+				long start = new DateTimeOffset(DateTime.Parse(Text(row[4]), System.Globalization.CultureInfo.InvariantCulture), TimeSpan.Zero).ToUnixTimeSeconds();
+				long end = new DateTimeOffset(DateTime.Parse(Text(row[5]), System.Globalization.CultureInfo.InvariantCulture), TimeSpan.Zero).ToUnixTimeSeconds();
+				if (row[1] == "1" && start <= now && now <= end)
+				{
+					events[row[0]] = new JObject { ["category"] = int.Parse(row[2]), ["price_type"] = int.Parse(row[9]), ["shop_idx"] = int.Parse(row[6]),
+						["sale_ratio"] = int.Parse(row[11]), ["start_date"] = start, ["end_date"] = end };
+				}
+			}
+			return events;
+		}
+
+		protected string SuddenEventGet(Account account, JObject req, JObject ack)
+		{
+			ack["sudden_events"] = SuddenEvents();
 			return SUCCESS;
 		}
 
