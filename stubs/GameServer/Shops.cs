@@ -146,7 +146,8 @@ namespace GameServer
 			return SUCCESS;
 		}
 
-		// Gives back the karma of the character's grades (its skills stay), for Reborn's Karma_Init_Price diamonds.
+		// Gives back the karma of the character's grades and skill levels (as ReturnKarmaPanel counts it) for Reborn's
+		// Karma_Init_Price diamonds: grade 0, actives back to their open level, passives to 0.
 		protected string KarmaInit(Account account, JObject req, JObject ack)
 		{
 			int idx = req.Value<int>("idx");
@@ -167,6 +168,28 @@ namespace GameServer
 			for (int i = 1; i <= grade; i++)
 			{
 				karma += Math.Max(0, GradeCost(i));
+			}
+			foreach (JProperty active in (Child(unit, "active")).Properties())
+			{
+				string[] skill = tables.Rows("Active").Find(r => int.Parse(r[1]) == idx && r[2] == active.Name);
+				if (skill == null || skill[6] == "0")
+				{
+					continue;
+				}
+				int open = skill[8] == "0" ? 1 : 0;
+				for (int i = open; i < active.Value.Value<int>("level"); i++)
+				{
+					karma += Math.Max(0, SkillCost("Active", int.Parse(skill[0]), i));
+				}
+				active.Value["level"] = Math.Min(open, active.Value.Value<int>("level"));
+			}
+			foreach (JProperty passive in (Child(unit, "passive")).Properties())
+			{
+				for (int i = passive.Value.Value<int>("level"); i > 0; i--)
+				{
+					karma += Math.Max(0, SkillCost("Passive", int.Parse(passive.Name), i - 1));
+				}
+				passive.Value["level"] = 0;
 			}
 			unit["grade"] = 0;
 			ack["karma"] = AddAsset(account, ASSET_KARMA, karma);
@@ -202,6 +225,8 @@ namespace GameServer
 			data["stage"] = 1;
 			data["nowMax"] = 0;
 			ack["stageNo"] = 1;
+			// The PvP record (its guard deck follows, RetrunPanel): the account's, or a new one.
+			ack["pvp"] = data["pvp"] ?? new JObject();
 			return SUCCESS;
 		}
 
