@@ -593,7 +593,8 @@ namespace GameServer
 		}
 
 		// A buff of the buff shop (Shop: Max_Level 5, Cooltime 9, Lifetime 10, Type 3, BuyingCash 12, Price_Init 13,
-		// Price_Inc 14, Max_Price 15): one level more, running Lifetime seconds; the gold bag gives the stage gold sent.
+		// Price_Inc 14, Max_Price 15): one level more, running Lifetime seconds, then Cooltime seconds before the next;
+		// the gold bag gives the stage gold sent.
 		protected string ShopBuyGoods(Account account, JObject req, JObject ack)
 		{
 			string[] row = Row("Shop", req.Value<int>("idx"));
@@ -608,7 +609,8 @@ namespace GameServer
 				return "__max_level";
 			}
 			JObject remain;
-			if (row[12] == DIAMOND)
+			// A buff with a cooldown is had for an ad (BuffShopItem offers it through GOADBuyBtnGrp), the others for diamonds.
+			if (row[12] == DIAMOND && int.Parse(row[9]) == 0)
 			{
 				remain = Spend(account, DIAMOND, Math.Min(int.Parse(row[13]) + level * int.Parse(row[14]), int.Parse(row[15])));
 				if (remain == null)

@@ -65,6 +65,8 @@ namespace UnityEngine
 
 		public void SetActive(bool value)
 		{
+			if (destroyed)
+				throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
 			if (activeSelfValue == value)
 				return;
 			bool wasLive = isLive;

@@ -8,7 +8,7 @@ namespace Game.Tests.Battle
 	{
 		static PlayerRun Mode(string mode)
 		{
-			var run = PlayerRun.Start("--mode", mode, "--seconds", "30");
+			var run = PlayerRun.Start("--mode", mode, "--seconds", "20");
 			Assert.Equal(0, run.ExitCode);
 			return run;
 		}

@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using Game.Tests.Support;
+using Xunit;
+
+namespace Game.Tests.Screens
+{
+	// Jobs 4, 5 and 6: character, weapon and shop screens from their buttons on the running program.
+	public class CharacterWeaponShopTests
+	{
+		// The start, then the given acts: "--wait N", or a node to click.
+		static PlayerRun Clicks(params string[] nodes)
+		{
+			var args = new List<string> { "--seconds", "1" };
+			for (int i = 0; i < nodes.Length; i++)
+			{
+				if (nodes[i] == "--wait")
+				{
+					args.Add(nodes[i++]);
+					args.Add(nodes[i]);
+					continue;
+				}
+				args.Add("--click");
+				args.Add(nodes[i]);
+			}
+			var run = PlayerRun.Start(args.ToArray());
+			Assert.Equal(0, run.ExitCode);
+			return run;
+		}
+
+		[Fact]
+		public void ACostumeIsBoughtAndWorn()
+		{
+			var run = Clicks("GameBtnManuGrp/CharInfoBtn", "TopLeftGrp/CostumeInfoBtn", "10011/GOBuyBtn", "GOBuyGrp/GOBuyBtnGrp",
+				"10011/GOWearBtn");
+
+			Assert.Matches(@"_costume_buy success[\s\S]*_costume_set success", run.Output);
+			Assert.True(run.Shows("10011/GOWearingBtn/LBWearingDesc: Wearing"));
+		}
+
+		[Fact]
+		public void RebornKarmaPaysForAGradeUp()
+		{
+			var run = Clicks("--wait", "60", "LBBtnGrp/ReturnBtn", "GORetrunBtn", "GameBtnManuGrp/CharInfoBtn",
+				"CharInfoGrp/GOActiveBtnGrp/GOActiveBtn", "gradeuppanel/MainPanel/GOActiveBtnGrp/GOActiveBtn");
+
+			Assert.Matches(@"_game_reborn success[\s\S]*_pc_grade_up success", run.Output);
+			Assert.True(run.Shows("gameinfopanel/CharInfoGrp/LBGrade: 1"));
+		}
+
+		[Fact]
+		public void AWeaponBoxIsBoughtAndAWeaponLevelledUp()
+		{
+			var run = Clicks("LBBtnGrp/ShopInfoBtn", "SelecterGrp/WeaponBtn", "106/BoxItem/BoxBuyBtnGrp/OnSaleBtnGrp/BuyBtnGrp",
+				"BtnGrp/BuyGemBtnGrp/BuyGemBtn", "boxopenpanel/MainPanel/GOCloseBtn", "shoppanel/MainPanel/TopRightGrp/Close",
+				"GameBtnManuGrp/ArmsInfoBtn", "WeaponInfoGrp/WeaponEnchantGrp/EnchantGrp/EnchantGrp/EnchantBtnGrp",
+				"weaponuppanel/MainPanel/BtnGrp/EnchantBtn/BtnGrp");
+
+			Assert.Matches(@"_shop_buy_box success[\s\S]*_weapon_level_up success", run.Output);
+		}
+
+		[Fact]
+		public void TheBuffShopSellsForGemsAndACashPurchaseIsCancelledUnpaid()
+		{
+			var run = Clicks("TopLeft/GameSpd", "12/GOOnSaleBtnGrp/GOBuyBtnGrp", "buffshopbuypanel/MainPanel/GOBuyGrp/GOBuyBtn",
+				"SelecterGrp/CashShopBtn", "cashshopitem/CashGrp/BtnGrp/OnSaleBtnGrp/BuyBtnGrp");
+
+			Assert.True(run.Shows("[server] _shop_buy_goods success"));
+			Assert.True(run.Shows("popuppanel/Main/LBMsg: The purchase was cancelled."));
+			Assert.False(run.Shows("_iap_end_process"));
+		}
+	}
+}
