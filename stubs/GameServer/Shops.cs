@@ -220,6 +220,10 @@ namespace GameServer
 			ack["accum"] = AddAsset(account, ASSET_KARMA_ACCUM, reward);
 			data["_assets"][ASSET_GOLD] = "0";
 			JObject reborn = Child(data, "reborn");
+			// The karma and stages a minute of the run that ends, which sleep mode earns at (BuffShopList, SleepEnd).
+			long minutes = Math.Max(1, (Now() - reborn.Value<long>("last")) / 60);
+			reborn["karmaPerMin"] = (float)reward / minutes;
+			reborn["stagePerMin"] = data.Value<float>("nowMax") / minutes;
 			reborn["count"] = reborn.Value<int>("count") + 1;
 			reborn["last"] = Now();
 			data["stage"] = 1;

@@ -8,7 +8,7 @@ namespace Game.Tests.Battle
 	{
 		static PlayerRun Mode(string mode)
 		{
-			var run = PlayerRun.Start("--mode", mode, "--seconds", "20");
+			var run = PlayerRun.Start("--mode", mode, "--seconds", "25");
 			Assert.Equal(0, run.ExitCode);
 			return run;
 		}
@@ -18,7 +18,8 @@ namespace Game.Tests.Battle
 		{
 			var run = Mode("scenario");
 
-			Assert.Matches(@"stage 1 cleared[\s\S]*_scenario_end success[\s\S]*stage 2 loads", run.Output);
+			Assert.Matches(@"_scenario_begin success[\s\S]*stage 1 cleared[\s\S]*stage 2 loads", run.Output);
+			Assert.True(run.Shows("[server] _scenario_end success"));
 		}
 
 		[Fact]

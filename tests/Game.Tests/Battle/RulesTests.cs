@@ -30,20 +30,10 @@ namespace Game.Tests.Battle
 			{
 				return;
 			}
-			using (new ServerFixture())
+			using (var fixture = new ServerFixture())
 			{
-				if (tables.State != TABLE_LOAD.INIT)
-				{
-					tables.Clear();
-				}
-				tables.Load();
-				ServerFixture.Pump(() =>
-				{
-					tables.CheckState();
-					return tables.State == TABLE_LOAD.END || tables.State == TABLE_LOAD.FAIL;
-				});
+				Assert.Equal(TABLE_LOAD.END, fixture.LoadTables());
 			}
-			Assert.Equal(TABLE_LOAD.END, tables.State);
 		}
 
 		public void Dispose()

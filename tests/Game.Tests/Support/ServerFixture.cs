@@ -40,6 +40,23 @@ namespace Game.Tests.Support
 			return done();
 		}
 
+		// Table.Manager.Load from this server, driven as AppMain drives it, to its end state (END or FAIL).
+		public App.Enum.TABLE_LOAD LoadTables()
+		{
+			var tables = Singleton<global::Table.Manager>.Inst;
+			if (tables.State != App.Enum.TABLE_LOAD.INIT)
+			{
+				tables.Clear();
+			}
+			tables.Load();
+			Pump(() =>
+			{
+				tables.CheckState();
+				return tables.State == App.Enum.TABLE_LOAD.END || tables.State == App.Enum.TABLE_LOAD.FAIL;
+			});
+			return tables.State;
+		}
+
 		public void Dispose()
 		{
 			Singleton<ApiTrans>.Inst.Clear();

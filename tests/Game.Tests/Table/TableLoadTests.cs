@@ -9,28 +9,12 @@ namespace Game.Tests.Table
 {
 	public class TableLoadTests
 	{
-		static TABLE_LOAD Load()
-		{
-			var tables = Singleton<global::Table.Manager>.Inst;
-			if (tables.State != TABLE_LOAD.INIT)
-			{
-				tables.Clear();
-			}
-			tables.Load();
-			ServerFixture.Pump(() =>
-			{
-				tables.CheckState();
-				return tables.State == TABLE_LOAD.END || tables.State == TABLE_LOAD.FAIL;
-			});
-			return tables.State;
-		}
-
 		[Fact]
 		public void EveryShippedTableLoadsFromTheServerAndIsRead()
 		{
-			using (new ServerFixture())
+			using (var fixture = new ServerFixture())
 			{
-				Assert.Equal(TABLE_LOAD.END, Load());
+				Assert.Equal(TABLE_LOAD.END, fixture.LoadTables());
 			}
 			var data = Singleton<global::Table.Manager>.Inst.Data;
 
@@ -48,9 +32,9 @@ namespace Game.Tests.Table
 			CopyDir(GameServer.Server.FindDataDir(), dataDir);
 			File.WriteAllText(Path.Combine(dataDir, "tbl", "EN", "StageData.txt"), "not-a-stage,1");
 
-			using (new ServerFixture(dataDir))
+			using (var fixture = new ServerFixture(dataDir))
 			{
-				Assert.Equal(TABLE_LOAD.FAIL, Load());
+				Assert.Equal(TABLE_LOAD.FAIL, fixture.LoadTables());
 			}
 		}
 
