@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Game.Tests.Support;
 using Xunit;
 
@@ -6,9 +7,9 @@ namespace Game.Tests.Battle
 	// Each game mode entered from the running program as its screens do, through its real classes, to its result.
 	public class ModeTests
 	{
-		static PlayerRun Mode(string mode)
+		static PlayerRun Mode(string mode, string reached)
 		{
-			var run = PlayerRun.Start("--mode", mode, "--seconds", "25");
+			var run = PlayerRun.StartUntil(new Regex(reached), "--mode", mode, "--seconds", "25");
 			Assert.Equal(0, run.ExitCode);
 			return run;
 		}
@@ -16,7 +17,7 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void AScenarioStageClearsAndTheNextBegins()
 		{
-			var run = Mode("scenario");
+			var run = Mode("scenario", "stage 2 loads");
 
 			Assert.Matches(@"_scenario_begin success[\s\S]*stage 1 cleared[\s\S]*stage 2 loads", run.Output);
 			Assert.True(run.Shows("[server] _scenario_end success"));
@@ -25,7 +26,7 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void ADungeonFightEndsWithTheServersReward()
 		{
-			var run = Mode("dungeon");
+			var run = Mode("dungeon", "DUNGEON ends");
 
 			Assert.Matches(@"_dungeon_begin success[\s\S]*stage 1 cleared[\s\S]*_dungeon_clear success[\s\S]*DUNGEON ends, won", run.Output);
 		}
@@ -33,7 +34,7 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void ARaidBeginsAndEndsWithItsResult()
 		{
-			var run = Mode("raid");
+			var run = Mode("raid", "_raid_boss_end success");
 
 			Assert.Matches(@"_raid_boss_begin success[\s\S]*RAID stage 0: BATTLE[\s\S]*_raid_boss_end success", run.Output);
 		}
@@ -41,7 +42,7 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void APvPMatchBeginsAndEndsWithItsResult()
 		{
-			var run = Mode("pvp");
+			var run = Mode("pvp", "PVP ends");
 
 			Assert.Matches(@"_pvp_game_start success[\s\S]*_pvp_game_end success[\s\S]*PVP ends", run.Output);
 		}
