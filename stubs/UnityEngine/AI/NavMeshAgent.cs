@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's UnityEngine.AI.NavMeshAgent. There is no nav mesh: a path is the straight
-// line to the destination. Each frame an enabled, unstopped agent walks it at speed, facing where it goes, and
+// Stand-in for the Unity engine's UnityEngine.AI.NavMeshAgent. The nav mesh is the ground plane y = 0 (where the
+// map views stand their ground): an enabled agent keeps its unit on it (at baseOffset), and a path is the straight
+// line on the ground to the destination. Each frame an unstopped agent walks it at speed, facing where it goes, and
 // stops within stoppingDistance of the destination. (A MonoBehaviour here so that the player loop updates it.)
 namespace UnityEngine.AI
 {
@@ -25,7 +26,7 @@ namespace UnityEngine.AI
 
 		public float remainingDistance
 		{
-			get { return hasPath ? Vector3.Distance(transform.position, destination) : 0f; }
+			get { return hasPath ? Vector3.Distance(OnGround(transform.position), OnGround(destination)) : 0f; }
 		}
 
 		public bool SetDestination(Vector3 target)
@@ -45,13 +46,19 @@ namespace UnityEngine.AI
 		{
 		}
 
+		Vector3 OnGround(Vector3 point)
+		{
+			return new Vector3(point.x, baseOffset, point.z);
+		}
+
 		void Update()
 		{
 			velocity = Vector3.zero;
+			Vector3 position = OnGround(transform.position);
+			transform.position = position;
 			if (!hasPath || isStopped)
 				return;
-			Vector3 position = transform.position;
-			Vector3 toGo = destination - position;
+			Vector3 toGo = OnGround(destination) - position;
 			// It comes to rest just inside stoppingDistance, as Unity's agent does.
 			float left = toGo.magnitude - Mathf.Max(0f, stoppingDistance - 0.01f);
 			if (left <= 0f)
@@ -61,9 +68,7 @@ namespace UnityEngine.AI
 			transform.position = position + direction * step;
 			if (Time.deltaTime > 0f)
 				velocity = direction * (step / Time.deltaTime);
-			Vector3 flat = new Vector3(direction.x, 0f, direction.z);
-			if (flat.sqrMagnitude > 0f)
-				transform.rotation = Quaternion.LookRotation(flat);
+			transform.rotation = Quaternion.LookRotation(direction);
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Game.Tests.Support;
 using Xunit;
 
@@ -7,9 +6,9 @@ namespace Game.Tests.Battle
 	// Each game mode entered from the running program as its screens do, through its real classes, to its result.
 	public class ModeTests
 	{
-		static PlayerRun Mode(string mode, string reached)
+		static PlayerRun Mode(string mode)
 		{
-			var run = PlayerRun.StartUntil(new Regex(reached), "--mode", mode, "--seconds", "25");
+			var run = PlayerRun.Start("--mode", mode, "--seconds", "25");
 			Assert.Equal(0, run.ExitCode);
 			return run;
 		}
@@ -17,7 +16,7 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void AScenarioStageClearsAndTheNextBegins()
 		{
-			var run = Mode("scenario", "stage 2 loads");
+			var run = Mode("scenario");
 
 			Assert.Matches(@"_scenario_begin success[\s\S]*stage 1 cleared[\s\S]*stage 2 loads", run.Output);
 			Assert.True(run.Shows("[server] _scenario_end success"));
@@ -26,7 +25,7 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void ADungeonFightEndsWithTheServersReward()
 		{
-			var run = Mode("dungeon", "DUNGEON ends");
+			var run = Mode("dungeon");
 
 			Assert.Matches(@"_dungeon_begin success[\s\S]*stage 1 cleared[\s\S]*_dungeon_clear success[\s\S]*DUNGEON ends, won", run.Output);
 		}
@@ -34,7 +33,7 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void ARaidBeginsAndEndsWithItsResult()
 		{
-			var run = Mode("raid", "_raid_boss_end success");
+			var run = Mode("raid");
 
 			Assert.Matches(@"_raid_boss_begin success[\s\S]*RAID stage 0: BATTLE[\s\S]*_raid_boss_end success", run.Output);
 		}
@@ -42,7 +41,7 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void APvPMatchBeginsAndEndsWithItsResult()
 		{
-			var run = Mode("pvp", "PVP ends");
+			var run = Mode("pvp");
 
 			Assert.Matches(@"_pvp_game_start success[\s\S]*_pvp_game_end success[\s\S]*PVP ends", run.Output);
 		}

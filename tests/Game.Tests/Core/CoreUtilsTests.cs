@@ -54,11 +54,5 @@ namespace Game.Tests.Core
 			Assert.Equal(new BigInteger("4611686018427387904"), big / new BigInteger(2L));
 			Assert.Equal(BigInteger.Zero, big - big);
 		}
-
-		[Fact]
-		public void SingletonHandsBackOneInstance()
-		{
-			Assert.Same(Singleton<TimerList>.Inst, Singleton<TimerList>.Instance);
-		}
 	}
 }

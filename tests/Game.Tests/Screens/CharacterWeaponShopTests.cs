@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using Game.Tests.Support;
 using Xunit;
 
@@ -8,8 +7,8 @@ namespace Game.Tests.Screens
 	// Jobs 4, 5 and 6: character, weapon and shop screens from their buttons on the running program.
 	public class CharacterWeaponShopTests
 	{
-		// The start, then the given acts: "--wait N", or a node to click; tried once more if `reached` isn't shown.
-		static PlayerRun Clicks(string reached, params string[] nodes)
+		// The start, then the given acts: "--wait N", or a node to click.
+		static PlayerRun Clicks(params string[] nodes)
 		{
 			var args = new List<string> { "--seconds", "1" };
 			for (int i = 0; i < nodes.Length; i++)
@@ -23,7 +22,7 @@ namespace Game.Tests.Screens
 				args.Add("--click");
 				args.Add(nodes[i]);
 			}
-			var run = PlayerRun.StartUntil(new Regex(reached), args.ToArray());
+			var run = PlayerRun.Start(args.ToArray());
 			Assert.Equal(0, run.ExitCode);
 			return run;
 		}
@@ -31,7 +30,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void ACostumeIsBoughtAndWorn()
 		{
-			var run = Clicks("_costume_set success", "GameBtnManuGrp/CharInfoBtn", "TopLeftGrp/CostumeInfoBtn", "10011/GOBuyBtn", "GOBuyGrp/GOBuyBtnGrp",
+			var run = Clicks("GameBtnManuGrp/CharInfoBtn", "TopLeftGrp/CostumeInfoBtn", "10011/GOBuyBtn", "GOBuyGrp/GOBuyBtnGrp",
 				"10011/GOWearBtn");
 
 			Assert.Matches(@"_costume_buy success[\s\S]*_costume_set success", run.Output);
@@ -41,7 +40,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void RebornKarmaPaysForAGradeUp()
 		{
-			var run = Clicks("_pc_grade_up success", "--wait", "60", "LBBtnGrp/ReturnBtn", "GORetrunBtn", "GameBtnManuGrp/CharInfoBtn",
+			var run = Clicks("--wait", "60", "LBBtnGrp/ReturnBtn", "GORetrunBtn", "GameBtnManuGrp/CharInfoBtn",
 				"CharInfoGrp/GOActiveBtnGrp/GOActiveBtn", "gradeuppanel/MainPanel/GOActiveBtnGrp/GOActiveBtn");
 
 			Assert.Matches(@"_game_reborn success[\s\S]*_pc_grade_up success", run.Output);
@@ -51,7 +50,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void AWeaponBoxIsBoughtAndAWeaponLevelledUp()
 		{
-			var run = Clicks("_weapon_level_up success", "LBBtnGrp/ShopInfoBtn", "SelecterGrp/WeaponBtn", "106/BoxItem/BoxBuyBtnGrp/OnSaleBtnGrp/BuyBtnGrp",
+			var run = Clicks("LBBtnGrp/ShopInfoBtn", "SelecterGrp/WeaponBtn", "106/BoxItem/BoxBuyBtnGrp/OnSaleBtnGrp/BuyBtnGrp",
 				"BtnGrp/BuyGemBtnGrp/BuyGemBtn", "boxopenpanel/MainPanel/GOCloseBtn", "shoppanel/MainPanel/TopRightGrp/Close",
 				"GameBtnManuGrp/ArmsInfoBtn", "WeaponInfoGrp/WeaponEnchantGrp/EnchantGrp/EnchantGrp/EnchantBtnGrp",
 				"weaponuppanel/MainPanel/BtnGrp/EnchantBtn/BtnGrp");
@@ -62,7 +61,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void TheBuffShopSellsForGemsAndACashPurchaseIsCancelledUnpaid()
 		{
-			var run = Clicks("purchase was cancelled", "TopLeft/GameSpd", "12/GOOnSaleBtnGrp/GOBuyBtnGrp", "buffshopbuypanel/MainPanel/GOBuyGrp/GOBuyBtn",
+			var run = Clicks("TopLeft/GameSpd", "12/GOOnSaleBtnGrp/GOBuyBtnGrp", "buffshopbuypanel/MainPanel/GOBuyGrp/GOBuyBtn",
 				"SelecterGrp/CashShopBtn", "cashshopitem/CashGrp/BtnGrp/OnSaleBtnGrp/BuyBtnGrp");
 
 			Assert.True(run.Shows("[server] _shop_buy_goods success"));

@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Game.Tests.Support;
 using Xunit;
 
@@ -10,7 +9,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void SleepBeginsShowsItsInfoAndEnds()
 		{
-			var run = PlayerRun.StartUntil(new Regex("_sleep_end success"), "--seconds", "1", "--wait", "60", "--click", "GameSpd", "--click", "TopRightGrp/Close",
+			var run = PlayerRun.Start("--seconds", "1", "--wait", "60", "--click", "GameSpd", "--click", "TopRightGrp/Close",
 				"--click", "LBBtnGrp/ReturnBtn", "--click", "GORetrunBtn", "--click", "GameSpd", "--click", "ItemGrid/16/GONotBuyGrp/GONotBuyBtnGrp",
 				"--click", "GOsleepBtn", "--click", "GOgoBattleBtn", "--click", "GOGameBtn");
 

@@ -37,14 +37,6 @@ namespace Game.Tests.Support
 			}
 		}
 
-		// For a run that needs the scenario battle to go on: now and then a stage stalls (README, "Known issues"),
-		// so a run that doesn't reach `reached` is tried once more.
-		public static PlayerRun StartUntil(System.Text.RegularExpressions.Regex reached, params string[] args)
-		{
-			PlayerRun run = Start(args);
-			return reached.IsMatch(run.Output) ? run : Start(args);
-		}
-
 		public bool Shows(string line)
 		{
 			return Output.Contains(line);
