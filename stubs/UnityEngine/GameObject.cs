@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's UnityEngine.GameObject (the engine can't be had here; see README).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -113,13 +115,28 @@ namespace UnityEngine
 
 		internal Component Attach(Type componentType)
 		{
-			Component component = (Component)Activator.CreateInstance(componentType, true);
+			Component component = Create(componentType);
 			component.gameObjectValue = this;
 			components.Add(component);
 			MonoBehaviour behaviour = component as MonoBehaviour;
 			if (behaviour != null && !isAsset)
 				PlayerLoop.behaviours.Add(behaviour);
 			return component;
+		}
+
+		// As Unity makes a script: a script without a parameterless constructor is made without running its own
+		// (its fields keep their defaults); its base classes' constructor runs.
+		static Component Create(Type componentType)
+		{
+			BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			if (componentType.GetConstructor(flags, null, Type.EmptyTypes, null) != null)
+				return (Component)Activator.CreateInstance(componentType, true);
+			object component = RuntimeHelpers.GetUninitializedObject(componentType);
+			Type baseType = componentType.BaseType;
+			while (baseType.GetConstructor(flags, null, Type.EmptyTypes, null) == null)
+				baseType = baseType.BaseType;
+			baseType.GetConstructor(flags, null, Type.EmptyTypes, null).Invoke(component, null);
+			return (Component)component;
 		}
 
 		public T GetComponent<T>()

@@ -1,12 +1,22 @@
-// Stand-in for the Unity engine's UnityEngine.Input: there is no screen, so no key, button or touch is ever down.
+// Stand-in for the Unity engine's UnityEngine.Input: there is no screen, so no button or touch is ever down; a key
+// that the player presses (Press) is down for one frame, the next.
 namespace UnityEngine
 {
 	public static class Input
 	{
+		static KeyCode pressedKey;
+		static int pressedFrame = -1;
+
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
 
-		public static bool GetKey(KeyCode key) { return false; }
+		public static void Press(KeyCode key)
+		{
+			pressedKey = key;
+			pressedFrame = Time.frameCount + 1;
+		}
+
+		public static bool GetKey(KeyCode key) { return key == pressedKey && Time.frameCount == pressedFrame; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
 	}

@@ -11,7 +11,8 @@ namespace App.Enum
 		GAME_REBORN,
 		SLEEP_RESET,
 		SLEEP_DISCOUNT,
-		COSTUME,
+		// MainPanel.SuddenSaleBtnClick takes 12 to 14 (CASH_PACKAGE, CASH_PREMIUM, CASH_MULTI); SuddenSalePanel2 lists 14
+		COSTUME = 10,
 		CASH_ITEM,
 		CASH_PACKAGE,
 		CASH_PREMIUM,

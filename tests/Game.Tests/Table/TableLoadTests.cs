@@ -38,7 +38,7 @@ namespace Game.Tests.Table
 			}
 		}
 
-		static void CopyDir(string from, string to)
+		internal static void CopyDir(string from, string to)
 		{
 			foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
 				Directory.CreateDirectory(dir.Replace(from, to));
