@@ -1,3 +1,5 @@
+// Stand-in for the rewarded-ad service (Unity Ads), which is not rebuilt here: every Show is answered FAILED, no ad filled;
+// the buff shop then gives its buff for the ad without one (App.UI.Data.BuffShopMap.BuyGoods).
 using UnityEngine;
 using App.Enum;
 using Core.Utils;

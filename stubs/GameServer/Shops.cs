@@ -613,8 +613,8 @@ namespace GameServer
 				return "__max_level";
 			}
 			JObject remain;
-			// A buff with a cooldown is had for an ad (BuffShopItem offers it through GOADBuyBtnGrp), the others for diamonds.
-			if (row[12] == DIAMOND && int.Parse(row[9]) == 0)
+			// Paid as its BuyingCash says: diamonds, or nothing for a buff had for an ad (BuffShopItem's GOADBuyBtnGrp) or free.
+			if (row[12] == DIAMOND)
 			{
 				remain = Spend(account, DIAMOND, Math.Min(int.Parse(row[13]) + level * int.Parse(row[14]), int.Parse(row[15])));
 				if (remain == null)

@@ -68,5 +68,30 @@ namespace Game.Tests.Screens
 			Assert.True(run.Shows("popuppanel/Main/LBMsg: The purchase was cancelled."));
 			Assert.False(run.Shows("_iap_end_process"));
 		}
+
+		// No ad is filled (Platform.Ads): the buff is had anyway, for no diamonds, and the connecting overlay gives way to the
+		// ad-free popup (its text is the one for a closed overlay, BuffShopItem.Next).
+		[Fact]
+		public void AWatchAdBuyGivesTheBuffForNoDiamondsAndClosesTheOverlay()
+		{
+			var run = Clicks("TopLeft/GameSpd", "11/GOADGrp/GOADBuyBtnGrp", "freeadpanel/MainPanel/GOYesBtnGrp/GOQuiteBtn",
+				"shoppanel/MainPanel/TopRightGrp/Close");
+
+			Assert.Matches(@"_shop_buy_goods success[\s\S]*freeadpanel/MainPanel/LBDesc: No ad could be shown", run.Output);
+			Assert.True(run.Shows("mainpanel/TopLeft/GameSpd/LBGameSpdTimer: 29"));
+			Assert.DoesNotMatch(@"LBCash: (?!500)", run.Output);
+			Assert.False(run.Shows("[player] no active node"));
+		}
+
+		// Stage 2 brings Lina in (StageReward ImageID and her box): her introduction at its end, then she is in the party
+		// that fights stage 3.
+		[Fact]
+		public void ANewHeroIsIntroducedAndJoinsTheParty()
+		{
+			var run = PlayerRun.Start("--seconds", "45");
+
+			Assert.Matches(@"stage 2 cleared[\s\S]*charintroducepanel/MainPanel/LBTitle: Lina joins![\s\S]*CharInfoBtnGrp/1002/" +
+				@"[\s\S]*stage 3 loads[\s\S]*stage 3 cleared", run.Output);
+		}
 	}
 }
