@@ -106,6 +106,7 @@ public class NewGuildChatItem : MonoBehaviour
 						break;
 					case (int)GUILD_MSG_TYPE.JOIN_REQ:
 						color = new Color32(255, 221, 34, 255);
+						evt.onClick.Add(new EventDelegate(this, "OpenJoinReqPanel"));
 						break;
 				}
 				nodes["LBMsg"].Label.color = color;

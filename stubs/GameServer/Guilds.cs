@@ -25,7 +25,8 @@ namespace GameServer
 		// App.Enum.GUILD_JOIN_TYPE: 1 anyone joins, 2 by the officers' approval, 3 closed.
 		protected const int JOIN_PUBLIC = 1;
 		protected const int JOIN_INVITE = 2;
-		// App.Enum.GUILD_MSG_TYPE of a chat message.
+		// App.Enum.GUILD_MSG_TYPE of a chat message (NORMAL: a member joined).
+		protected const int MSG_NORMAL = 0;
 		protected const int MSG_TEXT = 1;
 		protected const int MSG_JOIN_REQ = 2;
 		protected const int MSG_QUIT = 3;
@@ -153,6 +154,8 @@ namespace GameServer
 				["raidNum"] = 0, ["raidDate"] = 0,
 			});
 			SetGuild(account, guild.Value<long>("gid"));
+			// The chat always has a last message (Guild.GetChatList asks for what is newer than it).
+			AddChat(guild, MSG_NORMAL, Uid(account), (string)account.Data["nick"], (string)account.Data["nick"]);
 		}
 
 		protected void RemoveMember(JObject guild, JObject join)
@@ -392,6 +395,7 @@ namespace GameServer
 				}
 				joinRequests.Remove(uuid);
 				AddMember(guild, asking, GRADE_NORMAL);
+				Push(asking, "GuildMemNotify", new JObject { ["gid"] = guild["gid"], ["grade"] = GRADE_APPROVE });
 				return SUCCESS;
 			}
 			JObject target = MemberOf(guild, uuid);
@@ -402,6 +406,11 @@ namespace GameServer
 			if (grade == GRADE_QUIT)
 			{
 				RemoveMember(guild, target);
+				Account removed = ByUid(uuid);
+				if (removed != null)
+				{
+					Push(removed, "GuildMemNotify", new JObject { ["gid"] = guild["gid"], ["grade"] = GRADE_QUIT });
+				}
 				return SUCCESS;
 			}
 			target["grade"] = grade;
@@ -450,6 +459,14 @@ namespace GameServer
 				return GUILD_NOT_JOINED;
 			}
 			ack["mid"] = AddChat(guild, MSG_TEXT, Uid(account), (string)account.Data["nick"], (string)req["msg"] ?? string.Empty);
+			foreach (JObject join in (JArray)guild["joins"])
+			{
+				Account member = ByUid((string)join["uuid"]);
+				if (member != null)
+				{
+					Push(member, "GuildChatNotify", new JObject { ["gid"] = guild["gid"], ["mid"] = ack["mid"] });
+				}
+			}
 			return SUCCESS;
 		}
 

@@ -22,6 +22,9 @@ namespace GameServer
 		protected readonly Tables tables;
 		protected readonly Apis apis;
 		protected readonly List<WebSocket> sockets = new List<WebSocket>();
+		// Each open socket: the account key its requests carry, and one send at a time (its answers and the pushes).
+		protected readonly Dictionary<WebSocket, string> keys = new Dictionary<WebSocket, string>();
+		protected readonly Dictionary<WebSocket, SemaphoreSlim> gates = new Dictionary<WebSocket, SemaphoreSlim>();
 		protected HttpListener listener;
 
 		/// <summary>
@@ -207,12 +210,13 @@ namespace GameServer
 			return null;
 		}
 
-		// One frame a request, answered in order on this connection.
+		// One frame a request, answered in order on this connection; then the pushes it made, to their accounts' sockets.
 		protected async Task Talk(WebSocket socket)
 		{
 			lock (sockets)
 			{
 				sockets.Add(socket);
+				gates[socket] = new SemaphoreSlim(1);
 			}
 			byte[] buffer = new byte[64 * 1024];
 			MemoryStream text = new MemoryStream();
@@ -233,8 +237,29 @@ namespace GameServer
 					}
 					string frame = Encoding.UTF8.GetString(text.GetBuffer(), 0, (int)text.Length);
 					text.SetLength(0);
-					byte[] reply = Encoding.UTF8.GetBytes(apis.Answer(frame));
-					await socket.SendAsync(new ArraySegment<byte>(reply), WebSocketMessageType.Text, true, CancellationToken.None);
+					lock (sockets)
+					{
+						keys[socket] = (string)Newtonsoft.Json.Linq.JObject.Parse(frame)["key"];
+					}
+					await Send(socket, apis.Answer(frame));
+					foreach (KeyValuePair<string, string> push in apis.TakePushes())
+					{
+						List<WebSocket> to = new List<WebSocket>();
+						lock (sockets)
+						{
+							foreach (KeyValuePair<WebSocket, string> open in keys)
+							{
+								if (open.Value == push.Key)
+								{
+									to.Add(open.Key);
+								}
+							}
+						}
+						foreach (WebSocket other in to)
+						{
+							await Send(other, push.Value);
+						}
+					}
 				}
 			}
 			catch (Exception)
@@ -244,8 +269,36 @@ namespace GameServer
 			lock (sockets)
 			{
 				sockets.Remove(socket);
+				keys.Remove(socket);
+				gates.Remove(socket);
 			}
 			socket.Dispose();
+		}
+
+		protected async Task Send(WebSocket socket, string text)
+		{
+			SemaphoreSlim gate;
+			lock (sockets)
+			{
+				if (!gates.TryGetValue(socket, out gate))
+				{
+					return;
+				}
+			}
+			byte[] bytes = Encoding.UTF8.GetBytes(text);
+			await gate.WaitAsync();
+			try
+			{
+				await socket.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, CancellationToken.None);
+			}
+			catch (Exception)
+			{
+				// That client went away.
+			}
+			finally
+			{
+				gate.Release();
+			}
 		}
 	}
 }

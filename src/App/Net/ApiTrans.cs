@@ -21,6 +21,8 @@ namespace App.Net
 	// - result : "success" 또는 오류 코드 ("__nick_already_existed" 등). 오류일 때 reply 는 "" 이어도 된다.
 	// - reply : Ack 를 JSON 으로 쓴 문자열 (NJson.Decode<X.Ack>(reply) 로 읽는다).
 	// 서버는 받은 순서대로 답한다. 번호를 모르는 응답(시간이 지나 버린 요청)은 버린다.
+	//   푸시 (요청 없이 서버가 보내는 것): {"seq": 0, "api": "GuildChatNotify", "result": "success", "reply": "<Ack 의 JSON>"}
+	//   api 는 Notify 클래스의 이름 (GuildChatNotify, GuildMemNotify). Work() 가 그 처리기에 넘긴다 (OnPush).
 	// 서버에 닿지 못한 요청에는 이쪽에서 만든 result 를 준다: TIMEOUT, INVALID_REQUEST.
 	//
 	// 콜백은 엔진 루프의 스레드에서만 부른다: 받은 응답은 큐에 쌓이고,
@@ -53,6 +55,8 @@ namespace App.Net
 		public class ReplyFrame
 		{
 			public long seq;
+			// 푸시일 때 그 이름 (요청의 응답이면 null).
+			public string api;
 			public string result;
 			public string reply;
 			// 서버 시각 (초). Global.Utils.Secs() 가 이것을 따른다.
@@ -202,6 +206,7 @@ namespace App.Net
 
 			List<WaitMsg> done = new List<WaitMsg>();
 			List<ReplyFrame> results = new List<ReplyFrame>();
+			List<ReplyFrame> pushes = new List<ReplyFrame>();
 			lock (sync)
 			{
 				ReplyFrame frame;
@@ -213,6 +218,10 @@ namespace App.Net
 						waiting.Remove(frame.seq);
 						done.Add(msg);
 						results.Add(frame);
+					}
+					else if (frame.api != null)
+					{
+						pushes.Add(frame);
 					}
 				}
 
@@ -259,6 +268,34 @@ namespace App.Net
 				{
 					Global.Pool.WaitMsg.ReleaseObject(msg);
 				}
+			}
+
+			foreach (ReplyFrame push in pushes)
+			{
+				try
+				{
+					OnPush(push);
+				}
+				catch (Exception ex)
+				{
+					AppLogger.OnException(ex);
+				}
+			}
+		}
+
+		/// <summary>
+		/// 서버 푸시를 그 처리기에 넘긴다: 길드 채팅 (새 메세지를 받아온다), 가입 승인/추방 알림.
+		/// </summary>
+		protected void OnPush(ReplyFrame push)
+		{
+			AppLogger.Debug("ApiTrans. push {0}", push.api);
+			if (push.api == nameof(GuildChatNotify))
+			{
+				Global.Data.Guild.GetChatList();
+			}
+			else if (push.api == nameof(GuildMemNotify))
+			{
+				Global.Data.Guild.OnMemNotify(NJson.Decode<GuildMemNotify.Ack>(push.reply));
 			}
 		}
 

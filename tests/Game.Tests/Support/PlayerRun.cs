@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Threading;
 
 namespace Game.Tests.Support
 {
@@ -9,9 +11,27 @@ namespace Game.Tests.Support
 	public sealed class PlayerRun
 	{
 		public int ExitCode;
-		public string Output;
+		readonly StringBuilder output = new StringBuilder();
+		Process process;
+
+		public string Output
+		{
+			get
+			{
+				lock (output)
+				{
+					return output.ToString();
+				}
+			}
+		}
 
 		public static PlayerRun Start(params string[] args)
+		{
+			return Begin(args).End();
+		}
+
+		// Starts the run and returns at once; its output grows as it prints (for players that play at the same time).
+		public static PlayerRun Begin(params string[] args)
 		{
 			var info = new ProcessStartInfo("dotnet")
 			{
@@ -24,17 +44,42 @@ namespace Game.Tests.Support
 			{
 				info.ArgumentList.Add(arg);
 			}
-			using (var process = Process.Start(info))
+			var run = new PlayerRun();
+			run.process = Process.Start(info);
+			run.process.OutputDataReceived += (sender, e) =>
 			{
-				process.ErrorDataReceived += (sender, e) => { };
-				process.BeginErrorReadLine();
-				string output = process.StandardOutput.ReadToEnd();
-				if (!process.WaitForExit(120000))
+				lock (run.output)
 				{
-					process.Kill(true);
+					run.output.AppendLine(e.Data);
 				}
-				return new PlayerRun { ExitCode = process.ExitCode, Output = output };
+			};
+			run.process.ErrorDataReceived += (sender, e) => { };
+			run.process.BeginOutputReadLine();
+			run.process.BeginErrorReadLine();
+			return run;
+		}
+
+		// Waits until the run shows `line` (false if it ends first or after 3 minutes).
+		public bool WaitFor(string line)
+		{
+			var watch = Stopwatch.StartNew();
+			while (!Shows(line) && !process.HasExited && watch.Elapsed < TimeSpan.FromMinutes(3))
+			{
+				Thread.Sleep(200);
 			}
+			return Shows(line);
+		}
+
+		public PlayerRun End()
+		{
+			if (!process.WaitForExit(300000))
+			{
+				process.Kill(true);
+			}
+			process.WaitForExit();
+			ExitCode = process.ExitCode;
+			process.Dispose();
+			return this;
 		}
 
 		public bool Shows(string line)
