@@ -59,6 +59,17 @@ namespace GameServer
 			handlers["_rank_top_list"] = RankTopList;
 			handlers["_fight_power_set"] = FightPowerSet;
 			handlers["_get_rank"] = GetRank;
+			handlers["_get_rank_tier"] = GetRankTier;
+			handlers["_get_rank_reward_info"] = GetRankRewardInfo;
+			handlers["_get_rank_reward"] = GetRankReward;
+			// A stage begun keeps the account's group rank tiers current for its next AccountGet.
+			Handler rankBegin = handlers["_scenario_begin"];
+			handlers["_scenario_begin"] = (account, req, ack) =>
+			{
+				string result = rankBegin(account, req, ack);
+				SetRankState(account);
+				return result;
+			};
 			// The raid calls answer the raid, not the account's fields of the same names (maxLv).
 			foreach (string api in new[] { "_raid_boss_info", "_raid_boss_open", "_raid_boss_cancel" })
 			{
@@ -566,45 +577,240 @@ namespace GameServer
 			return SUCCESS;
 		}
 
-		// A ranker as the rank lists write one; "0" names no guild (the PvP list: empty).
-		protected JObject Summary(Account account, int ranking)
+		// A ranker as the rank lists write one: its guild's name and emblem ("0": none) and its tier in the group rank of the
+		// type (a world rank 1-3: of its group rank 6-8).
+		protected JObject Summary(Account account, int ranking, int type = 0)
 		{
-			return new JObject { ["idx"] = ranking - 1, ["ranking"] = ranking, ["nick"] = account.Data["nick"], ["level"] = account.Data["partyLv"], ["guildName"] = "0", ["RANK_TIER"] = 0, ["RANK_TIER_GROUP"] = 0 };
+			JObject guild = GuildOf(account);
+			string[] tier = RankTier(account.Data, type > 0 && type < RANK_USER_CANDY ? type + RANK_GROUP_STAGE - 1 : type);
+			return new JObject
+			{
+				["idx"] = ranking - 1, ["ranking"] = ranking, ["UID"] = long.Parse(Uid(account)), ["nick"] = account.Data["nick"], ["level"] = account.Data["partyLv"],
+				["guildName"] = guild != null ? guild["name"] : "0", ["guildEmblem"] = guild?["emblem"].DeepClone(),
+				["RANK_TIER"] = tier != null ? int.Parse(tier[4]) : 0, ["RANK_TIER_GROUP"] = tier != null ? 1 : 0,
+			};
 		}
 
-		// The world rankings of every account: stage (max and reached stage), weapon and character power (FightPowerSet).
-		// Candy is gathered in guilds (none kept here); a group ranking lists the account's group, which a new account is in none of.
-		protected string GetRank(Account account, JObject req, JObject ack)
+		// GetRank.Req.e_Type: the world ranks 1 stage, 2 weapon, 3 character, 4 user candy, 5 guild candy; the group ranks 6
+		// stage, 7 weapon, 8 character, 9 karma (RankInfoPanel's types of the same numbers).
+		protected const int RANK_USER_CANDY = 4;
+		protected const int RANK_GUILD_CANDY = 5;
+		protected const int RANK_GROUP_STAGE = 6;
+
+		// An account's score in a rank: the highest stage, the powers it last sent (FightPowerSet), its candies of the season
+		// (the GuildCandy rows in order, the last the rarest, first), its karma gathered.
+		protected double RankScore(Account account, int type)
 		{
-			int type = req.Value<int>("type");
-			Func<Account, double> score;
+			string[] powers;
+			fightPowers.TryGetValue(account, out powers);
 			switch (type)
 			{
 				case 1:
-					score = a => a.Data.Value<int>("maxLv");
-					break;
+				case RANK_GROUP_STAGE:
+					return account.Data.Value<int>("maxLv");
 				case 2:
-					score = a => fightPowers.ContainsKey(a) ? double.Parse(fightPowers[a][1]) : 0;
-					break;
+				case 7:
+					return powers != null ? double.Parse(powers[1]) : 0;
 				case 3:
-					score = a => fightPowers.ContainsKey(a) ? double.Parse(fightPowers[a][0]) : 0;
-					break;
+				case 8:
+					return powers != null ? double.Parse(powers[0]) : 0;
+				case RANK_USER_CANDY:
+					return CandyScore((JObject)account.Data["_assets"]);
 				default:
-					ack["type"] = type;
-					return SUCCESS;
+					return Asset(account, ASSET_KARMA_ACCUM);
 			}
-			JArray ranker = new JArray();
-			foreach (Account other in byKey.Values.OrderByDescending(score))
+		}
+
+		protected double CandyScore(JObject candies)
+		{
+			double score = 0;
+			foreach (string[] candy in tables.Rows("GuildCandy"))
 			{
-				JObject summary = Summary(other, ranker.Count + 1);
-				summary["MaxStage"] = other.Data["maxLv"];
-				summary["SumStage"] = other.Data["nowMax"];
-				summary["WeaponPower"] = type == 2 ? (int)score(other) : 0;
-				summary["CharacterPower"] = type == 3 ? (int)score(other) : 0;
-				ranker.Add(summary);
+				score = score * 1e6 + candies.Value<double>(candy[0]);
+			}
+			return score;
+		}
+
+		// Candy1..3: the counts of the GuildCandy rows' ids.
+		protected void SetCandies(JObject summary, JObject candies)
+		{
+			List<string[]> rows = tables.Rows("GuildCandy");
+			for (int i = 0; i < rows.Count; i++)
+			{
+				summary["Candy" + (i + 1)] = candies.Value<int>(rows[i][0]);
+			}
+		}
+
+		// The Ranking_Group row (Index, Reward_Type, Rank_Type 2, Day 3, Group_Number 4, Stage_Min 5, ...) of an account's tier
+		// in a group rank: the highest Stage_Min its highest stage reached, else the first; null for no group rank of the type.
+		protected string[] RankTier(JObject data, int type)
+		{
+			List<string[]> rows = tables.Rows("Ranking_Group").FindAll(row => int.Parse(row[2]) == type);
+			string[] tier = rows.FirstOrDefault();
+			foreach (string[] row in rows)
+			{
+				if (int.Parse(row[5]) <= data.Value<int>("maxLv") && int.Parse(row[5]) >= int.Parse(tier[5]))
+				{
+					tier = row;
+				}
+			}
+			return tier;
+		}
+
+		// The group rank types (Ranking_Group's Rank_Type), in order.
+		protected List<int> GroupRankTypes()
+		{
+			return tables.Rows("Ranking_Group").Select(row => int.Parse(row[2])).Distinct().OrderBy(type => type).ToList();
+		}
+
+		// The accounts of a rank by score: every account, or in a group rank those of the account's tier.
+		protected List<Account> Ranked(Account account, int type)
+		{
+			string[] tier = RankTier(account.Data, type);
+			return byKey.Values.Where(other => type < RANK_GROUP_STAGE || RankTier(other.Data, type)?[4] == tier?[4]).OrderByDescending(other => RankScore(other, type)).ToList();
+		}
+
+		// The weekly rank season: weeks since the epoch, turning on Ranking_Group's Day (1: Monday).
+		protected int RankSeason()
+		{
+			string[] row = tables.Rows("Ranking_Group").FirstOrDefault();
+			return (int)((Now() / DAY + 3 - (row != null ? int.Parse(row[3]) - 1 : 0)) / 7);
+		}
+
+		// Each account's standing in the group ranks at the end of the last season this server saw end (rank type -> the
+		// GetRankRewardInfo row): taken at the first rank call of the next season; the stand-in keeps no other season.
+		protected readonly Dictionary<Account, JObject> rankRecords = new Dictionary<Account, JObject>();
+		protected int rankSeasonSeen;
+
+		protected void TurnRankSeason()
+		{
+			int season = RankSeason();
+			if (rankSeasonSeen != 0 && rankSeasonSeen != season)
+			{
+				foreach (Account account in byKey.Values)
+				{
+					JObject record = new JObject();
+					foreach (int type in GroupRankTypes())
+					{
+						List<Account> group = Ranked(account, type);
+						record[type.ToString()] = new JObject
+						{
+							["ranktype"] = type, ["ranktier"] = int.Parse(RankTier(account.Data, type)[4]), ["ranktiergroup"] = 1, ["ranking"] = group.IndexOf(account) + 1,
+							["checkreward"] = 1, ["groupmemcnt"] = group.Count,
+						};
+					}
+					rankRecords[account] = record;
+				}
+			}
+			rankSeasonSeen = season;
+		}
+
+		// Account.rank (each group rank's tier, keyed 0, 1, ...), rankSeason and rankSeasonRewardCount (the records unclaimed).
+		protected void SetRankState(Account account)
+		{
+			TurnRankSeason();
+			JObject rank = new JObject();
+			foreach (int type in GroupRankTypes())
+			{
+				rank[rank.Count.ToString()] = new JObject { ["rankSeason"] = rankSeasonSeen, ["ranktype"] = type, ["ranktier"] = int.Parse(RankTier(account.Data, type)[4]), ["rankitergroup"] = 1 };
+			}
+			JObject record;
+			rankRecords.TryGetValue(account, out record);
+			account.Data["rank"] = rank;
+			account.Data["rankSeason"] = rankSeasonSeen;
+			account.Data["rankSeasonRewardCount"] = record?.PropertyValues().Count(row => row.Value<int>("checkreward") == 1) ?? 0;
+		}
+
+		// The world ranks list every account (the guild candy rank every guild), a group rank the accounts of the caller's tier.
+		protected string GetRank(Account account, JObject req, JObject ack)
+		{
+			int type = req.Value<int>("type");
+			JArray ranker = new JArray();
+			if (type == RANK_GUILD_CANDY)
+			{
+				foreach (JObject guild in guilds.Values.OrderByDescending(g => CandyScore((JObject)g["candy"])))
+				{
+					JObject summary = new JObject
+					{
+						["idx"] = ranker.Count, ["ranking"] = ranker.Count + 1, ["GID"] = guild["gid"], ["guildName"] = guild["name"], ["guildEmblem"] = guild["emblem"].DeepClone(),
+						["Season"] = Season["idx"], ["Count"] = ((JArray)guild["joins"]).Count,
+					};
+					SetCandies(summary, (JObject)guild["candy"]);
+					ranker.Add(summary);
+				}
+			}
+			else if (type >= 1 && type <= 9)
+			{
+				foreach (Account other in Ranked(account, type))
+				{
+					JObject summary = Summary(other, ranker.Count + 1, type);
+					summary["MaxStage"] = other.Data["maxLv"];
+					summary["SumStage"] = other.Data["nowMax"];
+					summary["WeaponPower"] = (int)RankScore(other, 2);
+					summary["CharacterPower"] = (int)RankScore(other, 3);
+					summary["KarmaAccum"] = Asset(other, ASSET_KARMA_ACCUM).ToString();
+					summary["Season"] = Season["idx"];
+					SetCandies(summary, (JObject)other.Data["_assets"]);
+					ranker.Add(summary);
+				}
 			}
 			ack["type"] = type;
 			ack["ranker"] = ranker;
+			return SUCCESS;
+		}
+
+		// The tiers of the account's group ranks (as Account.rank, keyed alike).
+		protected string GetRankTier(Account account, JObject req, JObject ack)
+		{
+			SetRankState(account);
+			ack["rank"] = account.Data["rank"].DeepClone();
+			return SUCCESS;
+		}
+
+		// "My record": each group rank's row of the season that ended (ranking 0: none kept).
+		protected string GetRankRewardInfo(Account account, JObject req, JObject ack)
+		{
+			SetRankState(account);
+			JObject record;
+			rankRecords.TryGetValue(account, out record);
+			JObject rows = new JObject();
+			foreach (JObject tier in ((JObject)account.Data["rank"]).PropertyValues())
+			{
+				string type = (string)tier["ranktype"];
+				rows[rows.Count.ToString()] = record?[type]?.DeepClone() ?? new JObject
+				{
+					["ranktype"] = tier["ranktype"], ["ranktier"] = tier["ranktier"], ["ranktiergroup"] = 1, ["ranking"] = 0, ["checkreward"] = 0, ["groupmemcnt"] = 0,
+				};
+			}
+			ack["rankreward"] = rows;
+			return SUCCESS;
+		}
+
+		// A record's reward, once: the Ranking_Reward row (Reward_Type 1, Reward_Set 2, Rank_Min 3, Rank_Max 4, ArmBox_Main 5,
+		// its count 6, ArmBox_Sub 7, its count 8) of its tier's Ranking_Group row (Reward_Type 1, Reward_Set 7) and its ranking;
+		// the sub box when the group had more than CONST GROUP_RANK_ADD_REWARD_CNT members.
+		protected string GetRankReward(Account account, JObject req, JObject ack)
+		{
+			JObject record;
+			rankRecords.TryGetValue(account, out record);
+			JObject row = record?[req.Value<int>("type").ToString()] as JObject;
+			if (row == null || row.Value<int>("checkreward") != 1)
+			{
+				return "__no_rank_reward";
+			}
+			string[] tier = tables.Rows("Ranking_Group").Find(r => r[2] == (string)row["ranktype"] && r[4] == (string)row["ranktier"]);
+			int ranking = row.Value<int>("ranking");
+			string[] reward = tables.Rows("Ranking_Reward").Find(r => r[1] == tier[1] && r[2] == tier[7] && int.Parse(r[3]) <= ranking && ranking <= int.Parse(r[4]));
+			if (reward != null)
+			{
+				GrantBox(account, int.Parse(reward[5]), int.Parse(reward[6]));
+				if (int.Parse(reward[7]) != 0 && row.Value<int>("groupmemcnt") > tables.Const("GROUP_RANK_ADD_REWARD_CNT", 0))
+				{
+					GrantBox(account, int.Parse(reward[7]), int.Parse(reward[8]));
+				}
+			}
+			row["checkreward"] = 0;
+			SetRankState(account);
 			return SUCCESS;
 		}
 

@@ -76,6 +76,32 @@ namespace GameServer
 			handlers["_guild_fruit_shop"] = GuildFruitShop;
 			handlers["_user_summary"] = UserSummary;
 			subjects["_user_summary"] = req => ByNick((string)req["nick"]);
+			handlers["_guild_gold_up"] = GuildGoldUp;
+			handlers["_guild_mimic_reward"] = GuildMimicReward;
+			handlers["_guild_mimic_joins"] = GuildMimicJoins;
+			// A guild member's new stage may hold a candy (its StageReward _m), the member's at the stage's clear.
+			Handler begin = handlers["_scenario_begin"];
+			handlers["_scenario_begin"] = (account, req, ack) =>
+			{
+				string result = begin(account, req, ack);
+				int stage = req.Value<int>("stageNo");
+				int candy = StageCandy(account, stage);
+				account.Data["stageReward"] = candy > 0 ? new JObject { [stage.ToString()] = new JObject { ["_b"] = 0, ["_m"] = candy } } : new JObject();
+				return result;
+			};
+			Handler end = handlers["_scenario_end"];
+			handlers["_scenario_end"] = (account, req, ack) =>
+			{
+				string stage = req.Value<int>("stageNo").ToString();
+				int candy = account.Data["stageReward"]?[stage]?.Value<int>("_m") ?? 0;
+				string result = end(account, req, ack);
+				if (result == SUCCESS && candy > 0 && req.Value<int>("bClear") != 0 && GuildOf(account) != null)
+				{
+					((JObject)account.Data["stageReward"]).Remove(stage);
+					ack["candy"] = GiveCandy(account, candy);
+				}
+				return result;
+			};
 		}
 
 		// The account an api's answer is filled from.
@@ -184,6 +210,13 @@ namespace GameServer
 					join["nick"] = member.Data["nick"];
 					join["partyLv"] = member.Data["partyLv"];
 					join["maxLv"] = member.Data["maxLv"];
+					join["lastAccess"] = member.LastAccess;
+					string[] powers;
+					if (fightPowers.TryGetValue(member, out powers))
+					{
+						join["weaponPower"] = (long)double.Parse(powers[1]);
+						join["characterPower"] = (long)double.Parse(powers[0]);
+					}
 				}
 				points += join.Value<long>("maxLv");
 			}
@@ -567,10 +600,143 @@ namespace GameServer
 			return SUCCESS;
 		}
 
-		// Another player's summary (UserSummary.Ack), filled from the account of that nick (see subjects).
+		// Another player's summary (UserSummary.Ack), filled from the account of that nick (see subjects): when it last called,
+		// its rebirths, assets and the party's stats of its last stage begun.
 		protected string UserSummary(Account account, JObject req, JObject ack)
 		{
-			return ByNick((string)req["nick"]) != null ? SUCCESS : INVALID_REQUEST;
+			Account other = ByNick((string)req["nick"]);
+			if (other == null)
+			{
+				return INVALID_REQUEST;
+			}
+			JObject begun;
+			ack["lastAccess"] = other.LastAccess;
+			ack["reborn"] = other.Data["reborn"]?.Value<int>("count") ?? 0;
+			ack["assets"] = other.Data["_assets"].DeepClone();
+			ack["stats"] = stageBegins.TryGetValue(other, out begun) && begun["stats"] is JObject ? begun["stats"].DeepClone() : new JObject();
+			return SUCCESS;
+		}
+
+		// The candy a guild member's new stage holds, 0 for none: a GuildCandyReward row (StageMin 1, StageMax 2,
+		// Every_n_Stage 3) takes the stage, one of its CandyID (4) drawn by RewardRatio (5).
+		protected int StageCandy(Account account, int stage)
+		{
+			if (GuildOf(account) == null || stage <= account.Data.Value<int>("nowMax"))
+			{
+				return 0;
+			}
+			foreach (string[] row in tables.Rows("GuildCandyReward"))
+			{
+				int min = int.Parse(row[1]);
+				if (stage < min || stage > int.Parse(row[2]) || (stage - min) % Math.Max(1, int.Parse(row[3])) != 0)
+				{
+					continue;
+				}
+				JArray ids = (JArray)JObject.Parse(Text(row[4]))["obj"];
+				JArray ratios = (JArray)JObject.Parse(Text(row[5]))["obj"];
+				int roll = random.Next(Math.Max(1, ratios.Sum(ratio => (int)ratio)));
+				for (int i = 0; i < ids.Count && i < ratios.Count; i++)
+				{
+					roll -= (int)ratios[i];
+					if (roll < 0)
+					{
+						return (int)ids[i];
+					}
+				}
+			}
+			return 0;
+		}
+
+		// A candy gathered: the member's and the guild's (GuildMimicCandy) and the account's asset of the candy's id; each is
+		// also one guild gold, which the guild shop takes.
+		protected JObject GiveCandy(Account account, int candy)
+		{
+			JObject guild = GuildOf(account);
+			string id = candy.ToString();
+			JObject member = MemberOf(guild, Uid(account));
+			member["candy"][id] = member["candy"].Value<int>(id) + 1;
+			guild["candy"][id] = guild["candy"].Value<int>(id) + 1;
+			guild["guildGold"] = (BigInteger.Parse((string)guild["guildGold"]) + 1).ToString();
+			return AddAsset(account, id, 1);
+		}
+
+		protected string GuildGoldUp(Account account, JObject req, JObject ack)
+		{
+			JObject guild = GuildOf(account);
+			if (guild == null)
+			{
+				return GUILD_NOT_JOINED;
+			}
+			ack["guildGold"] = guild["guildGold"];
+			return SUCCESS;
+		}
+
+		// The guilds in the season's mimic event (each guild takes part in its own, SetGuild).
+		protected string GuildMimicJoins(Account account, JObject req, JObject ack)
+		{
+			ack["count"] = guilds.Count;
+			return SUCCESS;
+		}
+
+		// The season's reward, once a member in its celebration (state 3), as weapons: for each candy the member gathered, the
+		// CandyReward Index its count reached (Epic 1, Legendry 2, Artifact 3 columns for the GuildCandy rows in order) of the
+		// first Arm_ID of the candy's Candy_Sum_Reward rows, and for each row whose Candy_Sum the guild's candy reached, its
+		// Arm_ID x Arm_Reward.
+		protected string GuildMimicReward(Account account, JObject req, JObject ack)
+		{
+			JObject guild = GuildOf(account);
+			if (guild == null)
+			{
+				return GUILD_NOT_JOINED;
+			}
+			JObject member = MemberOf(guild, Uid(account));
+			if (Season.Value<int>("state") != 3 || member.Value<long?>("mimicReward") == Season.Value<long>("idx"))
+			{
+				return "__guild_not_reward_period";
+			}
+			JObject gains = new JObject();
+			List<string[]> candies = tables.Rows("GuildCandy");
+			List<string[]> sums = tables.Rows("Candy_Sum_Reward");
+			for (int i = 0; i < candies.Count; i++)
+			{
+				string id = candies[i][0];
+				int gathered = member["candy"].Value<int>(id);
+				int count = 0;
+				foreach (string[] row in tables.Rows("CandyReward"))
+				{
+					if (i + 1 < row.Length && gathered > 0 && gathered >= int.Parse(row[i + 1]))
+					{
+						count = int.Parse(row[0]);
+					}
+				}
+				string[] sum = sums.Find(row => row[1] == id);
+				if (count > 0 && sum != null)
+				{
+					string arm = ((JArray)JObject.Parse(Text(sum[3]))["obj"])[0].ToString();
+					gains[arm] = gains.Value<int>(arm) + count;
+				}
+			}
+			foreach (string[] sum in sums)
+			{
+				if (guild["candy"].Value<int>(sum[1]) < int.Parse(sum[2]))
+				{
+					continue;
+				}
+				JArray arms = (JArray)JObject.Parse(Text(sum[3]))["obj"];
+				JArray counts = (JArray)JObject.Parse(Text(sum[4]))["obj"];
+				for (int i = 0; i < arms.Count && i < counts.Count; i++)
+				{
+					gains[arms[i].ToString()] = gains.Value<int>(arms[i].ToString()) + (int)counts[i];
+				}
+			}
+			foreach (JProperty gain in gains.Properties())
+			{
+				Grant(account, new JObject { ["type"] = REWARD_ARMS, ["value"] = gain.Name, ["count"] = gain.Value });
+			}
+			member["mimicReward"] = Season["idx"];
+			ack["gains"] = gains;
+			ack["guildGold"] = guild["guildGold"];
+			return SUCCESS;
 		}
 	}
 }

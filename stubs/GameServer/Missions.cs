@@ -515,10 +515,26 @@ namespace GameServer
 			return SUCCESS;
 		}
 
-		// The rock-paper-scissors tickets (NewEvents); a game takes one, a win (result 1) gives the GameEvent row 1 box.
+		// The rock-paper-scissors tickets (NewEvents); a game takes one, a win (result 1) gives the GameEvent row 1 box. One
+		// comes back each Recover_Time seconds since _g up to Max (ContentPrice row 8), as the client's TicketBase counts them.
 		protected JObject RPSTicketOf(Account account)
 		{
-			return Child(account.Data, "rpsTicket");
+			JObject ticket = Child(account.Data, "rpsTicket");
+			string[] price = Row("ContentPrice", 8);
+			int max = int.Parse(price[1]);
+			long recover = long.Parse(price[2]);
+			long back = recover > 0 ? (Now() - ticket.Value<long>("_g")) / recover : 0;
+			if (ticket.Value<int>("_c") + back >= max)
+			{
+				ticket["_c"] = Math.Max(max, ticket.Value<int>("_c"));
+				ticket["_g"] = Now();
+			}
+			else if (back > 0)
+			{
+				ticket["_c"] = ticket.Value<int>("_c") + back;
+				ticket["_g"] = ticket.Value<long>("_g") + back * recover;
+			}
+			return ticket;
 		}
 
 		protected string RPSTicket(Account account, JObject req, JObject ack)
@@ -535,7 +551,6 @@ namespace GameServer
 				return NOT_ENOUGH_ASSET;
 			}
 			ticket["_c"] = ticket.Value<int>("_c") - 1;
-			ticket["_g"] = Now();
 			if (req.Value<int>("result") == 1)
 			{
 				GrantBox(account, int.Parse(Row("GameEvent", 1)[2]), 1);

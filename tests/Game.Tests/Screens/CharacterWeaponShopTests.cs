@@ -45,6 +45,9 @@ namespace Game.Tests.Screens
 
 			Assert.Matches(@"_game_reborn success[\s\S]*_pc_grade_up success", run.Output);
 			Assert.True(run.Shows("gameinfopanel/CharInfoGrp/LBGrade: 1"));
+			// After a rebirth the helper's jump skill is sent each new stage; its answer is read without a fault.
+			Assert.Matches(@"_game_reborn success[\s\S]*_pc_skill_use success", run.Output);
+			Assert.False(run.Shows("ArgumentNullException"));
 		}
 
 		[Fact]

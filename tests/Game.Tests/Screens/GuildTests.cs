@@ -11,10 +11,28 @@ namespace Game.Tests.Screens
 		{
 			var run = PlayerRun.Start("--seconds", "1", "--click", "GuildBtn", "--click", "GOYesBtnGrp",
 				"--type", "GOGuildNameInput=Knights", "--click", "GOCreateBtn", "--wait", "2",
-				"--click", "GOWithdrawBtn", "--click", "GOConfrimBtn");
+				"--click", "GOMemberItemGrid/", "--click", "newguilduserinfopanel2/MainPanel/GOBtnGrp", "--click", "GOWithdrawBtn", "--click", "GOConfrimBtn");
 
 			Assert.True(run.Shows("GOMemberItemGrid//LBGrade: Master"));
-			Assert.Matches(@"_guild_open success[\s\S]*_guild_out success", run.Output);
+			// The member's details: his last access moments ago (not the epoch).
+			Assert.Matches(@"newguilduserinfopanel2/.*/LBGuildInfo: Knights\s+Master\s+.* : \d{1,2} ", run.Output);
+			Assert.Matches(@"_guild_open success[\s\S]*_user_summary success[\s\S]*_guild_out success", run.Output);
+		}
+
+		// A member's new stages hold candies: one comes at a stage's end (the fairy screen picks it up), and each is a guild
+		// gold that the guild shop takes.
+		[Fact]
+		public void CandyComesAtAStageEndAndTheGuildShopSellsForIt()
+		{
+			var run = PlayerRun.Start("--seconds", "1", "--click", "GuildBtn", "--click", "GOYesBtnGrp",
+				"--type", "GOGuildNameInput=Knights", "--click", "GOCreateBtn", "--click", "MainPanel/CloseBtn", "--wait", "40",
+				"--click", "newguildfairypanel/FairyTexture", "--click", "GuildBtn", "--click", "GuildShopBtn", "--click", "GOBuyBtnGrp",
+				"--click", "BuyBtnGrp1/BuyBtnGrp/GOBuyBtnGrp");
+
+			Assert.Matches(@"_scenario_end success[\s\S]*_guild_mimic_candy success", run.Output);
+			Assert.False(run.Shows("no active node newguildfairypanel/FairyTexture"));
+			Assert.Matches(@"FairyTab/PlayerGrp/LBPlayerCandy\d:  x [1-9]", run.Output);
+			Assert.True(run.Shows("[server] _buy_guild_master_shop success"));
 		}
 	}
 }

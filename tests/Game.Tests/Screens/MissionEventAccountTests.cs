@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
 using Game.Tests.Support;
 using Xunit;
 
@@ -42,13 +45,34 @@ namespace Game.Tests.Screens
 			Assert.True(run.Shows("eventgoldenpigbasepanel/MainPanel/TicketGrp/LBTicket: x0"));
 		}
 
+		// The ticket comes back after ContentPrice row 8's Recover_Time (2 s on this server's copy of the tables).
 		[Fact]
-		public void RockPaperScissorsSpendsATicket()
+		public void RockPaperScissorsSpendsATicketThatComesBack()
 		{
-			var run = Run("--wait", "4", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn");
+			string data = Path.Combine(Path.GetTempPath(), "rps-" + Guid.NewGuid().ToString("N"));
+			string tables = Path.Combine(data, "tbl", "EN");
+			Directory.CreateDirectory(tables);
+			foreach (string file in Directory.GetFiles(Path.Combine(GameServer.Server.FindDataDir(), "tbl", "EN")))
+			{
+				File.Copy(file, Path.Combine(tables, Path.GetFileName(file)));
+			}
+			string prices = Path.Combine(tables, "ContentPrice.txt");
+			File.WriteAllText(prices, Regex.Replace(File.ReadAllText(prices), @"(?m)^8,(\d+),\d+,", "8,$1,2,"));
+			var server = new GameServer.Server(data);
+			server.Start();
+			try
+			{
+				var run = Run("--server", server.Url, "--wait", "4", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn",
+					"--click", "BtnClose", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn");
 
-			Assert.True(run.Shows("[server] _rps_event_reward success"));
-			Assert.True(run.Shows("eventrpsbasepanel/MainPanel/TicketGrp/LBCount: Tickets 0/1"));
+				Assert.True(run.Shows("eventrpsbasepanel/MainPanel/TicketGrp/LBCount: Tickets 0/1"));
+				Assert.Equal(2, Regex.Matches(run.Output, "_rps_event_reward success").Count);
+			}
+			finally
+			{
+				server.Stop();
+				Directory.Delete(data, true);
+			}
 		}
 
 		[Fact]

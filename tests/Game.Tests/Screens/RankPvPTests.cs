@@ -1,3 +1,4 @@
+using App.Net;
 using Game.Tests.Support;
 using Xunit;
 
@@ -6,13 +7,26 @@ namespace Game.Tests.Screens
 	// Jobs 3 and 10 on the screens' side: ranks and the PvP ticket, from their buttons on the running program.
 	public class RankPvPTests
 	{
+		// Another player, master of the guild Rivals, is on the server: each tab lists him with his guild beside the player.
 		[Fact]
-		public void RankingShowsTheCharacterRanks()
+		public void EachRankingTabListsTheAccountsWithTheirGuilds()
 		{
-			var run = PlayerRun.Start("--seconds", "1", "--click", "RankBtnGrp", "--click", "GORankSeleteBtn", "--click", "LBCharacterRank");
+			using var fixture = new ServerFixture();
+			var rivals = new GuildOpen.Req { name = "Rivals", joinType = 1, minLv = 1, emblem = new Guild.Emblem { mark = 1, bg = 1, color = 1 } };
+			Assert.Equal(new[] { "success", "success" }, ServerFixture.Play("rival", new NickUpdate.Req("Rival"), rivals));
 
-			Assert.True(run.Shows("[server] _get_rank success"));
-			Assert.Matches(@"rankinfopanel/MainPanel/ContentGrp/CharacterGrp/.*LBStage1: \d+", run.Output);
+			var run = PlayerRun.Start("--server", fixture.Server.Url, "--seconds", "1", "--click", "RankBtnGrp", "--click", "GORankSeleteBtn",
+				"--click", "LBCharacterRank", "--click", "GORankSeleteBtn", "--click", "LBUserRank", "--click", "GORankSeleteBtn", "--click", "LBGuildRank",
+				"--click", "GODisableGroupBtn", "--click", "GODisableRecordBtn", "--click", "GOHelpBtn", "--click", "GODisableRewardBtn");
+
+			Assert.True(run.Shows("UserStageGrp/Scroll/GOItemGrid/Rival/LBGuildName: Rivals"));
+			Assert.True(run.Shows("UserStageGrp/Scroll/GOItemGrid//LBGuildName: -"));
+			Assert.Matches(@"CharacterGrp/Scroll/GOItemGrid/Rival/LBStage1: \d+", run.Output);
+			Assert.True(run.Shows("UserCandyGrp/Scroll/GOItemGrid/Rival/LBGuildName: Rivals"));
+			Assert.True(run.Shows("GuildCandyGrp/Scroll/GOItemGrid/Rivals/LBCapacity: 1/30"));
+			Assert.True(run.Shows("GroupGrp/Scroll/GOItemGrid/Rival/LBName: Rival"));
+			Assert.True(run.Shows("RewardWaitGrp/Scroll/GOItemGrid/0/LBRanking: -"));
+			Assert.True(run.Shows("HelpRewardGrp/Scroll/GOItemGrid/11/LBName: 2 ~ 10"));
 		}
 
 		[Fact]

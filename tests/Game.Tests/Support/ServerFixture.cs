@@ -57,6 +57,31 @@ namespace Game.Tests.Support
 			return tables.State;
 		}
 
+		// Another device's player on this server, through the client's own ApiTrans: its login, then each request in turn
+		// (the results, in order).
+		public static string[] Play(string device, params ReqBase[] reqs)
+		{
+			string machine = UnityEngine.SystemInfo.deviceUniqueIdentifier;
+			UnityEngine.SystemInfo.deviceUniqueIdentifier = device;
+			var results = new System.Collections.Generic.List<string>();
+			Singleton<ApiTrans>.Inst.Begin();
+			Singleton<ApiTrans>.Inst.Push(new DeviceLogin.Req(), (result, reply, req) =>
+			{
+				// As AppMain.DeviceLoginResp keeps it: later requests carry this key.
+				File.WriteAllText(Global.Info.UserKeyFile, AES128Cipher.Instance.EncryptText(NJson.Decode<DeviceLogin.Ack>(reply).userKey, Global.Info.UserKeyEnc));
+				results.Add(result);
+			});
+			Pump(() => results.Count == 1);
+			results.Clear();
+			foreach (ReqBase req in reqs)
+			{
+				Singleton<ApiTrans>.Inst.Push(req, (result, reply, sent) => results.Add(result));
+			}
+			Pump(() => results.Count == reqs.Length);
+			UnityEngine.SystemInfo.deviceUniqueIdentifier = machine;
+			return results.ToArray();
+		}
+
 		public void Dispose()
 		{
 			Singleton<ApiTrans>.Inst.Clear();
