@@ -41,6 +41,19 @@ namespace GameServer
 			raid["boss"][boss] = hp.ToString();
 			info["now"] = null;
 			string[] row = RaidRows(raid.Value<int>("grade")).Find(r => r[5] == boss);
+			// Who fought the boss (RaidBoss.Join, listed by the raid's damage rank): his damage to it, added up over his
+			// battles, and the team he fought with (raids[Guild_Raid Index]) as character -> grade.
+			JArray joins = (JArray)raid["joins"];
+			JObject record = joins.OfType<JObject>().FirstOrDefault(j => (string)j["uuid"] == Uid(account) && (string)j["boss"] == boss);
+			if (record == null)
+			{
+				record = new JObject { ["uuid"] = Uid(account), ["boss"] = int.Parse(boss), ["damage"] = "0" };
+				joins.Add(record);
+			}
+			record["damage"] = (long.Parse((string)record["damage"]) + damage).ToString();
+			JToken team = account.Data["raids"]?[row[0]];
+			record["joins"] = Grades(account, team?["join"]);
+			record["standBy"] = Grades(account, team?["standBy"]);
 			ack["point"] = AddAsset(account, RAID_POINT, int.Parse(row[13]));
 			ack["diamond"] = AddAsset(account, DIAMOND, int.Parse(row[14]));
 			int box = int.Parse(row[16]);
@@ -53,6 +66,17 @@ namespace GameServer
 			ack["killed"] = hp <= 0 ? 1 : 0;
 			ack["bossNum"] = ((JObject)raid["boss"]).Properties().Count(p => long.Parse((string)p.Value) <= 0);
 			return SUCCESS;
+		}
+
+		// The account's characters of a team (character numbers) -> their grades.
+		protected static JObject Grades(Account account, JToken team)
+		{
+			JObject grades = new JObject();
+			foreach (JToken idx in team ?? new JArray())
+			{
+				grades[(string)idx] = account.Data["characters"][(string)idx]?["grade"] ?? 0;
+			}
+			return grades;
 		}
 
 		// The next PvP opponent: another player of the account's league, or, alone in it, the account's own party.

@@ -386,24 +386,38 @@ namespace GameServer
 				double hp = double.Parse(Row("Monster", int.Parse(row[5]))[7]) * double.Parse(row[11]);
 				bosses[row[5]] = ((long)hp).ToString();
 			}
-			info["raid"] = new JObject { ["grade"] = grade, ["state"] = 1, ["openDate"] = Now(), ["boss"] = bosses, ["joins"] = new JArray() };
+			info["raid"] = new JObject { ["grade"] = grade, ["state"] = 1, ["openDate"] = Now(), ["boss"] = bosses, ["joins"] = new JArray(), ["opener"] = account.Data["nick"] };
 			info["openDate"] = Now();
 			info["openNum"] = info.Value<int>("openNum") + 1;
 			info["now"] = null;
-			// Each member is mailed (category 8, no items: the mail's button goes to the raid, PostItem.ClickGoRaid).
 			JObject guild = GuildOf(account);
 			foreach (JToken join in guild != null ? (JArray)guild["joins"] : new JArray())
 			{
 				Account member = ByUid((string)join["uuid"]);
-				JArray inbox = member?.State["inbox"] as JArray ?? new JArray();
 				if (member != null)
 				{
-					member.State["inbox"] = inbox;
-					inbox.Add(new JObject { ["gid"] = inbox.Count + 1, ["category"] = 8, ["name"] = guild["name"], ["title"] = string.Empty, ["body"] = new JObject { ["opener"] = account.Data["nick"], ["grade"] = grade.ToString() }.ToString(Newtonsoft.Json.Formatting.None), ["date"] = Now(), ["state"] = 1, ["items"] = null });
+					MailRaid(member, guild);
 				}
 			}
 			ack.Merge(info.DeepClone());
 			return SUCCESS;
+		}
+
+		// A guild's raid can be fought by a member: he is mailed it (category 8, no items: the mail's button goes to the raid,
+		// PostItem.ClickGoRaid) when a raid opens and when he opens or joins the guild. The body names the open raid's grade and
+		// opener, or, none open, the grade that opens next.
+		protected void MailRaid(Account member, JObject guild)
+		{
+			JObject info = Raid(member);
+			JObject raid = info["raid"] as JObject;
+			JObject body = new JObject { ["grade"] = (info.Value<int>("maxLv") + 1).ToString() };
+			if (raid != null && raid.Value<int>("state") == 1)
+			{
+				body = new JObject { ["opener"] = raid["opener"], ["grade"] = raid["grade"].ToString() };
+			}
+			JArray inbox = member.State["inbox"] as JArray ?? new JArray();
+			member.State["inbox"] = inbox;
+			inbox.Add(new JObject { ["gid"] = inbox.Count + 1, ["category"] = 8, ["name"] = guild["name"], ["title"] = string.Empty, ["body"] = body.ToString(Newtonsoft.Json.Formatting.None), ["date"] = Now(), ["state"] = 1, ["items"] = null });
 		}
 
 		// The team for a boss, kept as the account's raids[Guild_Raid Index].
@@ -443,6 +457,11 @@ namespace GameServer
 				return "__raid_closed";
 			}
 			info["now"] = new JObject { ["nick"] = account.Data["nick"], ["ttl"] = Now() };
+			// The team sent (RaidPartyPanel) is kept for the boss as RaidBossTeam keeps it; without one the kept team fights.
+			if (req["team"] is JObject)
+			{
+				RaidBossTeam(account, new JObject { ["idx"] = raid["grade"], ["boss"] = boss.Name, ["team"] = req["team"] }, ack);
+			}
 			JObject member = GuildOf(account) != null ? MemberOf(GuildOf(account), Uid(account)) : null;
 			if (member != null)
 			{

@@ -153,6 +153,7 @@ namespace GameServer
 				["raidNum"] = 0, ["raidDate"] = 0,
 			});
 			SetGuild(account, guild.Value<long>("gid"));
+			MailRaid(account, guild);
 		}
 
 		protected void RemoveMember(JObject guild, JObject join)

@@ -3,12 +3,12 @@ using Xunit;
 
 namespace Game.Tests.Battle
 {
-	// Each game mode entered from the running program as its screens do, through its real classes, to its result.
+	// Each game mode entered from the running program by a person's clicks on its screens, to its result on the screen.
 	public class ModeTests
 	{
-		static PlayerRun Mode(string mode)
+		static PlayerRun Run(params string[] args)
 		{
-			var run = PlayerRun.Start("--mode", mode, "--seconds", "25");
+			var run = PlayerRun.Start(args);
 			Assert.Equal(0, run.ExitCode);
 			return run;
 		}
@@ -16,34 +16,47 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void AScenarioStageClearsAndTheNextBegins()
 		{
-			var run = Mode("scenario");
+			var run = Run("--seconds", "25");
 
 			Assert.Matches(@"_scenario_begin success[\s\S]*stage 1 cleared[\s\S]*stage 2 loads", run.Output);
 			Assert.True(run.Shows("[server] _scenario_end success"));
 		}
 
+		// The dungeon button shows after a rebirth; the party is picked on the party list the party screen opens.
 		[Fact]
-		public void ADungeonFightEndsWithTheServersReward()
+		public void ADungeonIsEnteredAfterARebirthAndClearedForItsReward()
 		{
-			var run = Mode("dungeon");
+			var run = Run("--seconds", "20", "--wait", "60", "--click", "LBBtnGrp/ReturnBtn", "--click", "GORetrunBtn",
+				"--click", "GameBtnManuGrp/DungeonInfoBtn", "--click", "1/GOEnterBtn", "--click", "GOAddCharBtn0",
+				"--click", "GOCharGrid/dgpartylistitem(Clone)", "--click", "dgpartylistpanel/MainPanel/GOCloseBtn", "--click", "GOIsChainBtn");
 
 			Assert.Matches(@"_dungeon_begin success[\s\S]*stage 1 cleared[\s\S]*_dungeon_clear success[\s\S]*DUNGEON ends, won", run.Output);
+			Assert.Matches(@"dgclearpanel/MainPanel/LBWpName: \S", run.Output);
+		}
+
+		// A new guild's member is mailed its raid; the mail's button opens the raid screen, where the raid is opened and
+		// the team picked. The raid screen opened again ranks the fighter by damage.
+		[Fact]
+		public void ARaidIsReachedFromItsMailFoughtAndRanked()
+		{
+			var run = Run("--seconds", "1", "--click", "GuildBtn", "--click", "GOYesBtnGrp", "--type", "GOGuildNameInput=Knights",
+				"--click", "GOCreateBtn", "--wait", "2", "--click", "newguildpanel/MainPanel/CloseBtn", "--click", "PostBtnGrp",
+				"--click", "GORaidBtn", "--click", "GOOpenRaidBtn", "--click", "raidpanel/MainPanel/BtnGrp/GOPartyEditBtn",
+				"--click", "GOCharGrid/1001", "--click", "raidpartypanel/MainPanel/GORaidBattleBtn", "--wait", "10",
+				"--click", "PostBtnGrp", "--click", "GORaidBtn", "--click", "GORankingBtn");
+
+			Assert.Matches(@"_raid_boss_open success[\s\S]*_raid_boss_begin success[\s\S]*RAID stage 0: BATTLE[\s\S]*_raid_boss_end success", run.Output);
+			Assert.True(run.Shows("raidresultpanel/MainPanel/DamageGrp/LBDamageNum: 0"));
+			Assert.Matches(@"raiddamagerankpanel/MainPanel/Scroll/GORankGrid/\w+/LBBossName: Stone Golem", run.Output);
 		}
 
 		[Fact]
-		public void ARaidBeginsAndEndsWithItsResult()
+		public void APvPMatchIsFoundByTheMainScreensButtonAndEndsWithItsResult()
 		{
-			var run = Mode("raid");
+			var run = Run("--seconds", "25", "--click", "PvPBtnGrp/GOPvPStartGrp");
 
-			Assert.Matches(@"_raid_boss_begin success[\s\S]*RAID stage 0: BATTLE[\s\S]*_raid_boss_end success", run.Output);
-		}
-
-		[Fact]
-		public void APvPMatchBeginsAndEndsWithItsResult()
-		{
-			var run = Mode("pvp");
-
-			Assert.Matches(@"_pvp_game_start success[\s\S]*_pvp_game_end success[\s\S]*PVP ends", run.Output);
+			Assert.Matches(@"_pvp_next_get success[\s\S]*_pvp_game_start success[\s\S]*_pvp_game_end success[\s\S]*PVP ends", run.Output);
+			Assert.True(run.Shows("pvpresultpanel/MainPanel/LBTitle:"));
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Threading;
 using Game.Tests.Support;
 using Xunit;
 
@@ -29,6 +30,19 @@ namespace Game.Tests.Start
 			Assert.True(run.Shows("maintitle/LBProcess: 14 / 14"));
 			Assert.True(run.Shows("_account_get success"));
 			Assert.True(run.Shows("the main scene runs"));
+		}
+
+		// Started again after time away (CONST OFFLINE_REWARD_DELAY, 30 s, without a request), the same device's account
+		// is paid for it and the offline reward shows.
+		[Fact]
+		public void StartingAgainAfterTimeAwayShowsTheOfflineReward()
+		{
+			var first = PlayerRun.Start("--server", server.Url, "--seconds", "1");
+			Thread.Sleep(TimeSpan.FromSeconds(30));
+			var again = PlayerRun.Start("--server", server.Url, "--seconds", "1");
+
+			Assert.DoesNotContain("offlinerewardpanel", first.Output);
+			Assert.Matches(@"_check_off_reward success[\s\S]*offlinerewardpanel/MainPanel/NormalGrp/LBGold: [1-9]", again.Output);
 		}
 
 		[Fact]
