@@ -188,6 +188,7 @@ namespace GameServer
 			SetGuild(account, guild.Value<long>("gid"));
 			// The chat always has a last message (Guild.GetChatList asks for what is newer than it).
 			AddChat(guild, MSG_NORMAL, Uid(account), (string)account.Data["nick"], (string)account.Data["nick"]);
+			MailRaid(account, guild);
 		}
 
 		protected void RemoveMember(JObject guild, JObject join)
