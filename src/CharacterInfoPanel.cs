@@ -103,6 +103,7 @@ public class CharacterInfoPanel : TSBasePanel
         }
         else
         {
+            SetCharacterInfo();
             SetStatList();
         }
 
@@ -461,6 +462,7 @@ public class CharacterInfoPanel : TSBasePanel
         }
         else
         {
+            SetCharacterInfo();
             SetStatList();
         }
     }

@@ -27,14 +27,16 @@ namespace Game.Tests.Screens
 			return run;
 		}
 
+		// The hero in costume then fights on in its own unit view: the next stages load and clear.
 		[Fact]
 		public void ACostumeIsBoughtAndWorn()
 		{
 			var run = Clicks("GameBtnManuGrp/CharInfoBtn", "TopLeftGrp/CostumeInfoBtn", "10011/GOBuyBtn", "GOBuyGrp/GOBuyBtnGrp",
-				"10011/GOWearBtn");
+				"10011/GOWearBtn", "--wait", "30");
 
-			Assert.Matches(@"_costume_buy success[\s\S]*_costume_set success", run.Output);
+			Assert.Matches(@"_costume_buy success[\s\S]*_costume_set success[\s\S]*stage 2 cleared", run.Output);
 			Assert.True(run.Shows("10011/GOWearingBtn/LBWearingDesc: Wearing"));
+			Assert.False(run.Shows("__not_found_prefab"));
 		}
 
 		[Fact]

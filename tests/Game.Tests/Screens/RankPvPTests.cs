@@ -13,6 +13,7 @@ namespace Game.Tests.Screens
 
 			Assert.True(run.Shows("[server] _get_rank success"));
 			Assert.Matches(@"rankinfopanel/MainPanel/ContentGrp/CharacterGrp/.*LBStage1: \d+", run.Output);
+			Assert.Matches(@"rankinfopanel/.*LBContentTitle: Hero score", run.Output);
 		}
 
 		[Fact]
