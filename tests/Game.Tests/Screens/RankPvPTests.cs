@@ -27,6 +27,7 @@ namespace Game.Tests.Screens
 			Assert.True(run.Shows("GroupGrp/Scroll/GOItemGrid/Rival/LBName: Rival"));
 			Assert.True(run.Shows("RewardWaitGrp/Scroll/GOItemGrid/0/LBRanking: -"));
 			Assert.True(run.Shows("HelpRewardGrp/Scroll/GOItemGrid/11/LBName: 2 ~ 10"));
+			Assert.Matches(@"rankinfopanel/.*LBContentTitle: Hero score", run.Output);
 		}
 
 		[Fact]
