@@ -88,15 +88,15 @@ namespace Game.Tests.Screens
 			Assert.False(run.Shows("[player] no active node"));
 		}
 
-		// Stage 2 brings Lina in (StageReward ImageID and her box): her introduction at its end, then she is in the party
-		// that fights stage 3.
+		// Stage 4 brings Lina in (StageReward ImageID and her box): her introduction at its end, then she is in the party
+		// that fights stage 5.
 		[Fact]
 		public void ANewHeroIsIntroducedAndJoinsTheParty()
 		{
-			var run = PlayerRun.Start("--seconds", "45");
+			var run = PlayerRun.Start("--seconds", "60");
 
-			Assert.Matches(@"stage 2 cleared[\s\S]*charintroducepanel/MainPanel/LBTitle: Lina joins![\s\S]*CharInfoBtnGrp/1002/" +
-				@"[\s\S]*stage 3 loads[\s\S]*stage 3 cleared", run.Output);
+			Assert.Matches(@"stage 4 cleared[\s\S]*charintroducepanel/MainPanel/LBTitle: Lina joins![\s\S]*CharInfoBtnGrp/1002/" +
+				@"[\s\S]*stage 5 loads[\s\S]*SCENARIO stage 5: BATTLE", run.Output);
 		}
 	}
 }
