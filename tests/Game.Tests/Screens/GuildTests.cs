@@ -20,12 +20,12 @@ namespace Game.Tests.Screens
 		}
 
 		// A member's new stages hold candies: one comes at a stage's end (the fairy screen picks it up), and each is a guild
-		// gold that the guild shop takes.
+		// gold that the guild shop takes (its box costs one).
 		[Fact]
 		public void CandyComesAtAStageEndAndTheGuildShopSellsForIt()
 		{
 			var run = PlayerRun.Start("--seconds", "1", "--click", "GuildBtn", "--click", "GOYesBtnGrp",
-				"--type", "GOGuildNameInput=Knights", "--click", "GOCreateBtn", "--click", "MainPanel/CloseBtn", "--wait", "40",
+				"--type", "GOGuildNameInput=Knights", "--click", "GOCreateBtn", "--click", "MainPanel/CloseBtn", "--wait", "20",
 				"--click", "newguildfairypanel/FairyTexture", "--click", "GuildBtn", "--click", "GuildShopBtn", "--click", "GOBuyBtnGrp",
 				"--click", "BuyBtnGrp1/BuyBtnGrp/GOBuyBtnGrp");
 
