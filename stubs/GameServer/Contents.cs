@@ -62,14 +62,6 @@ namespace GameServer
 			handlers["_get_rank_tier"] = GetRankTier;
 			handlers["_get_rank_reward_info"] = GetRankRewardInfo;
 			handlers["_get_rank_reward"] = GetRankReward;
-			// A stage begun keeps the account's group rank tiers current for its next AccountGet.
-			Handler rankBegin = handlers["_scenario_begin"];
-			handlers["_scenario_begin"] = (account, req, ack) =>
-			{
-				string result = rankBegin(account, req, ack);
-				SetRankState(account);
-				return result;
-			};
 			// The raid calls answer the raid, not the account's fields of the same names (maxLv).
 			foreach (string api in new[] { "_raid_boss_info", "_raid_boss_open", "_raid_boss_cancel" })
 			{

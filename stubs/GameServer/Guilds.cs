@@ -80,35 +80,6 @@ namespace GameServer
 			handlers["_guild_gold_up"] = GuildGoldUp;
 			handlers["_guild_mimic_reward"] = GuildMimicReward;
 			handlers["_guild_mimic_joins"] = GuildMimicJoins;
-			// A guild member's new stage may hold a candy (its StageReward _m), the member's at the stage's clear.
-			Handler begin = handlers["_scenario_begin"];
-			handlers["_scenario_begin"] = (account, req, ack) =>
-			{
-				string result = begin(account, req, ack);
-				int stage = req.Value<int>("stageNo");
-				int candy = StageCandy(account, stage);
-				if (candy > 0)
-				{
-					JObject rewards = (JObject)account.Data["stageReward"];
-					JObject reward = rewards[stage.ToString()] as JObject ?? new JObject { ["_b"] = 0 };
-					reward["_m"] = candy;
-					rewards[stage.ToString()] = reward;
-				}
-				return result;
-			};
-			Handler end = handlers["_scenario_end"];
-			handlers["_scenario_end"] = (account, req, ack) =>
-			{
-				string stage = req.Value<int>("stageNo").ToString();
-				int candy = account.Data["stageReward"]?[stage]?.Value<int>("_m") ?? 0;
-				string result = end(account, req, ack);
-				if (result == SUCCESS && candy > 0 && req.Value<int>("bClear") != 0 && GuildOf(account) != null)
-				{
-					((JObject)account.Data["stageReward"]).Remove(stage);
-					ack["candy"] = GiveCandy(account, candy);
-				}
-				return result;
-			};
 		}
 
 		// The account an api's answer is filled from.

@@ -21,10 +21,9 @@ namespace GameServer
 		protected readonly string dataDir;
 		protected readonly Tables tables;
 		protected readonly Apis apis;
-		protected readonly List<WebSocket> sockets = new List<WebSocket>();
-		// Each open socket: the account key its requests carry, and one send at a time (its answers and the pushes).
-		protected readonly Dictionary<WebSocket, string> keys = new Dictionary<WebSocket, string>();
+		// Each open socket: one send at a time (its answers and the pushes), and the account key its requests carry.
 		protected readonly Dictionary<WebSocket, SemaphoreSlim> gates = new Dictionary<WebSocket, SemaphoreSlim>();
+		protected readonly Dictionary<WebSocket, string> keys = new Dictionary<WebSocket, string>();
 		protected HttpListener listener;
 
 		/// <summary>
@@ -105,13 +104,14 @@ namespace GameServer
 			}
 			listener.Close();
 			listener = null;
-			lock (sockets)
+			lock (gates)
 			{
-				foreach (WebSocket socket in sockets)
+				foreach (WebSocket socket in gates.Keys)
 				{
 					socket.Abort();
 				}
-				sockets.Clear();
+				gates.Clear();
+				keys.Clear();
 			}
 		}
 
@@ -213,9 +213,8 @@ namespace GameServer
 		// One frame a request, answered in order on this connection; then the pushes it made, to their accounts' sockets.
 		protected async Task Talk(WebSocket socket)
 		{
-			lock (sockets)
+			lock (gates)
 			{
-				sockets.Add(socket);
 				gates[socket] = new SemaphoreSlim(1);
 			}
 			byte[] buffer = new byte[64 * 1024];
@@ -237,15 +236,17 @@ namespace GameServer
 					}
 					string frame = Encoding.UTF8.GetString(text.GetBuffer(), 0, (int)text.Length);
 					text.SetLength(0);
-					lock (sockets)
+					string key;
+					string reply = apis.Answer(frame, out key);
+					lock (gates)
 					{
-						keys[socket] = (string)Newtonsoft.Json.Linq.JObject.Parse(frame)["key"];
+						keys[socket] = key;
 					}
-					await Send(socket, apis.Answer(frame));
+					await Send(socket, reply);
 					foreach (KeyValuePair<string, string> push in apis.TakePushes())
 					{
 						List<WebSocket> to = new List<WebSocket>();
-						lock (sockets)
+						lock (gates)
 						{
 							foreach (KeyValuePair<WebSocket, string> open in keys)
 							{
@@ -266,9 +267,8 @@ namespace GameServer
 			{
 				// The client went away.
 			}
-			lock (sockets)
+			lock (gates)
 			{
-				sockets.Remove(socket);
 				keys.Remove(socket);
 				gates.Remove(socket);
 			}
@@ -278,7 +278,7 @@ namespace GameServer
 		protected async Task Send(WebSocket socket, string text)
 		{
 			SemaphoreSlim gate;
-			lock (sockets)
+			lock (gates)
 			{
 				if (!gates.TryGetValue(socket, out gate))
 				{
