@@ -6,19 +6,10 @@ namespace Game.Tests.Screens
 	// The data the screens read: the guided tutorial, the texts and the views of the popups, on the running program.
 	public class DataTests
 	{
-		static PlayerRun Run(params string[] acts)
-		{
-			var args = new System.Collections.Generic.List<string> { "--seconds", "1" };
-			args.AddRange(acts);
-			var run = PlayerRun.Start(args.ToArray());
-			Assert.Equal(0, run.ExitCode);
-			return run;
-		}
-
 		[Fact]
 		public void ANewAccountIsLedByTheTutorial()
 		{
-			var run = Run("--click", "TutorialIconBtn", "--click", "CharInfoBtnGrp/1001", "--click", "TutorialIconBtn",
+			var run = PlayerRun.Acts("--click", "TutorialIconBtn", "--click", "CharInfoBtnGrp/1001", "--click", "TutorialIconBtn",
 				"--click", "TutorialRewardGrp/Reward");
 
 			Assert.True(run.Shows("tutorialpanel/GOLeftDialogue/DialogueBox/DecInfo: Welcome, hero!"));
@@ -31,7 +22,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void TheHeroInfoShowsNameAndGradeAndAShortGuildNameIsRefused()
 		{
-			var run = Run("--wait", "2", "--click", "GameBtnManuGrp/CharInfoBtn", "--click", "CharInfoGrp/GOFaceIconGrp",
+			var run = PlayerRun.Acts("--wait", "2", "--click", "GameBtnManuGrp/CharInfoBtn", "--click", "CharInfoGrp/GOFaceIconGrp",
 				"--click", "GuildBtn", "--click", "GOYesBtnGrp", "--type", "GOGuildNameInput=K", "--click", "GOCreateBtn");
 
 			Assert.True(run.Shows("characterinfopanel/MainPanel/LBCharacterName: Rael"));
@@ -42,7 +33,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void TheAttendanceBoxInfoOpensItsBigPopup()
 		{
-			var run = Run("--click", "AttendanceBtnGrp", "--click", "StepGrp/GO_7", "--click", "GOInfoBtnGrp",
+			var run = PlayerRun.Acts("--click", "AttendanceBtnGrp", "--click", "StepGrp/GO_7", "--click", "GOInfoBtnGrp",
 				"--click", "bigpopuppanel/Main/GOAlertBtn");
 
 			Assert.True(run.Shows("bigpopuppanel/Main/LBTitle: Premium Weapon Box"));

@@ -20,14 +20,15 @@ namespace Game.Tests.Screens
 		}
 
 		// A member's new stages hold candies: one comes at a stage's end (the fairy screen picks it up), and each is a guild
-		// gold that the guild shop takes (its box costs one).
+		// gold that the guild shop takes (its box costs one). The shop is visited after stage 4's new hero is introduced
+		// (which closes the open screens).
 		[Fact]
 		public void CandyComesAtAStageEndAndTheGuildShopSellsForIt()
 		{
 			var run = PlayerRun.Start("--seconds", "1", "--click", "GuildBtn", "--click", "GOYesBtnGrp",
-				"--type", "GOGuildNameInput=Knights", "--click", "GOCreateBtn", "--click", "MainPanel/CloseBtn", "--wait", "20",
-				"--click", "newguildfairypanel/FairyTexture", "--click", "GuildBtn", "--click", "GuildShopBtn", "--click", "GOBuyBtnGrp",
-				"--click", "BuyBtnGrp1/BuyBtnGrp/GOBuyBtnGrp");
+				"--type", "GOGuildNameInput=Knights", "--click", "GOCreateBtn", "--click", "MainPanel/CloseBtn", "--wait", "28",
+				"--click", "newguildfairypanel/FairyTexture", "--wait", "20", "--click", "GuildBtn", "--click", "GuildShopBtn",
+				"--click", "GOBuyBtnGrp", "--click", "BuyBtnGrp1/BuyBtnGrp/GOBuyBtnGrp");
 
 			Assert.Matches(@"_scenario_end success[\s\S]*_guild_mimic_candy success", run.Output);
 			Assert.False(run.Shows("no active node newguildfairypanel/FairyTexture"));

@@ -9,19 +9,10 @@ namespace Game.Tests.Screens
 	// Jobs 8, 9 and 11: each screen opened from its button on the running program, acted on, the server's answer shown.
 	public class MissionEventAccountTests
 	{
-		static PlayerRun Run(params string[] acts)
-		{
-			var args = new System.Collections.Generic.List<string> { "--seconds", "1" };
-			args.AddRange(acts);
-			var run = PlayerRun.Start(args.ToArray());
-			Assert.Equal(0, run.ExitCode);
-			return run;
-		}
-
 		[Fact]
 		public void DailyMissionRefreshIsPaidInGems()
 		{
-			var run = Run("--click", "DailyMissonBtnGrp", "--click", "GORefreshBtn", "--click", "GOBuyBtnGrp");
+			var run = PlayerRun.Acts("--click", "DailyMissonBtnGrp", "--click", "GORefreshBtn", "--click", "GOBuyBtnGrp");
 
 			Assert.True(run.Shows("[server] _reflesh_daily_mission success"));
 			Assert.True(run.Shows("assetpanel/LBCash: 450"));
@@ -30,7 +21,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void AttendanceRewardIsShown()
 		{
-			var run = Run("--click", "AttendanceBtnGrp", "--click", "GOActiveBtn");
+			var run = PlayerRun.Acts("--click", "AttendanceBtnGrp", "--click", "GOActiveBtn");
 
 			Assert.True(run.Shows("[server] _get_attendance_reward success"));
 			Assert.True(run.Shows("attendancerewardpanel/MainPanel/LBCount: 10 gems"));
@@ -39,7 +30,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void GoldenPigRewardSpendsItsPoints()
 		{
-			var run = Run("--wait", "4", "--click", "GoldenPigBtnGrp", "--click", "RewardBtn");
+			var run = PlayerRun.Acts("--wait", "4", "--click", "GoldenPigBtnGrp", "--click", "RewardBtn");
 
 			Assert.True(run.Shows("[server] _get_goldenpig_event_reward success"));
 			Assert.True(run.Shows("eventgoldenpigbasepanel/MainPanel/TicketGrp/LBTicket: x0"));
@@ -62,7 +53,7 @@ namespace Game.Tests.Screens
 			server.Start();
 			try
 			{
-				var run = Run("--server", server.Url, "--wait", "4", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn",
+				var run = PlayerRun.Acts("--server", server.Url, "--wait", "4", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn",
 					"--click", "BtnClose", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn");
 
 				Assert.True(run.Shows("eventrpsbasepanel/MainPanel/TicketGrp/LBCount: Tickets 0/1"));
@@ -78,7 +69,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void AnUnknownCouponIsRefused()
 		{
-			var run = Run("--click", "PostBtnGrp", "--click", "GOQuizGrp", "--click", "GOUseCouponBtn");
+			var run = PlayerRun.Acts("--click", "PostBtnGrp", "--click", "GOQuizGrp", "--click", "GOUseCouponBtn");
 
 			Assert.True(run.Shows("[server] _inbox_list success"));
 			Assert.True(run.Shows("[server] _coupon_use __no_coupon"));
@@ -87,7 +78,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void OptionsAreSavedAndLogoutAsks()
 		{
-			var run = Run("--click", "OptionBtnGrp", "--click", "GOSoundEffBtn", "--click", "GOLogoutBtn");
+			var run = PlayerRun.Acts("--click", "OptionBtnGrp", "--click", "GOSoundEffBtn", "--click", "GOLogoutBtn");
 
 			Assert.True(run.Shows("[server] _option_set success"));
 			Assert.True(run.Shows("optionpanel/MainPanel/GOSoundEffBtn/GOSoundEffBtn_Off_Label: OFF"));
@@ -97,7 +88,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void WithdrawRemovesTheAccountAndGoesBackToTheLogin()
 		{
-			var run = Run("--click", "OptionBtnGrp", "--click", "GOResetBtn", "--click", "GOYesBtnGrp");
+			var run = PlayerRun.Acts("--click", "OptionBtnGrp", "--click", "GOResetBtn", "--click", "GOYesBtnGrp");
 
 			Assert.True(run.Shows("[server] _with_draw success"));
 			Assert.Matches(@"_with_draw success[\s\S]*scene Logo", run.Output);
@@ -106,7 +97,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void ANewNicknameIsShownOnTheAccount()
 		{
-			var run = Run("--click", "AccountIconGrp", "--click", "GONickUpdateBtn", "--type", "GOInputBox=Zed",
+			var run = PlayerRun.Acts("--click", "AccountIconGrp", "--click", "GONickUpdateBtn", "--type", "GOInputBox=Zed",
 				"--click", "nicknamepanel/MainPanel/BtnGrp/GONickUpdateBtn");
 
 			Assert.True(run.Shows("[server] _nick_update success"));

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Threading;
+using Xunit;
 
 namespace Game.Tests.Support
 {
@@ -28,6 +29,16 @@ namespace Game.Tests.Support
 		public static PlayerRun Start(params string[] args)
 		{
 			return Begin(args).End();
+		}
+
+		// The start, then the acts and a second of the battle; the run ends well.
+		public static PlayerRun Acts(params string[] acts)
+		{
+			var args = new System.Collections.Generic.List<string> { "--seconds", "1" };
+			args.AddRange(acts);
+			var run = Start(args.ToArray());
+			Assert.Equal(0, run.ExitCode);
+			return run;
 		}
 
 		// Starts the run and returns at once; its output grows as it prints (for players that play at the same time).
