@@ -3732,7 +3732,7 @@ namespace App.Unit
             }
 
             float dist = (GoUnit.transform.position - Target.GoUnit.transform.position).sqrMagnitude;
-            if (dist <= hitDist * hitDist)
+            if (dist - 0.01f <= hitDist * hitDist)
             {
                 bool bCritical;
                 bool bDebuff = false;
@@ -3825,7 +3825,7 @@ namespace App.Unit
             }
 
             __ForwardRangeHit_dist = (GoUnit.transform.position - newUnit.GoUnit.transform.position).sqrMagnitude;
-            if (__ForwardRangeHit_dist > hitDist * hitDist)
+            if (__ForwardRangeHit_dist - 0.01f > hitDist * hitDist)
             {
                 return;
             }
@@ -3895,7 +3895,7 @@ namespace App.Unit
 
             Vector3 center = (target != null) ? target.position : GoUnit.transform.position;
             float dist = (center - newUnit.GoUnit.transform.position).sqrMagnitude;
-            if (dist <= hitDist * hitDist)
+            if (dist - 0.01f <= hitDist * hitDist)
             {
                 bool bCritical;
                 bool bDebuff = false;

@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Text.RegularExpressions;
 using Game.Tests.Support;
 using Xunit;
 
@@ -13,13 +15,23 @@ namespace Game.Tests.Battle
 			return run;
 		}
 
+		// Two minutes of the battle: no stage stays uncleared for more than 40 s (a hero that attacks must hit).
 		[Fact]
 		public void AScenarioStageClearsAndTheNextBegins()
 		{
-			var run = Run("--seconds", "25");
+			var run = Run("--seconds", "120");
 
 			Assert.Matches(@"_scenario_begin success[\s\S]*stage 1 cleared[\s\S]*stage 2 loads", run.Output);
 			Assert.True(run.Shows("[server] _scenario_end success"));
+			float last = float.Parse(Regex.Match(run.Output, @"\[player ([\d.]+)s\] the main scene runs").Groups[1].Value, CultureInfo.InvariantCulture);
+			float end = last + 120f;
+			foreach (Match clear in Regex.Matches(run.Output, @"\[battle ([\d.]+)s\] stage \d+ cleared"))
+			{
+				float at = float.Parse(clear.Groups[1].Value, CultureInfo.InvariantCulture);
+				Assert.True(at - last < 40f, "no stage cleared from " + last + " s to " + at + " s");
+				last = at;
+			}
+			Assert.True(end - last < 40f, "no stage cleared after " + last + " s");
 		}
 
 		// The dungeon button shows after a rebirth; the party is picked on the party list the party screen opens.
