@@ -79,15 +79,29 @@ namespace GameServer
 			return Encoding.UTF8.GetString(Convert.FromBase64String(base64));
 		}
 
-		// A ticket of the account (dungeonTicket: ContentPrice row 1, pvpTicket: row 2), full when never used. Its times stay 0
-		// and no serverTime is answered: the client counts the regeneration on its own clock (which no reply sets).
+		// A ticket of the account (dungeonTicket: ContentPrice row 1, pvpTicket: row 2, rpsTicket: row 8), full when never used.
+		// One comes back each Recover_Time seconds since its last refill _g up to Max, as the client's TicketBase counts them.
 		protected JObject Ticket(Account account, string field, int priceRow)
 		{
+			string[] price = Row("ContentPrice", priceRow);
+			int max = int.Parse(price[1]);
+			long recover = long.Parse(price[2]);
 			JObject ticket = account.Data[field] as JObject;
 			if (ticket == null || ticket["_c"] == null)
 			{
-				ticket = new JObject { ["_c"] = int.Parse(Row("ContentPrice", priceRow)[1]), ["_g"] = 0, ["_b"] = 0, ["_d2"] = 0 };
+				ticket = new JObject { ["_c"] = max, ["_g"] = Now(), ["_b"] = 0, ["_d2"] = 0 };
 				account.Data[field] = ticket;
+			}
+			long back = recover > 0 ? (Now() - ticket.Value<long>("_g")) / recover : 0;
+			if (ticket.Value<int>("_c") + back >= max)
+			{
+				ticket["_c"] = Math.Max(max, ticket.Value<int>("_c"));
+				ticket["_g"] = Now();
+			}
+			else if (back > 0)
+			{
+				ticket["_c"] = ticket.Value<int>("_c") + back;
+				ticket["_g"] = ticket.Value<long>("_g") + back * recover;
 			}
 			return ticket;
 		}

@@ -515,37 +515,17 @@ namespace GameServer
 			return SUCCESS;
 		}
 
-		// The rock-paper-scissors tickets (NewEvents); a game takes one, a win (result 1) gives the GameEvent row 1 box. One
-		// comes back each Recover_Time seconds since _g up to Max (ContentPrice row 8), as the client's TicketBase counts them.
-		protected JObject RPSTicketOf(Account account)
-		{
-			JObject ticket = Child(account.Data, "rpsTicket");
-			string[] price = Row("ContentPrice", 8);
-			int max = int.Parse(price[1]);
-			long recover = long.Parse(price[2]);
-			long back = recover > 0 ? (Now() - ticket.Value<long>("_g")) / recover : 0;
-			if (ticket.Value<int>("_c") + back >= max)
-			{
-				ticket["_c"] = Math.Max(max, ticket.Value<int>("_c"));
-				ticket["_g"] = Now();
-			}
-			else if (back > 0)
-			{
-				ticket["_c"] = ticket.Value<int>("_c") + back;
-				ticket["_g"] = ticket.Value<long>("_g") + back * recover;
-			}
-			return ticket;
-		}
-
+		// The rock-paper-scissors tickets (NewEvents, ContentPrice row 8, come back as Ticket counts them); a game takes one, a win
+		// (result 1) gives the GameEvent row 1 box.
 		protected string RPSTicket(Account account, JObject req, JObject ack)
 		{
-			ack["ticket"] = RPSTicketOf(account).DeepClone();
+			ack["ticket"] = Ticket(account, "rpsTicket", 8).DeepClone();
 			return SUCCESS;
 		}
 
 		protected string RPSEventReward(Account account, JObject req, JObject ack)
 		{
-			JObject ticket = RPSTicketOf(account);
+			JObject ticket = Ticket(account, "rpsTicket", 8);
 			if (ticket.Value<int>("_c") <= 0)
 			{
 				return NOT_ENOUGH_ASSET;

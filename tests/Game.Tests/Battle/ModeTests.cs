@@ -22,7 +22,8 @@ namespace Game.Tests.Battle
 			Assert.True(run.Shows("[server] _scenario_end success"));
 		}
 
-		// The dungeon button shows after a rebirth; the party is picked on the party list the party screen opens.
+		// The dungeon button shows after a rebirth; the party is picked on the party list the party screen opens. The run takes
+		// a key, which the clear screen's retry counts.
 		[Fact]
 		public void ADungeonIsEnteredAfterARebirthAndClearedForItsReward()
 		{
@@ -32,6 +33,7 @@ namespace Game.Tests.Battle
 
 			Assert.Matches(@"_dungeon_begin success[\s\S]*stage 1 cleared[\s\S]*_dungeon_clear success[\s\S]*DUNGEON ends, won", run.Output);
 			Assert.Matches(@"dgclearpanel/MainPanel/LBWpName: \S", run.Output);
+			Assert.True(run.Shows("dgclearpanel/MainPanel/GORetryGrp/GORetryBtnGrp/LBRetryCost: 4/1"));
 		}
 
 		// A new guild's member is mailed its raid; the mail's button opens the raid screen, where the raid is opened and
@@ -57,6 +59,8 @@ namespace Game.Tests.Battle
 
 			Assert.Matches(@"_pvp_next_get success[\s\S]*_pvp_game_start success[\s\S]*_pvp_game_end success[\s\S]*PVP ends", run.Output);
 			Assert.True(run.Shows("pvpresultpanel/MainPanel/LBTitle:"));
+			// The ticket spent stays spent on the main screen (its refill counted from when it was spent).
+			Assert.True(run.Shows("PvPBtnGrp/GOPvPStartGrp/LBPvPTicketCnt: X 4"));
 		}
 	}
 }
