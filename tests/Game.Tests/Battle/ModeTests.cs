@@ -37,7 +37,8 @@ namespace Game.Tests.Battle
 		}
 
 		// A new guild's member is mailed its raid; the mail's button opens the raid screen, where the raid is opened and
-		// the team picked. The raid screen opened again ranks the fighter by damage.
+		// the team picked. The raid screen opened again ranks the fighter by damage. The raid screen and the fight show the first
+		// level's boss at the same life (the second level's, of the same boss, is kept apart).
 		[Fact]
 		public void ARaidIsReachedFromItsMailFoughtAndRanked()
 		{
@@ -50,6 +51,9 @@ namespace Game.Tests.Battle
 			Assert.Matches(@"_raid_boss_open success[\s\S]*_raid_boss_begin success[\s\S]*RAID stage 0: BATTLE[\s\S]*_raid_boss_end success", run.Output);
 			Assert.True(run.Shows("raidresultpanel/MainPanel/DamageGrp/LBDamageNum: 0"));
 			Assert.Matches(@"raiddamagerankpanel/MainPanel/Scroll/GORankGrid/\w+/LBBossName: Stone Golem", run.Output);
+			Assert.True(run.Shows("raidpanel/MainPanel/Left/LBHPValue: 500A (100.00%)"));
+			Assert.DoesNotMatch(@"LBHPValue: (?!500A )", run.Output);
+			Assert.True(run.Shows("raidmainpanel/BossGrp/LBHPNum: 0 / 500A"));
 		}
 
 		[Fact]
