@@ -1,6 +1,7 @@
 // Stand-in for the game server's guilds: kept in memory and shared by the accounts (create, join, members, chat, shops, season).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Numerics;
 using Newtonsoft.Json.Linq;
@@ -38,10 +39,26 @@ namespace GameServer
 		protected const int CHAT_MAX = 200;
 
 		/// <summary>
-		/// The guild season (App.Net.Guild.Season, times in seconds) every account gets with AccountGet and ScenarioBegin.
-		/// By default its golden-bell phase (state 2): begun two days ago, rewards from tomorrow.
+		/// The guild season (App.Net.Guild.Season, times in seconds) every account gets with AccountGet and ScenarioBegin, from the
+		/// MimicEvent row begun last (else the first) and the clock: seasons of Period days follow each other from its Begin (UTC),
+		/// each its mimic event (state 1) for Mimic days, its golden bell (state 2) for GoldenBell days, then its celebration (3).
 		/// </summary>
-		public JObject Season = NewSeason(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+		protected JObject Season
+		{
+			get
+			{
+				long now = Now();
+				List<string[]> rows = tables.Rows("MimicEvent");
+				Func<string[], long> beginOf = r => DateTimeOffset.Parse(Text(r[1]), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal).ToUnixTimeSeconds();
+				string[] row = rows.LastOrDefault(r => beginOf(r) <= now) ?? rows[0];
+				long period = int.Parse(row[2]) * DAY;
+				long idx = (long)Math.Floor((now - beginOf(row)) / (double)period);
+				long begin = beginOf(row) + idx * period;
+				long mimic = begin + int.Parse(row[3]) * DAY;
+				long next = mimic + int.Parse(row[4]) * DAY;
+				return new JObject { ["idx"] = idx + 1, ["state"] = now < mimic ? 1 : (now < next ? 2 : 3), ["begin"] = begin, ["mimic"] = mimic, ["next"] = next, ["end"] = begin + period };
+			}
+		}
 
 		// gid -> the guild as App.Net.Guild is sent; its members' nick and levels are read from their accounts when sent.
 		protected readonly Dictionary<long, JObject> guilds = new Dictionary<long, JObject>();
@@ -52,12 +69,6 @@ namespace GameServer
 		// api -> the account its answer is about, when it is not the caller's.
 		protected readonly Dictionary<string, Func<JObject, Account>> subjects = new Dictionary<string, Func<JObject, Account>>();
 		protected long lastGid;
-
-		protected static JObject NewSeason(long now)
-		{
-			const long day = 24 * 60 * 60;
-			return new JObject { ["idx"] = 1, ["state"] = 2, ["begin"] = now - 2 * day, ["mimic"] = now - day, ["next"] = now + day, ["end"] = now + 2 * day };
-		}
 
 		protected void AddGuildHandlers()
 		{
@@ -336,6 +347,8 @@ namespace GameServer
 			ack["guild"] = Sent(guild);
 			ack["uuid"] = Uid(account);
 			ack["mimicGid"] = account.Data["guild"]["mimic"];
+			// Whether the member took the season's mimic reward (GuildMimicReward).
+			ack["bReward"] = MemberOf(guild, Uid(account)).Value<long?>("mimicReward") == Season.Value<long>("idx") ? 1 : 0;
 			return SUCCESS;
 		}
 
@@ -612,11 +625,12 @@ namespace GameServer
 			return SUCCESS;
 		}
 
-		// The candy a guild member's new stage holds, 0 for none: a GuildCandyReward row (StageMin 1, StageMax 2,
-		// Every_n_Stage 3) takes the stage, one of its CandyID (4) drawn by RewardRatio (5).
+		// The candy a guild member's new stage holds, 0 for none: in the season's mimic event, for the guild it takes part in (as
+		// the client's Guild.IsEnableMimic), a GuildCandyReward row (StageMin 1, StageMax 2, Every_n_Stage 3) takes the stage, one
+		// of its CandyID (4) drawn by RewardRatio (5).
 		protected int StageCandy(Account account, int stage)
 		{
-			if (GuildOf(account) == null || stage <= account.Data.Value<int>("nowMax"))
+			if (GuildOf(account) == null || stage <= account.Data.Value<int>("nowMax") || Season.Value<int>("state") != 1 || account.Data["guild"].Value<long>("mimic") != GidOf(account))
 			{
 				return 0;
 			}

@@ -1,3 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using System.Threading;
+using App.Net;
 using Game.Tests.Support;
 using Xunit;
 
@@ -6,6 +12,15 @@ namespace Game.Tests.Screens
 	// Job 7: the guild screens from the main screen's guild button on the running program.
 	public class GuildTests
 	{
+		static readonly Guild.Emblem Emblem = new Guild.Emblem { mark = 1, bg = 1, color = 1 };
+
+		// A server stand-in whose guild season (MimicEvent: Begin, Period 7 days, Mimic 1 day, GoldenBell days) began `ago`.
+		static ServerFixture Season(TimeSpan ago, int goldenBell = 1)
+		{
+			string begin = DateTime.UtcNow.Subtract(ago).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+			return ServerFixture.WithRow("MimicEvent", "1,MjAyMC0wMS0wMSAwMDowMDowMA==,7,1,1", "1," + Convert.ToBase64String(Encoding.UTF8.GetBytes(begin)) + ",7,1," + goldenBell);
+		}
+
 		[Fact]
 		public void AGuildIsCreatedListsItsMasterAndIsLeft()
 		{
@@ -19,13 +34,14 @@ namespace Game.Tests.Screens
 			Assert.Matches(@"_guild_open success[\s\S]*_user_summary success[\s\S]*_guild_out success", run.Output);
 		}
 
-		// A member's new stages hold candies: one comes at a stage's end (the fairy screen picks it up), and each is a guild
-		// gold that the guild shop takes (its box costs one). The shop is visited after stage 4's new hero is introduced
-		// (which closes the open screens).
+		// In the season's mimic event a member's new stages hold candies: one comes at a stage's end (the fairy screen picks it
+		// up), and each is a guild gold that the guild shop takes (its box costs one). The shop is visited after stage 4's new
+		// hero is introduced (which closes the open screens).
 		[Fact]
 		public void CandyComesAtAStageEndAndTheGuildShopSellsForIt()
 		{
-			var run = PlayerRun.Start("--seconds", "1", "--click", "GuildBtn", "--click", "GOYesBtnGrp",
+			using var fixture = Season(TimeSpan.FromHours(1));
+			var run = PlayerRun.Start("--server", fixture.Server.Url, "--seconds", "1", "--click", "GuildBtn", "--click", "GOYesBtnGrp",
 				"--type", "GOGuildNameInput=Knights", "--click", "GOCreateBtn", "--click", "MainPanel/CloseBtn", "--wait", "28",
 				"--click", "newguildfairypanel/FairyTexture", "--wait", "20", "--click", "GuildBtn", "--click", "GuildShopBtn",
 				"--click", "GOBuyBtnGrp", "--click", "BuyBtnGrp1/BuyBtnGrp/GOBuyBtnGrp");
@@ -33,7 +49,49 @@ namespace Game.Tests.Screens
 			Assert.Matches(@"_scenario_end success[\s\S]*_guild_mimic_candy success", run.Output);
 			Assert.False(run.Shows("no active node newguildfairypanel/FairyTexture"));
 			Assert.Matches(@"FairyTab/PlayerGrp/LBPlayerCandy\d:  x [1-9]", run.Output);
-			Assert.True(run.Shows("[server] _buy_guild_master_shop success"));
+			Assert.True(run.Shows("_buy_guild_master_shop success"));
+		}
+
+		// In the golden bell phase a player who joins another's guild rings its golden bell from the fairy tab, for gems.
+		[Fact]
+		public void TheGoldenBellSellsInItsPhase()
+		{
+			using var fixture = Season(TimeSpan.FromHours(25));
+			Assert.Equal(new[] { "success" }, ServerFixture.Play("master", new GuildOpen.Req { name = "Bells", joinType = 1, minLv = 1, emblem = Emblem }));
+
+			var run = PlayerRun.Acts("--server", fixture.Server.Url, "--click", "GuildBtn", "--click", "GONoBtnGrp", "--click", "GOItemGrid/Bells",
+				"--click", "GOGulidJoinBtn", "--wait", "2", "--click", "GOGoldenBellBtn", "--click", "Grid/1/InfoGrp/GOBuyBtnGrp",
+				"--click", "BuyBtnGrp1/BuyBtnGrp/GOBuyBtnGrp");
+
+			Assert.True(run.Shows("_guild_fruit_shop success"));
+			Assert.True(run.Shows("GoldenBellShop/ScrollView/Grid/1/BuyBellGrp/LBBuyDesc: Candy Basket has been bought."));
+		}
+
+		// The season's mimic event ends 15 s in and its celebration follows (no golden bell): the candies of a member's 40 stages
+		// cleared in the mimic event (eight rounds of the five stages, each ended by a rebirth, by the client's own requests) are
+		// paid as the season's reward by the fairy tab's button in the celebration.
+		[Fact]
+		public void TheMimicRewardIsPaidInTheCelebrationForTheMimicEventsCandies()
+		{
+			DateTime celebration = DateTime.UtcNow.AddSeconds(15);
+			using var fixture = Season(TimeSpan.FromDays(1) - TimeSpan.FromSeconds(15), 0);
+			var reqs = new List<ReqBase> { new GuildOpen.Req { name = "Mimics", joinType = 1, minLv = 1, emblem = Emblem } };
+			for (int stage = 1; stage <= 40; stage++)
+			{
+				reqs.Add(new ScenarioBegin.Req { stageNo = (stage - 1) % 5 + 1 });
+				reqs.Add(new ScenarioEnd.Req { stageNo = (stage - 1) % 5 + 1, bClear = 1 });
+				if (stage % 5 == 0)
+				{
+					reqs.Add(new GameReborn.Req { reward = "0" });
+				}
+			}
+			Assert.All(ServerFixture.Play("member", reqs.ToArray()), result => Assert.Equal("success", result));
+			Thread.Sleep(Math.Max(0, (int)(celebration - DateTime.UtcNow).TotalMilliseconds) + 1000);
+
+			var run = PlayerRun.Acts("--server", fixture.Server.Url, "--device", "member", "--click", "GuildBtn", "--click", "GORewardBtn");
+
+			Assert.True(run.Shows("_guild_mimic_reward success"));
+			Assert.Matches(@"newguildboxopenpanel/MainPanel/ScrollView/GOItemGrid/1102/LBCenterItemCount: [1-9]", run.Output);
 		}
 	}
 }

@@ -1,8 +1,5 @@
-using System;
-using System.IO;
 using System.Linq;
 using Game.Tests.Support;
-using Game.Tests.Table;
 using Xunit;
 
 namespace Game.Tests.Screens
@@ -18,20 +15,9 @@ namespace Game.Tests.Screens
 		// The start against a server stand-in whose table has one row replaced, then the acts.
 		static PlayerRun WithRow(string table, string row, string newRow, params string[] acts)
 		{
-			string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
-			TableLoadTests.CopyDir(GameServer.Server.FindDataDir(), dataDir);
-			string file = Path.Combine(dataDir, "tbl", "EN", table + ".txt");
-			File.WriteAllText(file, File.ReadAllText(file).Replace(row, newRow));
-			var server = new GameServer.Server(dataDir);
-			server.Start(0);
-			try
+			using (var fixture = ServerFixture.WithRow(table, row, newRow))
 			{
-				return PlayerRun.Start(new[] { "--server", server.Url, "--seconds", "1" }.Concat(acts).ToArray());
-			}
-			finally
-			{
-				server.Stop();
-				Directory.Delete(dataDir, true);
+				return PlayerRun.Start(new[] { "--server", fixture.Server.Url, "--seconds", "1" }.Concat(acts).ToArray());
 			}
 		}
 

@@ -11,6 +11,8 @@ namespace Game.Tests.Support
 	public sealed class ServerFixture : IDisposable
 	{
 		public readonly GameServer.Server Server;
+		// The data copied for this server (WithRow), deleted with it.
+		string copy;
 
 		public ServerFixture(string dataDir = null)
 		{
@@ -25,6 +27,16 @@ namespace Game.Tests.Support
 			Global.Info.Branch = "dev";
 			Global.Info.Language = "EN";
 			Singleton<ApiTrans>.Inst.Clear();
+		}
+
+		// The server on a copy of the data whose table has one row replaced.
+		public static ServerFixture WithRow(string table, string row, string newRow)
+		{
+			string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
+			Table.TableLoadTests.CopyDir(GameServer.Server.FindDataDir(), dataDir);
+			string file = Path.Combine(dataDir, "tbl", "EN", table + ".txt");
+			File.WriteAllText(file, File.ReadAllText(file).Replace(row, newRow));
+			return new ServerFixture(dataDir) { copy = dataDir };
 		}
 
 		// Drives what the engine loop drives (ApiTrans.Work, TransQueue.Next) until `done` or 10 s.
@@ -86,6 +98,10 @@ namespace Game.Tests.Support
 		{
 			Singleton<ApiTrans>.Inst.Clear();
 			Server.Stop();
+			if (copy != null)
+			{
+				Directory.Delete(copy, true);
+			}
 		}
 	}
 }
