@@ -690,11 +690,12 @@ namespace GameServer
 			return tables.Rows("Ranking_Group").Select(row => int.Parse(row[2])).Distinct().OrderBy(type => type).ToList();
 		}
 
-		// The accounts of a rank by score: every account, or in a group rank those of the account's tier.
+		// The accounts of a rank by score: every account (in the user candy rank, a guild member's), or in a group rank those
+		// of the account's tier.
 		protected List<Account> Ranked(Account account, int type)
 		{
 			string[] tier = RankTier(account.Data, type);
-			return byKey.Values.Where(other => type < RANK_GROUP_STAGE || RankTier(other.Data, type)?[4] == tier?[4]).OrderByDescending(other => RankScore(other, type)).ToList();
+			return byKey.Values.Where(other => type < RANK_GROUP_STAGE ? type != RANK_USER_CANDY || GuildOf(other) != null : RankTier(other.Data, type)?[4] == tier?[4]).OrderByDescending(other => RankScore(other, type)).ToList();
 		}
 
 		// The weekly rank season: weeks since the epoch, turning on Ranking_Group's Day (1: Monday).
@@ -748,7 +749,8 @@ namespace GameServer
 			account.Data["rankSeasonRewardCount"] = record?.PropertyValues().Count(row => row.Value<int>("checkreward") == 1) ?? 0;
 		}
 
-		// The world ranks list every account (the guild candy rank every guild), a group rank the accounts of the caller's tier.
+		// The world ranks list every account (the user candy rank the guilds' members, the guild candy rank every guild), a group
+		// rank the accounts of the caller's tier.
 		protected string GetRank(Account account, JObject req, JObject ack)
 		{
 			int type = req.Value<int>("type");

@@ -7,7 +7,8 @@ namespace Game.Tests.Screens
 	// Jobs 3 and 10 on the screens' side: ranks and the PvP ticket, from their buttons on the running program.
 	public class RankPvPTests
 	{
-		// Another player, master of the guild Rivals, is on the server: each tab lists him with his guild beside the player.
+		// Another player, master of the guild Rivals, is on the server: each tab lists him with his guild beside the player, who
+		// has none; the user candy tab, opened after the player is named Dan, lists the guilds' members only.
 		[Fact]
 		public void EachRankingTabListsTheAccountsWithTheirGuilds()
 		{
@@ -15,7 +16,8 @@ namespace Game.Tests.Screens
 			var rivals = new GuildOpen.Req { name = "Rivals", joinType = 1, minLv = 1, emblem = new Guild.Emblem { mark = 1, bg = 1, color = 1 } };
 			Assert.Equal(new[] { "success", "success" }, ServerFixture.Play("rival", new NickUpdate.Req("Rival"), rivals));
 
-			var run = PlayerRun.Start("--server", fixture.Server.Url, "--seconds", "1", "--click", "RankBtnGrp", "--click", "GORankSeleteBtn",
+			var run = PlayerRun.Start("--server", fixture.Server.Url, "--seconds", "1", "--click", "AccountIconGrp", "--click", "GONickUpdateBtn",
+				"--type", "GOInputBox=Dan", "--click", "nicknamepanel/MainPanel/BtnGrp/GONickUpdateBtn", "--click", "RankBtnGrp", "--click", "GORankSeleteBtn",
 				"--click", "LBCharacterRank", "--click", "GORankSeleteBtn", "--click", "LBUserRank", "--click", "GORankSeleteBtn", "--click", "LBGuildRank",
 				"--click", "GODisableGroupBtn", "--click", "GODisableRecordBtn", "--click", "GOHelpBtn", "--click", "GODisableRewardBtn");
 
@@ -23,6 +25,8 @@ namespace Game.Tests.Screens
 			Assert.True(run.Shows("UserStageGrp/Scroll/GOItemGrid//LBGuildName: -"));
 			Assert.Matches(@"CharacterGrp/Scroll/GOItemGrid/Rival/LBStage1: \d+", run.Output);
 			Assert.True(run.Shows("UserCandyGrp/Scroll/GOItemGrid/Rival/LBGuildName: Rivals"));
+			Assert.False(run.Shows("UserCandyGrp/Scroll/GOItemGrid/Dan/"));
+			Assert.False(run.Shows("at RankInfoPanel."));
 			Assert.True(run.Shows("GuildCandyGrp/Scroll/GOItemGrid/Rivals/LBCapacity: 1/30"));
 			Assert.True(run.Shows("GroupGrp/Scroll/GOItemGrid/Rival/LBName: Rival"));
 			Assert.True(run.Shows("RewardWaitGrp/Scroll/GOItemGrid/0/LBRanking: -"));
