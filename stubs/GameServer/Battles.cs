@@ -25,23 +25,22 @@ namespace GameServer
 			handlers["_pvp_game_end"] = PvPBattleEnd;
 		}
 
-		// A raid battle ends: the boss (the first level alive of its Boss_ID) loses the damage the client reports (character ->
-		// damage), the fight is over for the guild, and the Guild_Raid row pays its raid points (Battle_Reward_RP) and diamonds
-		// (Battle_Reward_Gem).
+		// A raid battle ends: the boss loses the damage the client reports (character -> damage), the fight is over for
+		// the guild, and the Guild_Raid row pays its raid points (Battle_Reward_RP) and diamonds (Battle_Reward_Gem).
 		protected string RaidBattleEnd(Account account, JObject req, JObject ack)
 		{
 			JObject info = Raid(account);
 			JObject raid = info["raid"] as JObject;
 			string boss = (string)req["boss"];
-			string[] row = raid == null ? null : RaidRows(raid.Value<int>("grade")).Find(r => r[5] == boss && long.Parse((string)raid["boss"][r[2]] ?? "0") > 0);
-			if (row == null)
+			if (raid == null || raid["boss"]?[boss] == null)
 			{
 				return "__raid_closed";
 			}
 			long damage = (req["damage"] as JObject)?.Properties().Sum(p => long.Parse((string)p.Value)) ?? 0;
-			long hp = Math.Max(0, long.Parse((string)raid["boss"][row[2]]) - damage);
-			raid["boss"][row[2]] = hp.ToString();
+			long hp = Math.Max(0, long.Parse((string)raid["boss"][boss]) - damage);
+			raid["boss"][boss] = hp.ToString();
 			info["now"] = null;
+			string[] row = RaidRows(raid.Value<int>("grade")).Find(r => r[5] == boss);
 			// Who fought the boss (RaidBoss.Join, listed by the raid's damage rank): his damage to it, added up over his
 			// battles, and the team he fought with (raids[Guild_Raid Index]) as character -> grade.
 			JArray joins = (JArray)raid["joins"];

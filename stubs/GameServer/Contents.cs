@@ -383,8 +383,7 @@ namespace GameServer
 			return SUCCESS;
 		}
 
-		// A raid of the grade opens: each of its bosses (Boss_ID column 5) at Monster HP (column 7) times HP_Rate (column 11), keyed
-		// by its row's Raid_Level (column 2): the levels of a grade may share a boss.
+		// A raid of the grade opens: each of its bosses (Boss_ID column 5) at Monster HP (column 7) times HP_Rate (column 11).
 		protected string RaidBossOpen(Account account, JObject req, JObject ack)
 		{
 			JObject info = Raid(account);
@@ -402,7 +401,7 @@ namespace GameServer
 			foreach (string[] row in rows)
 			{
 				double hp = double.Parse(Row("Monster", int.Parse(row[5]))[7]) * double.Parse(row[11]);
-				bosses[row[2]] = ((long)hp).ToString();
+				bosses[row[5]] = ((long)hp).ToString();
 			}
 			info["raid"] = new JObject { ["grade"] = grade, ["state"] = 1, ["openDate"] = Now(), ["boss"] = bosses, ["joins"] = new JArray(), ["opener"] = account.Data["nick"] };
 			info["openDate"] = Now();
@@ -475,11 +474,10 @@ namespace GameServer
 				return "__raid_closed";
 			}
 			info["now"] = new JObject { ["nick"] = account.Data["nick"], ["ttl"] = Now() };
-			string[] row = RaidRows(raid.Value<int>("grade")).Find(r => r[2] == boss.Name);
 			// The team sent (RaidPartyPanel) is kept for the boss as RaidBossTeam keeps it; without one the kept team fights.
 			if (req["team"] is JObject)
 			{
-				RaidBossTeam(account, new JObject { ["idx"] = raid["grade"], ["boss"] = row[5], ["team"] = req["team"] }, ack);
+				RaidBossTeam(account, new JObject { ["idx"] = raid["grade"], ["boss"] = boss.Name, ["team"] = req["team"] }, ack);
 			}
 			JObject member = GuildOf(account) != null ? MemberOf(GuildOf(account), Uid(account)) : null;
 			if (member != null)
@@ -489,7 +487,7 @@ namespace GameServer
 			ack["practice"] = 0;
 			ack["gameKey"] = Guid.NewGuid().ToString("N");
 			ack["ttl"] = Now();
-			ack["boss"] = int.Parse(row[5]);
+			ack["boss"] = int.Parse(boss.Name);
 			ack["hp"] = boss.Value;
 			return SUCCESS;
 		}

@@ -38,7 +38,7 @@ namespace Game.Tests.Battle
 
 		// A new guild's member is mailed its raid; the mail's button opens the raid screen, where the raid is opened and
 		// the team picked. The raid screen opened again ranks the fighter by damage. The raid screen and the fight show the first
-		// level's boss at the same life (the second level's, of the same boss, is kept apart).
+		// level's boss at the same life.
 		[Fact]
 		public void ARaidIsReachedFromItsMailFoughtAndRanked()
 		{
