@@ -79,15 +79,29 @@ namespace GameServer
 			return Encoding.UTF8.GetString(Convert.FromBase64String(base64));
 		}
 
-		// A ticket of the account (dungeonTicket: ContentPrice row 1, pvpTicket: row 2), full when never used. Its times stay 0
-		// and no serverTime is answered: the client counts the regeneration on its own clock (which no reply sets).
+		// A ticket of the account (dungeonTicket: ContentPrice row 1, pvpTicket: row 2, rpsTicket: row 8), full when never used.
+		// One comes back each Recover_Time seconds since its last refill _g up to Max, as the client's TicketBase counts them.
 		protected JObject Ticket(Account account, string field, int priceRow)
 		{
+			string[] price = Row("ContentPrice", priceRow);
+			int max = int.Parse(price[1]);
+			long recover = long.Parse(price[2]);
 			JObject ticket = account.Data[field] as JObject;
 			if (ticket == null || ticket["_c"] == null)
 			{
-				ticket = new JObject { ["_c"] = int.Parse(Row("ContentPrice", priceRow)[1]), ["_g"] = 0, ["_b"] = 0, ["_d2"] = 0 };
+				ticket = new JObject { ["_c"] = max, ["_g"] = Now(), ["_b"] = 0, ["_d2"] = 0 };
 				account.Data[field] = ticket;
+			}
+			long back = recover > 0 ? (Now() - ticket.Value<long>("_g")) / recover : 0;
+			if (ticket.Value<int>("_c") + back >= max)
+			{
+				ticket["_c"] = Math.Max(max, ticket.Value<int>("_c"));
+				ticket["_g"] = Now();
+			}
+			else if (back > 0)
+			{
+				ticket["_c"] = ticket.Value<int>("_c") + back;
+				ticket["_g"] = ticket.Value<long>("_g") + back * recover;
 			}
 			return ticket;
 		}
@@ -674,11 +688,12 @@ namespace GameServer
 			return tables.Rows("Ranking_Group").Select(row => int.Parse(row[2])).Distinct().OrderBy(type => type).ToList();
 		}
 
-		// The accounts of a rank by score: every account, or in a group rank those of the account's tier.
+		// The accounts of a rank by score: every account (in the user candy rank, a guild member's), or in a group rank those
+		// of the account's tier.
 		protected List<Account> Ranked(Account account, int type)
 		{
 			string[] tier = RankTier(account.Data, type);
-			return byKey.Values.Where(other => type < RANK_GROUP_STAGE || RankTier(other.Data, type)?[4] == tier?[4]).OrderByDescending(other => RankScore(other, type)).ToList();
+			return byKey.Values.Where(other => type < RANK_GROUP_STAGE ? type != RANK_USER_CANDY || GuildOf(other) != null : RankTier(other.Data, type)?[4] == tier?[4]).OrderByDescending(other => RankScore(other, type)).ToList();
 		}
 
 		// The weekly rank season: weeks since the epoch, turning on Ranking_Group's Day (1: Monday).
@@ -732,7 +747,8 @@ namespace GameServer
 			account.Data["rankSeasonRewardCount"] = record?.PropertyValues().Count(row => row.Value<int>("checkreward") == 1) ?? 0;
 		}
 
-		// The world ranks list every account (the guild candy rank every guild), a group rank the accounts of the caller's tier.
+		// The world ranks list every account (the user candy rank the guilds' members, the guild candy rank every guild), a group
+		// rank the accounts of the caller's tier.
 		protected string GetRank(Account account, JObject req, JObject ack)
 		{
 			int type = req.Value<int>("type");

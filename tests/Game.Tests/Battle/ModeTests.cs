@@ -34,7 +34,8 @@ namespace Game.Tests.Battle
 			Assert.True(end - last < 40f, "no stage cleared after " + last + " s");
 		}
 
-		// The dungeon button shows after a rebirth; the party is picked on the party list the party screen opens.
+		// The dungeon button shows after a rebirth; the party is picked on the party list the party screen opens. The run takes
+		// a key, which the clear screen's retry counts.
 		[Fact]
 		public void ADungeonIsEnteredAfterARebirthAndClearedForItsReward()
 		{
@@ -44,10 +45,12 @@ namespace Game.Tests.Battle
 
 			Assert.Matches(@"_dungeon_begin success[\s\S]*stage 1 cleared[\s\S]*_dungeon_clear success[\s\S]*DUNGEON ends, won", run.Output);
 			Assert.Matches(@"dgclearpanel/MainPanel/LBWpName: \S", run.Output);
+			Assert.True(run.Shows("dgclearpanel/MainPanel/GORetryGrp/GORetryBtnGrp/LBRetryCost: 4/1"));
 		}
 
 		// A new guild's member is mailed its raid; the mail's button opens the raid screen, where the raid is opened and
-		// the team picked. The raid screen opened again ranks the fighter by damage.
+		// the team picked. The raid screen opened again ranks the fighter by damage. The raid screen and the fight show the first
+		// level's boss at the same life.
 		[Fact]
 		public void ARaidIsReachedFromItsMailFoughtAndRanked()
 		{
@@ -60,6 +63,9 @@ namespace Game.Tests.Battle
 			Assert.Matches(@"_raid_boss_open success[\s\S]*_raid_boss_begin success[\s\S]*RAID stage 0: BATTLE[\s\S]*_raid_boss_end success", run.Output);
 			Assert.True(run.Shows("raidresultpanel/MainPanel/DamageGrp/LBDamageNum: 0"));
 			Assert.Matches(@"raiddamagerankpanel/MainPanel/Scroll/GORankGrid/\w+/LBBossName: Stone Golem", run.Output);
+			Assert.True(run.Shows("raidpanel/MainPanel/Left/LBHPValue: 500A (100.00%)"));
+			Assert.DoesNotMatch(@"LBHPValue: (?!500A )", run.Output);
+			Assert.True(run.Shows("raidmainpanel/BossGrp/LBHPNum: 0 / 500A"));
 		}
 
 		[Fact]
@@ -69,6 +75,8 @@ namespace Game.Tests.Battle
 
 			Assert.Matches(@"_pvp_next_get success[\s\S]*_pvp_game_start success[\s\S]*_pvp_game_end success[\s\S]*PVP ends", run.Output);
 			Assert.True(run.Shows("pvpresultpanel/MainPanel/LBTitle:"));
+			// The ticket spent stays spent on the main screen (its refill counted from when it was spent).
+			Assert.True(run.Shows("PvPBtnGrp/GOPvPStartGrp/LBPvPTicketCnt: X 4"));
 		}
 	}
 }
