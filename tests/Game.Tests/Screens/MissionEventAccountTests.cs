@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Text.RegularExpressions;
 using Game.Tests.Support;
 using Xunit;
@@ -40,29 +38,13 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void RockPaperScissorsSpendsATicketThatComesBack()
 		{
-			string data = Path.Combine(Path.GetTempPath(), "rps-" + Guid.NewGuid().ToString("N"));
-			string tables = Path.Combine(data, "tbl", "EN");
-			Directory.CreateDirectory(tables);
-			foreach (string file in Directory.GetFiles(Path.Combine(GameServer.Server.FindDataDir(), "tbl", "EN")))
+			using (var fixture = ServerFixture.WithRow("ContentPrice", "8,1,3600,", "8,1,2,"))
 			{
-				File.Copy(file, Path.Combine(tables, Path.GetFileName(file)));
-			}
-			string prices = Path.Combine(tables, "ContentPrice.txt");
-			File.WriteAllText(prices, Regex.Replace(File.ReadAllText(prices), @"(?m)^8,(\d+),\d+,", "8,$1,2,"));
-			var server = new GameServer.Server(data);
-			server.Start();
-			try
-			{
-				var run = PlayerRun.Acts("--server", server.Url, "--wait", "4", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn",
+				var run = PlayerRun.Acts("--server", fixture.Server.Url, "--wait", "4", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn",
 					"--click", "BtnClose", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn");
 
 				Assert.True(run.Shows("eventrpsbasepanel/MainPanel/TicketGrp/LBCount: Tickets 0/1"));
 				Assert.Equal(2, Regex.Matches(run.Output, "_rps_event_reward success").Count);
-			}
-			finally
-			{
-				server.Stop();
-				Directory.Delete(data, true);
 			}
 		}
 
