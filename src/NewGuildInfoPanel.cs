@@ -108,7 +108,7 @@ public class NewGuildInfoPanel : TSBasePanel
     {
         if(Global.Data.Guild.IsJoinReq(item.gid) == true)
         {
-            nodes["LBGuildJoinBtn"].Label.text = Core.Utils.Singleton<Table.Manager>.Inst.Data.pUIText.Items["UI_GUILD_062"].Text;
+            nodes["LBGuildJoinInactiveBtn"].Label.text = Core.Utils.Singleton<Table.Manager>.Inst.Data.pUIText.Items["UI_GUILD_062"].Text;
             nodes["GOGulidJoinInactiveBtn"].GameObject.SetActive(true);
             nodes["GOGulidJoinBtn"].GameObject.SetActive(false);         
             UIEventListener.Get(nodes["GOGulidJoinBtn"].GameObject).onClick = null;

@@ -17,6 +17,6 @@ namespace App.Enum
 		CASH,
 		PREMIUM_CASH,
 		GEM,
-		RUBY,
+		RUBY = DIAMOND,	// the buff shop's price in diamonds (BuffShopBuyPanel pays it as DIAMOND)
 	}
 }

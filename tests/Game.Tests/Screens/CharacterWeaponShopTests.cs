@@ -66,11 +66,12 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void TheBuffShopSellsForGemsAndACashPurchaseIsCancelledUnpaid()
 		{
-			var run = Clicks("TopLeft/GameSpd", "12/GOOnSaleBtnGrp/GOBuyBtnGrp", "buffshopbuypanel/MainPanel/GOBuyGrp/GOBuyBtn",
+			var run = Clicks("TopLeft/GameSpd", "32/GOOnSaleBtnGrp/GOBuyBtnGrp", "buffshopbuypanel/MainPanel/GOBuyGrp/GOBuyBtn",
 				"SelecterGrp/CashShopBtn", "cashshopitem/CashGrp/BtnGrp/OnSaleBtnGrp/BuyBtnGrp");
 
 			Assert.True(run.Shows("[server] _shop_buy_goods success"));
 			Assert.True(run.Shows("popuppanel/Main/LBMsg: The purchase was cancelled."));
+			Assert.True(run.Shows("mainpanel/TopLeft/GameSpd/LBGameSpdTimer: 29 min"));
 			Assert.False(run.Shows("_iap_end_process"));
 		}
 

@@ -33,6 +33,7 @@ namespace Game.Tests.Screens
 				"--click", "GOTypeNextBtn", "--click", "GOCreateBtn");
 			var joiner = Player(true, "joiner", "--click", "AccountIconGrp", "--click", "GONickUpdateBtn", "--type", "GOInputBox=Dan",
 				"--click", "nicknamepanel/MainPanel/BtnGrp/GONickUpdateBtn", "--click", "GuildBtn", "--click", "GONoBtnGrp",
+				"--type", "GOSearchInput=Nobody", "--click", "GOSearchBtn",
 				"--click", "GOItemGrid/Lancers", "--click", "GOGulidJoinBtn", "--wait", "40", "--click", "GuildBtn");
 			Assert.True(joiner.WaitFor("_guild_join success"));
 
@@ -40,6 +41,9 @@ namespace Game.Tests.Screens
 				"--click", "ChatBtnGrp", "--type", "GOChatInput=Hello", "--click", "GOSendBtn");
 			joiner.End();
 
+			Assert.True(joiner.Shows("LBSearchName: No guild has that name."));
+			Assert.Matches(@"LBGuildJoinBtn: Ask to join[\s\S]*LBGuildJoinInactiveBtn: Requested[\s\S]*" +
+				@"newguildcommonpanel/MainPanel/LBDesc: Your request to join was sent.", joiner.Output);
 			Assert.True(master.Shows("_guild_mem_edit success"));
 			Assert.True(master.Shows("chatingpanel/GOChatGrp/ScrollView/Grid/chatitem/LBMsg: Hello"));
 			Assert.True(joiner.Shows("newguildpanel/MainPanel/InfoPage/BaseInfoTab/LBGuildCapacity: 2/30"));

@@ -49,7 +49,7 @@ namespace Game.Tests.Screens
 			Assert.Matches(@"_scenario_end success[\s\S]*_guild_mimic_candy success", run.Output);
 			Assert.False(run.Shows("no active node newguildfairypanel/FairyTexture"));
 			Assert.Matches(@"FairyTab/PlayerGrp/LBPlayerCandy\d:  x [1-9]", run.Output);
-			Assert.True(run.Shows("_buy_guild_master_shop success"));
+			Assert.Matches(@"_buy_guild_master_shop success[\s\S]*newguildcommonpanel/MainPanel/LBTitle: Purchase complete", run.Output);
 		}
 
 		// In the golden bell phase a player who joins another's guild rings its golden bell from the fairy tab, for gems.

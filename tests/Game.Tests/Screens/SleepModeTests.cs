@@ -17,6 +17,7 @@ namespace Game.Tests.Screens
 			Assert.Matches(@"_sleep_begin success[\s\S]*scene Goodnight[\s\S]*_sleep_get success[\s\S]*_sleep_end success[\s\S]*scene Scenario", run.Output);
 			Assert.True(run.Shows("goodnightshoppanel/MainPanel/GOsleepGrp/GOsleepBtn/LBSleepBtn"));
 			Assert.True(run.Shows("goodnightpanel/MainPanel/RewardGrp/LBStageValue: 1"));
+			Assert.True(run.Shows("goodnightpanel/MainPanel/LBTip: Your heroes keep fighting while you sleep."));
 			Assert.True(run.Shows("returnedpanel/MainPanel/Title/Label: Good morning!"));
 		}
 	}

@@ -1,5 +1,5 @@
 using System;
-using System.Text;
+using System.IO;
 using System.Threading;
 using Game.Tests.Support;
 using Xunit;
@@ -45,16 +45,17 @@ namespace Game.Tests.Start
 			Assert.Matches(@"_check_off_reward success[\s\S]*offlinerewardpanel/MainPanel/NormalGrp/LBGold: [1-9]", again.Output);
 		}
 
+		// The shipped data/game.json with its flag set, as an operator sets it.
 		[Fact]
 		public void MaintenanceShowsItsMessageAndTheStartStops()
 		{
-			string text = Convert.ToBase64String(Encoding.UTF8.GetBytes("Back soon"));
-			server.Maintenance = "{\"flag\":1,\"langs\":{\"EN\":\"" + text + "\"}}";
+			string shipped = File.ReadAllText(Path.Combine(GameServer.Server.FindDataDir(), "game.json"));
+			server.Maintenance = shipped.Replace("\"flag\":0", "\"flag\":1");
 
 			var run = PlayerRun.Start("--server", server.Url, "--seconds", "1");
 
 			Assert.Equal(1, run.ExitCode);
-			Assert.True(run.Shows("popuppanel/Main/LBMsg: Back soon"));
+			Assert.True(run.Shows("popuppanel/Main/LBMsg: The game is under maintenance. Please come back later."));
 			Assert.False(run.Shows("_device_login"));
 		}
 	}
