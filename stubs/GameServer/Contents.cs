@@ -752,6 +752,7 @@ namespace GameServer
 		protected string GetRank(Account account, JObject req, JObject ack)
 		{
 			int type = req.Value<int>("type");
+			JToken season = account.State["season"];
 			JArray ranker = new JArray();
 			if (type == RANK_GUILD_CANDY)
 			{
@@ -760,7 +761,7 @@ namespace GameServer
 					JObject summary = new JObject
 					{
 						["idx"] = ranker.Count, ["ranking"] = ranker.Count + 1, ["GID"] = guild["gid"], ["guildName"] = guild["name"], ["guildEmblem"] = guild["emblem"].DeepClone(),
-						["Season"] = Season["idx"], ["Count"] = ((JArray)guild["joins"]).Count,
+						["Season"] = season["idx"], ["Count"] = ((JArray)guild["joins"]).Count,
 					};
 					SetCandies(summary, (JObject)guild["candy"]);
 					ranker.Add(summary);
@@ -776,7 +777,7 @@ namespace GameServer
 					summary["WeaponPower"] = (int)RankScore(other, 2);
 					summary["CharacterPower"] = (int)RankScore(other, 3);
 					summary["KarmaAccum"] = Asset(other, ASSET_KARMA_ACCUM).ToString();
-					summary["Season"] = Season["idx"];
+					summary["Season"] = season["idx"];
 					SetCandies(summary, (JObject)other.Data["_assets"]);
 					ranker.Add(summary);
 				}

@@ -42,6 +42,7 @@ namespace GameServer
 		/// The guild season (App.Net.Guild.Season, times in seconds) every account gets with AccountGet and ScenarioBegin, from the
 		/// MimicEvent row begun last (else the first) and the clock: seasons of Period days follow each other from its Begin (UTC),
 		/// each its mimic event (state 1) for Mimic days, its golden bell (state 2) for GoldenBell days, then its celebration (3).
+		/// Computed once a request into the account's State["season"], which the handlers read.
 		/// </summary>
 		protected JObject Season
 		{
@@ -51,9 +52,10 @@ namespace GameServer
 				List<string[]> rows = tables.Rows("MimicEvent");
 				Func<string[], long> beginOf = r => DateTimeOffset.Parse(Text(r[1]), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal).ToUnixTimeSeconds();
 				string[] row = rows.LastOrDefault(r => beginOf(r) <= now) ?? rows[0];
+				long first = beginOf(row);
 				long period = int.Parse(row[2]) * DAY;
-				long idx = (long)Math.Floor((now - beginOf(row)) / (double)period);
-				long begin = beginOf(row) + idx * period;
+				long idx = (long)Math.Floor((now - first) / (double)period);
+				long begin = first + idx * period;
 				long mimic = begin + int.Parse(row[3]) * DAY;
 				long next = mimic + int.Parse(row[4]) * DAY;
 				return new JObject { ["idx"] = idx + 1, ["state"] = now < mimic ? 1 : (now < next ? 2 : 3), ["begin"] = begin, ["mimic"] = mimic, ["next"] = next, ["end"] = begin + period };
@@ -348,7 +350,7 @@ namespace GameServer
 			ack["uuid"] = Uid(account);
 			ack["mimicGid"] = account.Data["guild"]["mimic"];
 			// Whether the member took the season's mimic reward (GuildMimicReward).
-			ack["bReward"] = MemberOf(guild, Uid(account)).Value<long?>("mimicReward") == Season.Value<long>("idx") ? 1 : 0;
+			ack["bReward"] = MemberOf(guild, Uid(account)).Value<long?>("mimicReward") == account.State["season"].Value<long>("idx") ? 1 : 0;
 			return SUCCESS;
 		}
 
@@ -593,7 +595,7 @@ namespace GameServer
 			int index = req.Value<int>("Index");
 			string[] row = Row("FruitShop", index);
 			JObject bell = (JObject)guild["bell"];
-			if (row == null || Season.Value<int>("state") != 2 || bell[index.ToString()] != null || bell.PropertyValues().Any(uid => (string)uid == Uid(account)))
+			if (row == null || account.State["season"].Value<int>("state") != 2 || bell[index.ToString()] != null || bell.PropertyValues().Any(uid => (string)uid == Uid(account)))
 			{
 				return INVALID_REQUEST;
 			}
@@ -630,7 +632,7 @@ namespace GameServer
 		// of its CandyID (4) drawn by RewardRatio (5).
 		protected int StageCandy(Account account, int stage)
 		{
-			if (GuildOf(account) == null || stage <= account.Data.Value<int>("nowMax") || Season.Value<int>("state") != 1 || account.Data["guild"].Value<long>("mimic") != GidOf(account))
+			if (GuildOf(account) == null || stage <= account.Data.Value<int>("nowMax") || account.State["season"].Value<int>("state") != 1 || account.Data["guild"].Value<long>("mimic") != GidOf(account))
 			{
 				return 0;
 			}
@@ -699,7 +701,8 @@ namespace GameServer
 				return GUILD_NOT_JOINED;
 			}
 			JObject member = MemberOf(guild, Uid(account));
-			if (Season.Value<int>("state") != 3 || member.Value<long?>("mimicReward") == Season.Value<long>("idx"))
+			JToken season = account.State["season"];
+			if (season.Value<int>("state") != 3 || member.Value<long?>("mimicReward") == season.Value<long>("idx"))
 			{
 				return "__guild_not_reward_period";
 			}
@@ -742,7 +745,7 @@ namespace GameServer
 			{
 				Grant(account, new JObject { ["type"] = REWARD_ARMS, ["value"] = gain.Name, ["count"] = gain.Value });
 			}
-			member["mimicReward"] = Season["idx"];
+			member["mimicReward"] = season["idx"];
 			ack["gains"] = gains;
 			ack["guildGold"] = guild["guildGold"];
 			return SUCCESS;
