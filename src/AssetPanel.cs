@@ -237,8 +237,8 @@ public class AssetPanel : BasePanel
 
 				if ( DateTime.UtcNow.AddHours( 9 ) >= st && DateTime.UtcNow.AddHours( 9 ) <= et )
 				{
-					DateTime startTime = DateTime.Today.AddHours( double.Parse( datum.Value.StartTime ) );
-					DateTime endTime = DateTime.Today.AddHours( double.Parse( datum.Value.EndTime ) );
+					DateTime startTime = DateTime.UtcNow.AddHours( 9 ).Date.AddHours( double.Parse( datum.Value.StartTime ) );
+					DateTime endTime = DateTime.UtcNow.AddHours( 9 ).Date.AddHours( double.Parse( datum.Value.EndTime ) );
 					if ( DateTime.UtcNow.AddHours( 9 ) >= startTime && DateTime.UtcNow.AddHours( 9 ) <= endTime )
 					{
 						rpsEventBtn.gameObject.SetActive( true );

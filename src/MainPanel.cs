@@ -954,8 +954,8 @@ public class MainPanel : BasePanel
 				{
 					if (DateTime.UtcNow.AddHours(9.0) <= dateTime2)
 					{
-						DateTime dateTime3 = DateTime.Today.AddHours(double.Parse(current.Value.StartTime));
-						DateTime dateTime4 = DateTime.Today.AddHours(double.Parse(current.Value.EndTime));
+						DateTime dateTime3 = DateTime.UtcNow.AddHours(9.0).Date.AddHours(double.Parse(current.Value.StartTime));
+						DateTime dateTime4 = DateTime.UtcNow.AddHours(9.0).Date.AddHours(double.Parse(current.Value.EndTime));
 						if (DateTime.UtcNow.AddHours(9.0) >= dateTime3)
 						{
 							if (DateTime.UtcNow.AddHours(9.0) <= dateTime4)
