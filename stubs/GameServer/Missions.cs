@@ -44,6 +44,7 @@ namespace GameServer
 			handlers["_get_goldenpig_event_reward"] = GoldenPigEventReward;
 			handlers["_get_rps_ticket"] = RPSTicket;
 			handlers["_rps_event_reward"] = RPSEventReward;
+			handlers["_helper_dance_reward"] = HelperDanceReward;
 			handlers["_coupon_use"] = CouponUse;
 			handlers["_inbox_list"] = InBoxList;
 			handlers["_inbox_accept"] = InBoxAccept;
@@ -441,7 +442,7 @@ namespace GameServer
 
 		#endregion
 
-		#region golden pig, rock-paper-scissors
+		#region golden pig, rock-paper-scissors, the helper's fever
 
 		// GoldenPigEvent_Info: Index, Stage, MinStage, MaxStage, Get_Point. The party's cell is the one of its stage; each cell reached
 		// gives its points once. GoldenPigEvent_Reward: Index, Sorting, RewardArmBox, RewardArmBoxCnt, Purchase_Limit, Need_Point.
@@ -536,6 +537,25 @@ namespace GameServer
 				GrantBox(account, int.Parse(Row("GameEvent", 1)[2]), 1);
 			}
 			ack["ticket"] = ticket.DeepClone();
+			return SUCCESS;
+		}
+
+		// The helper's fever bonus (Helper.ApplyFeverReward): the diamonds its box gave, counted for the day (NewEvents) up to
+		// CONST STAGE_BOX_CASH_LIMIT (User.DanceMaxReward); the client adds the gold itself.
+		protected string HelperDanceReward(Account account, JObject req, JObject ack)
+		{
+			string today = DateTime.UtcNow.ToString("yyyy-M-d", CultureInfo.InvariantCulture);
+			JObject dance = Child(account.Data, "danceReward");
+			int count = (string)dance["_d"] == today ? dance.Value<int>("_c") : 0;
+			int diamonds = req.Value<int>("diamonds");
+			if (diamonds < 0 || count + diamonds > tables.Const("STAGE_BOX_CASH_LIMIT", 0))
+			{
+				return OVER_LIMIT_REWARD;
+			}
+			dance["_d"] = today;
+			dance["_c"] = count + diamonds;
+			ack["daily"] = dance.DeepClone();
+			ack["remain"] = AddAsset(account, DIAMOND, diamonds);
 			return SUCCESS;
 		}
 

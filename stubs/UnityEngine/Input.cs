@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's UnityEngine.Input: there is no screen, so no button or touch is ever down; a key
-// that the player presses (Press) is down for one frame, the next.
+// Stand-in for the Unity engine's UnityEngine.Input: there is no screen, so no touch is ever down; a key that the player
+// presses (Press) is down for one frame, the next; Mouse0 (and the two after it) are the mouse buttons, a tap on the screen.
 namespace UnityEngine
 {
 	public static class Input
@@ -17,7 +17,7 @@ namespace UnityEngine
 		}
 
 		public static bool GetKey(KeyCode key) { return key == pressedKey && Time.frameCount == pressedFrame; }
-		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return false; }
 	}
 }

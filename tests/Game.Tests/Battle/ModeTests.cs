@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Game.Tests.Support;
@@ -32,6 +33,27 @@ namespace Game.Tests.Battle
 				last = at;
 			}
 			Assert.True(end - last < 40f, "no stage cleared after " + last + " s");
+		}
+
+		// After a rebirth a stage may be the helper's fever (CONST STAGE_BOX_SPAWN_RATIO, here every time it may): the screen
+		// tapped in it pays gold at once, its reward reaches the server, and the next stage loads and clears.
+		[Fact]
+		public void AFeverStagePaysItsTapsAndTheStagesGoOn()
+		{
+			const string ratio = "U1RBR0VfQk9YX1NQQVdOX1JBVElP,";
+			using var fixture = ServerFixture.WithRow("CONST", ratio + "10.0", ratio + "10000.0");
+			var args = new List<string> { "--server", fixture.Server.Url, "--seconds", "30", "--wait", "60", "--click", "LBBtnGrp/ReturnBtn", "--click", "GORetrunBtn" };
+			for (int tap = 0; tap < 16; tap++)
+			{
+				args.AddRange(new[] { "--key", "Mouse0" });
+			}
+			var run = Run(args.ToArray());
+
+			Match fever = Regex.Match(run.Output, @"stage (\d+): FEVER");
+			Assert.True(fever.Success);
+			int next = int.Parse(fever.Groups[1].Value) + 1;
+			Assert.Matches(@": FEVER(?:(?!cleared)[\s\S])*key Mouse0\r?\n\[screen [\d.]+s\] assetpanel/LBGold", run.Output);
+			Assert.Matches(@": FEVER[\s\S]*_helper_dance_reward success[\s\S]*stage " + next + @" loads[\s\S]*stage " + next + " cleared", run.Output);
 		}
 
 		// The dungeon button shows after a rebirth; the party is picked on the party list the party screen opens. The run takes

@@ -67,16 +67,15 @@ namespace Game.Tests.Screens
 			Assert.True(run.Shows("GoldenBellShop/ScrollView/Grid/1/BuyBellGrp/LBBuyDesc: Candy Basket has been bought."));
 		}
 
-		// The season's mimic event ends 15 s in and its celebration follows (no golden bell): the candies of a member's 40 stages
-		// cleared in the mimic event (eight rounds of the five stages, each ended by a rebirth, by the client's own requests) are
-		// paid as the season's reward by the fairy tab's button in the celebration.
-		[Fact]
-		public void TheMimicRewardIsPaidInTheCelebrationForTheMimicEventsCandies()
+		// The season's mimic event ends 15 s in and its celebration follows (no golden bell), after a member cleared `stages`
+		// stages in the mimic event (rounds of the five stages, each ended by a rebirth, by the client's own requests); then the
+		// member clicks the fairy tab's reward button.
+		static PlayerRun MimicReward(int stages)
 		{
 			DateTime celebration = DateTime.UtcNow.AddSeconds(15);
 			using var fixture = Season(TimeSpan.FromDays(1) - TimeSpan.FromSeconds(15), 0);
 			var reqs = new List<ReqBase> { new GuildOpen.Req { name = "Mimics", joinType = 1, minLv = 1, emblem = Emblem } };
-			for (int stage = 1; stage <= 40; stage++)
+			for (int stage = 1; stage <= stages; stage++)
 			{
 				reqs.Add(new ScenarioBegin.Req { stageNo = (stage - 1) % 5 + 1 });
 				reqs.Add(new ScenarioEnd.Req { stageNo = (stage - 1) % 5 + 1, bClear = 1 });
@@ -88,10 +87,27 @@ namespace Game.Tests.Screens
 			Assert.All(ServerFixture.Play("member", reqs.ToArray()), result => Assert.Equal("success", result));
 			Thread.Sleep(Math.Max(0, (int)(celebration - DateTime.UtcNow).TotalMilliseconds) + 1000);
 
-			var run = PlayerRun.Acts("--server", fixture.Server.Url, "--device", "member", "--click", "GuildBtn", "--click", "GORewardBtn");
+			return PlayerRun.Acts("--server", fixture.Server.Url, "--device", "member", "--click", "GuildBtn", "--click", "GORewardBtn");
+		}
+
+		// The candies of 40 stages are paid as the season's reward.
+		[Fact]
+		public void TheMimicRewardIsPaidInTheCelebrationForTheMimicEventsCandies()
+		{
+			var run = MimicReward(40);
 
 			Assert.True(run.Shows("_guild_mimic_reward success"));
 			Assert.Matches(@"newguildboxopenpanel/MainPanel/ScrollView/GOItemGrid/1102/LBCenterItemCount: [1-9]", run.Output);
+		}
+
+		// The candies of 3 stages, under CandyReward's first tier, are paid nothing, and the fairy tab says so.
+		[Fact]
+		public void TheMimicRewardUnderTheFirstTierIsRefused()
+		{
+			var run = MimicReward(3);
+
+			Assert.True(run.Shows("_guild_mimic_reward success"));
+			Assert.True(run.Shows("There is no reward to collect now."));
 		}
 	}
 }
