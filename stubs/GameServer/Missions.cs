@@ -82,7 +82,7 @@ namespace GameServer
 		{
 			long now = Now();
 			account["fbPost"] = new JObject { ["_d"] = string.Empty, ["_c"] = 0 };
-			account["danceReward"] = new JObject { ["_d"] = DateTime.UtcNow.ToString("yyyy-M-d", CultureInfo.InvariantCulture), ["_c"] = 0 };
+			account["danceReward"] = new JObject { ["_d"] = Today(), ["_c"] = 0 };
 			account["rpsTicket"] = new JObject { ["_c"] = int.Parse(Row("ContentPrice", 8)[1]), ["_g"] = now, ["_b"] = 0, ["_d2"] = 0 };
 			account["attendance"] = new JObject { ["1"] = new JObject { ["eventID"] = 1, ["step"] = 0, ["joinDate"] = 0, ["expiredDate"] = now + 30 * DAY } };
 			account["newbiMission"] = new JObject { ["day"] = 1 };
@@ -99,6 +99,12 @@ namespace GameServer
 				parent[name] = child = new JObject();
 			}
 			return child;
+		}
+
+		// The day of a daily count (`_d`), as the client parses it (DanceReward.Count: year-month-day).
+		protected static string Today()
+		{
+			return DateTime.UtcNow.ToString("yyyy-M-d", CultureInfo.InvariantCulture);
 		}
 
 		protected static long Asset(Account account, string asset)
@@ -544,7 +550,7 @@ namespace GameServer
 		// CONST STAGE_BOX_CASH_LIMIT (User.DanceMaxReward); the client adds the gold itself.
 		protected string HelperDanceReward(Account account, JObject req, JObject ack)
 		{
-			string today = DateTime.UtcNow.ToString("yyyy-M-d", CultureInfo.InvariantCulture);
+			string today = Today();
 			JObject dance = Child(account.Data, "danceReward");
 			int count = (string)dance["_d"] == today ? dance.Value<int>("_c") : 0;
 			int diamonds = req.Value<int>("diamonds");
