@@ -34,15 +34,22 @@ namespace Core.Utils
 		}
 
 		/// <summary>
-		/// 모든 타이머 취소. notify 면 각 이벤트를 CANCEL 로 부른다.
+		/// 모든 타이머를 멈춘다. cancel 이면 각 이벤트를 CANCEL 로, 아니면 시간이 다 된 것처럼 END 로 지금 부른다.
 		/// </summary>
-		public void CancelAllTimer(bool notify = true)
+		public void CancelAllTimer(bool cancel = true)
 		{
-			List<WaitTimer> cancel = new List<WaitTimer>(timers);
+			List<WaitTimer> stop = new List<WaitTimer>(timers);
 			timers.Clear();
-			for (int i = 0; i < cancel.Count; i++)
+			for (int i = 0; i < stop.Count; i++)
 			{
-				cancel[i].CancelWaitTime(notify);
+				if (cancel)
+				{
+					stop[i].CancelWaitTime();
+				}
+				else
+				{
+					stop[i].CheckTimeOut(float.MaxValue);
+				}
 			}
 		}
 	}

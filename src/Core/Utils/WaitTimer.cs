@@ -48,14 +48,14 @@ namespace Core.Utils
 			return true;
 		}
 
-		public void CancelWaitTime(bool notify = true)
+		public void CancelWaitTime()
 		{
 			if (state != eState.WAIT)
 			{
 				return;
 			}
 			state = eState.CANCEL;
-			if (notify && evt != null)
+			if (evt != null)
 			{
 				evt(this, eState.CANCEL);
 			}

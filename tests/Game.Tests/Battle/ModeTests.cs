@@ -36,12 +36,13 @@ namespace Game.Tests.Battle
 		}
 
 		// After a rebirth a stage may be the helper's fever (CONST STAGE_BOX_SPAWN_RATIO, here every time it may): the screen
-		// tapped in it pays gold at once, its reward reaches the server, and the next stage loads and clears.
+		// tapped in it pays gold at once; the last of its taps (STAGE_BOX_TOUCH_MAX, here 3) pays its diamonds and ends it, its
+		// reward reaches the server, and the next stage loads and clears.
 		[Fact]
 		public void AFeverStagePaysItsTapsAndTheStagesGoOn()
 		{
-			const string ratio = "U1RBR0VfQk9YX1NQQVdOX1JBVElP,";
-			using var fixture = ServerFixture.WithRow("CONST", ratio + "10.0", ratio + "10000.0");
+			const string ratio = "U1RBR0VfQk9YX1NQQVdOX1JBVElP,", taps = "\nU1RBR0VfQk9YX1RPVUNIX01BWA==,";
+			using var fixture = ServerFixture.WithRow("CONST", ratio + "10.0" + taps + "10.0", ratio + "10000.0" + taps + "3.0");
 			var args = new List<string> { "--server", fixture.Server.Url, "--seconds", "30", "--wait", "60", "--click", "LBBtnGrp/ReturnBtn", "--click", "GORetrunBtn" };
 			for (int tap = 0; tap < 16; tap++)
 			{
@@ -51,9 +52,9 @@ namespace Game.Tests.Battle
 
 			Match fever = Regex.Match(run.Output, @"stage (\d+): FEVER");
 			Assert.True(fever.Success);
-			int next = int.Parse(fever.Groups[1].Value) + 1;
 			Assert.Matches(@": FEVER(?:(?!cleared)[\s\S])*key Mouse0\r?\n\[screen [\d.]+s\] assetpanel/LBGold", run.Output);
-			Assert.Matches(@": FEVER[\s\S]*_helper_dance_reward success[\s\S]*stage " + next + @" loads[\s\S]*stage " + next + " cleared", run.Output);
+			Assert.Matches(@"key Mouse0\r?\n(?:\[screen[^\n]*\n)*?\[screen [\d.]+s\] assetpanel/LBCash: \d+\r?\n(?:(?!\[player)[^\n]*\n)*?\[battle [\d.]+s\] stage \d+ cleared"
+				+ @"[\s\S]*_helper_dance_reward success[\s\S]*stage \d+ loads[\s\S]*stage \d+ cleared", run.Output);
 		}
 
 		// The dungeon button shows after a rebirth; the party is picked on the party list the party screen opens. The run takes
