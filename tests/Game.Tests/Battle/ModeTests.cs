@@ -50,8 +50,7 @@ namespace Game.Tests.Battle
 			}
 			var run = Run(args.ToArray());
 
-			Match fever = Regex.Match(run.Output, @"stage (\d+): FEVER");
-			Assert.True(fever.Success);
+			Assert.Matches(@"stage \d+: FEVER", run.Output);
 			Assert.Matches(@": FEVER(?:(?!cleared)[\s\S])*key Mouse0\r?\n\[screen [\d.]+s\] assetpanel/LBGold", run.Output);
 			Assert.Matches(@"key Mouse0\r?\n(?:\[screen[^\n]*\n)*?\[screen [\d.]+s\] assetpanel/LBCash: \d+\r?\n(?:(?!\[player)[^\n]*\n)*?\[battle [\d.]+s\] stage \d+ cleared"
 				+ @"[\s\S]*_helper_dance_reward success[\s\S]*stage \d+ loads[\s\S]*stage \d+ cleared", run.Output);
