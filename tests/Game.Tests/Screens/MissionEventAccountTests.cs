@@ -34,17 +34,20 @@ namespace Game.Tests.Screens
 			Assert.True(run.Shows("eventgoldenpigbasepanel/MainPanel/TicketGrp/LBTicket: x0"));
 		}
 
-		// The ticket comes back after ContentPrice row 8's Recover_Time (2 s on this server's copy of the tables).
+		// The ticket comes back after ContentPrice row 8's Recover_Time (2 s on this server's copy of the tables); the prize
+		// list shows the items of the box that a win gives (GameEvent row 1's RewardArmbox).
 		[Fact]
 		public void RockPaperScissorsSpendsATicketThatComesBack()
 		{
 			using (var fixture = ServerFixture.WithRow("ContentPrice", "8,1,3600,", "8,1,2,"))
 			{
 				var run = PlayerRun.Acts("--server", fixture.Server.Url, "--wait", "4", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn",
-					"--click", "BtnClose", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn");
+					"--click", "BtnClose", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn", "--click", "RewardBtn");
 
 				Assert.True(run.Shows("eventrpsbasepanel/MainPanel/TicketGrp/LBCount: Tickets 0/1"));
 				Assert.Equal(2, Regex.Matches(run.Output, "_rps_event_reward success").Count);
+				Assert.True(run.Shows("eventrpsrewardlistpanel/MainPanel/ItemGrid/Reward_1/ItemName: [00FF0CFF][Rare]"));
+				Assert.True(run.Shows("eventrpsrewardlistpanel/MainPanel/ItemGrid/Reward_4/ItemName: Gold"));
 			}
 		}
 
