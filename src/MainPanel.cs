@@ -1240,6 +1240,7 @@ public class MainPanel : BasePanel
 		{
 			this.helperGo = this.AllocateCharInfoBtn("UI/Character/HelperItem", helper);
 			this.helperGo.transform.SetAsLastSibling();
+			UIEventListener.Get(this.helperGo.GetComponent<HelperItem>().skillBtn).onClick = new UIEventListener.VoidDelegate(this.EventController);
 		}
 		this.charInfoBtnGrp.GetComponent<UIGrid>().Reposition();
 	}

@@ -39,6 +39,15 @@ namespace Game.Tests.Screens
 			Assert.False(run.Shows("__not_found_prefab"));
 		}
 
+		// The main screen's auto level-up button: the option is saved and the heroes' cards level up by themselves on the gold.
+		[Fact]
+		public void AutoLevelUpLevelsTheHeroesUpByThemselves()
+		{
+			var run = Clicks("--wait", "5", "LBBtnGrp/AutuLevelUpBtn", "--wait", "5");
+
+			Assert.Matches(@"click [^\n]*AutuLevelUpBtn\r?\n[\s\S]*_option_set success[\s\S]*CharInfoBtnGrp/1001/LevGrp/Label: 3\r?\n", run.Output);
+		}
+
 		[Fact]
 		public void RebornKarmaPaysForAGradeUp()
 		{
