@@ -17,11 +17,12 @@ public class ReserveSource
 	public bool changeScale = false;					// 붙는 유닛의 크기를 따른다
 	public bool goStraight = false;						// 발사체가 타겟을 보지 않고 유닛 방향으로 나간다
 
-	// Effects 테이블 한 줄: 자식 연출이면 유닛 본에 붙이고, 아니면 유닛 위치에 놓는다
+	// Effects 테이블 한 줄: 자식 연출이면 유닛 본에 붙이고, 아니면 유닛 위치에 놓는다. 이름이 EffectEvent 이면(Action, Cast_End…) 스킬의 그 시점이다
 	public ReserveSource(Table.Sheet.Effects.Item item)
 	{
 		prefabPath = item.Prefab;
 		skill = item.Skill;
+		Enum.TryParse(item.Name, out effectEvt);
 		target = EffectTarget.Self;
 		effectType = item.IsChild != 0 ? EffectType.AttachToBone : EffectType.AbsolutePosition;
 	}

@@ -56,6 +56,16 @@ namespace Game.Tests.Battle
 				+ @"[\s\S]*_helper_dance_reward success[\s\S]*stage \d+ loads[\s\S]*stage \d+ cleared", run.Output);
 		}
 
+		// The helper's Battle Cry from its button on the hero row: its action gives the heroes their rage (its use logged) and
+		// its end lets the battle, stopped while it casts, go on to the next clear.
+		[Fact]
+		public void TheHelpersSkillGivesTheHeroesRageAndTheStagesGoOn()
+		{
+			var run = Run("--seconds", "20", "--wait", "5", "--click", "SkillBtnFirst");
+
+			Assert.Matches(@"click [^\n]*SkillBtnFirst\r?\n[\s\S]*?_set_daily_mission_progress success[\s\S]*?_push_game_log success[\s\S]*?stage \d+ cleared", run.Output);
+		}
+
 		// The dungeon button shows after a rebirth; the party is picked on the party list the party screen opens. The run takes
 		// a key, which the clear screen's retry counts.
 		[Fact]
