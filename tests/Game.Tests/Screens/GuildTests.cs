@@ -28,6 +28,7 @@ namespace Game.Tests.Screens
 				"--type", "GOGuildNameInput=Knights", "--click", "GOCreateBtn", "--wait", "2",
 				"--click", "GOMemberItemGrid/", "--click", "newguilduserinfopanel2/MainPanel/GOBtnGrp", "--click", "GOWithdrawBtn", "--click", "GOConfrimBtn");
 
+			Assert.True(run.Shows("newguildconfirmpanel/MainPanel/GOYesBtnGrp/Label: Create a guild"));
 			Assert.True(run.Shows("GOMemberItemGrid//LBGrade: Master"));
 			// The member's details: his last access moments ago (not the epoch).
 			Assert.Matches(@"newguilduserinfopanel2/.*/LBGuildInfo: Knights\s+Master\s+.* : \d{1,2} ", run.Output);
