@@ -34,16 +34,21 @@ namespace Game.Tests.Screens
 			Assert.True(run.Shows("eventgoldenpigbasepanel/MainPanel/TicketGrp/LBTicket: x0"));
 		}
 
-		// The ticket comes back after ContentPrice row 8's Recover_Time (2 s on this server's copy of the tables); the prize
-		// list shows the items of the box that a win gives (GameEvent row 1's RewardArmbox).
+		// The ticket comes back after ContentPrice row 8's Recover_Time (2 s on this server's copy of the tables); each play is
+		// won there (CONST GAME_EVENT_RPS_WIN_MAX_NUMBER 99: all of 1-99) and opens the prize screen; the prize list shows the
+		// items of the box that a win gives (GameEvent row 1's RewardArmbox).
 		[Fact]
 		public void RockPaperScissorsSpendsATicketThatComesBack()
 		{
-			using (var fixture = ServerFixture.WithRow("ContentPrice", "8,1,3600,", "8,1,2,"))
+			string winMax = "R0FNRV9FVkVOVF9SUFNfV0lOX01BWF9OVU1CRVI=,";
+			using (var fixture = ServerFixture.WithRow("ContentPrice", "8,1,3600,", "8,1,2,", "CONST", winMax + "33.0", winMax + "99.0"))
 			{
 				var run = PlayerRun.Acts("--server", fixture.Server.Url, "--wait", "4", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn",
-					"--click", "BtnClose", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn", "--click", "RewardBtn");
+					"--click", "GOConfirmBtn", "--click", "BtnClose", "--click", "RPSBtnGrp", "--click", "StartBtn", "--click", "SelectLeftBtn",
+					"--click", "GOConfirmBtn", "--click", "RewardBtn");
 
+				Assert.True(run.Shows("eventrpsrewardpanel/MainPanel/LBCount: x 1"));
+				Assert.Matches("LBNPCTalk: (Lucky you!|Well played!)", run.Output);
 				Assert.True(run.Shows("eventrpsbasepanel/MainPanel/TicketGrp/LBCount: Tickets 0/1"));
 				Assert.Equal(2, Regex.Matches(run.Output, "_rps_event_reward success").Count);
 				Assert.True(run.Shows("eventrpsrewardlistpanel/MainPanel/ItemGrid/Reward_1/ItemName: [00FF0CFF][Rare]"));

@@ -29,13 +29,16 @@ namespace Game.Tests.Support
 			Singleton<ApiTrans>.Inst.Clear();
 		}
 
-		// The server on a copy of the data whose table has one row replaced.
-		public static ServerFixture WithRow(string table, string row, string newRow)
+		// The server on a copy of the data whose tables have rows replaced: table, row, new row, and so on.
+		public static ServerFixture WithRow(params string[] tableRowNewRow)
 		{
 			string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
 			Table.TableLoadTests.CopyDir(GameServer.Server.FindDataDir(), dataDir);
-			string file = Path.Combine(dataDir, "tbl", "EN", table + ".txt");
-			File.WriteAllText(file, File.ReadAllText(file).Replace(row, newRow));
+			for (int i = 0; i < tableRowNewRow.Length; i += 3)
+			{
+				string file = Path.Combine(dataDir, "tbl", "EN", tableRowNewRow[i] + ".txt");
+				File.WriteAllText(file, File.ReadAllText(file).Replace(tableRowNewRow[i + 1], tableRowNewRow[i + 2]));
+			}
 			return new ServerFixture(dataDir) { copy = dataDir };
 		}
 
