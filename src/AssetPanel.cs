@@ -92,6 +92,7 @@ public class AssetPanel : BasePanel
 			postBtn = utilGrp.transform.Find("PostBtnGrp");
 			optionBtn = eventGrp.transform.Find("OptionBtnGrp");
 			achiBtn = utilGrp.transform.Find("AchiBtnGrp");
+			pvpBtn = utilGrp.transform.Find("PvPBtnGrp");
 			rankBtn = utilGrp.transform.Find("RankBtnGrp");
 			sleepModeBtn = utilGrp.transform.Find("SleepModeBtnGrp");
 			AttendanceBtn = eventGrp.transform.Find("AttendanceBtnGrp");
@@ -372,6 +373,7 @@ public class AssetPanel : BasePanel
 		UIEventListener.Get(googleBtn.gameObject).onClick = EventController;
 		UIEventListener.Get(accouontIconGrp.gameObject).onClick = EventController;
 		UIEventListener.Get(achiBtn.gameObject).onClick = EventController;
+		UIEventListener.Get(pvpBtn.gameObject).onClick = EventController;
 		UIEventListener.Get(optionBtn.gameObject).onClick = EventController;
 		UIEventListener.Get(goldPlusBtn.gameObject).onClick = EventController;
 		UIEventListener.Get(diaPlusBtn.gameObject).onClick = EventController;
@@ -433,6 +435,7 @@ public class AssetPanel : BasePanel
 				OptionBtnClick();
 				break;
 			case "PvPBtnGrp":
+				PvPBtnClick();
 				break;
 			case "RankBtnGrp":
 				RankBtnClick();

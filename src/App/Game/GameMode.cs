@@ -279,7 +279,7 @@ namespace App.Game
             for (int i = 0; i < this.newctrlList.Units.Count; i++)
             {
                 NewGameUnit unit = (NewGameUnit)newctrlList.Units[i];
-                if (unit.GENERIC == UNIT_GENERIC.PC_UNIT)
+                if (unit.GENERIC == UNIT_GENERIC.PC_UNIT || mode == GAME_MODE.PVP)
                 {
                     if( State == STAGE_STATE.FEVER)
                     {
@@ -401,6 +401,8 @@ namespace App.Game
                         NewGameUnit _unit = (NewGameUnit)ctrl;
                         if (_unit.Data.Group == UNIT_GROUP.ENEMY_CRYSTAL)
                             bCheckCrystal = true;
+
+                        OnUnitDead(_unit);
 
                         if (ctrl.GENERIC == UNIT_GENERIC.PC_UNIT)
                             OnPcDead(_unit.Data.Idx);

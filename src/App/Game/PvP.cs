@@ -57,6 +57,10 @@ namespace App.Game
             this.endReq = new PvPGameEnd.Req();
             this.endReq.gameKey = Global.Data.User.pvpInfo.gameKey;
 
+            // 양 팀 캐릭터.-
+            this.InitTeam(Global.Data.User.PvP.team, Global.Data.User.CharacterInven, Global.Data.User.GetGameStats(1001), UNIT_GROUP.PLAYER, this.endReq.player);
+            this.InitTeam(Global.Data.User.pvpInfo.account.pvp.team, Global.Data.User.pvpInfo.account.characters, Global.Data.User.pvpInfo.stats, UNIT_GROUP.ENEMY, this.endReq.opponent);
+
             // 액세서리/속성 조정.-
             Global.Data.User.ModifyStats();
 
@@ -75,6 +79,42 @@ namespace App.Game
             float horzExtent = vertExtent * cam.aspect;
             MinX = cam.transform.position.x - horzExtent / 2f - 3f;
             MaxX = cam.transform.position.x + horzExtent / 2f + 3f;
+        }
+
+        /// <summary>
+        /// 팀 캐릭터 초기화 (캐릭터 : HP).
+        /// </summary>
+        protected void InitTeam(List<int> team, CharacterMap characters, GameStats.Result stats, UNIT_GROUP group, StringMap<string> hpMap)
+        {
+            for (int i = 0; i < team.Count; ++i)
+            {
+                if (!characters.ContainsKey(team[i]))
+                {
+                    DebugX.LogWarning(string.Format("PvP.InitTeam. idx:{0}. not_existed_pc", team[i]));
+                    continue;
+                }
+
+                App.Net.Character info = characters[team[i]];
+                NewPC unit = Global.Pool.NewAllocPC(info.idx);
+                unit.Init(new App.Data.PvP(info, group, stats, info.weapon), this);
+                newctrlList.AddUnit(unit);
+
+                hpMap[info.idx.ToString()] = unit.NowHP.ToNet();
+            }
+        }
+
+        /// <summary>
+        /// 쓰러진 캐릭터는 HP 0.-
+        /// </summary>
+        protected override void OnUnitDead(NewGameUnit unit)
+        {
+            StringMap<string> hpMap = unit.Data.Group == UNIT_GROUP.ENEMY ? this.endReq.opponent : this.endReq.player;
+            if (!hpMap.ContainsKey(unit.Data.Idx))
+                return;
+
+            hpMap[unit.Data.Idx] = "0";
+            if (unit.GENERIC == UNIT_GENERIC.NPC_UNIT)
+                this.OnPcDead(unit.Data.Idx);
         }
 
         protected override IEnumerator GetNextTick()
@@ -102,6 +142,7 @@ namespace App.Game
                         this.Works();
                         this.CheckEnemeyRage();
                         break;
+                    case STAGE_STATE.ENDMOVE:
                     case STAGE_STATE.END:
                     case STAGE_STATE.FAIL:
                         this.GameEnd(false);
@@ -132,6 +173,16 @@ namespace App.Game
                     return;
 
                 this.bSentEndReq = true;
+
+                // 남은 캐릭터의 HP.-
+                for (int i = 0; i < this.newctrlList.Units.Count; ++i)
+                {
+                    NewGameUnit unit = this.newctrlList.Units[i];
+                    StringMap<string> hpMap = unit.Data.Group == UNIT_GROUP.ENEMY ? this.endReq.opponent : this.endReq.player;
+                    if (hpMap.ContainsKey(unit.Data.Idx))
+                        hpMap[unit.Data.Idx] = unit.State == UNIT_STATE.DEAD ? "0" : unit.NowHP.ToNet();
+                }
+
                 Singleton<ApiTrans>.Inst.PushSync(this.endReq, this.GameEndRecv);
             }
             catch (System.Exception e)

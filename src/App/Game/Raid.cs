@@ -32,6 +32,8 @@ namespace App.Game
 
         protected bool bKillBoss = false;
         protected float lastJoinStandy;
+        protected List<int> standBy;
+        protected NewNPC boss;
 
         public Raid() : base(GAME_MODE.RAID)
         {
@@ -68,10 +70,19 @@ namespace App.Game
                 this.bKillBoss = false;
                 this.waitForEndTime = 3f;
 
+                // 레이드 맵.-
+                GameManager.Inst.Map.SetNextStage(0, this.Mode);
+
                 // 필요한 캐릭을 공급한다...
                 Account.RaidJoin join = Global.Data.User.RaidJoins[this.raidDesc.Index];
                 this.InitJoinParty(join.join);
                 this.InitStandBy(join.standBy);
+
+                // 레이드 보스.-
+                this.boss = Global.Pool.NewNPC.GetObject(begin.boss);
+                this.boss.Init(new NPC(begin.boss, 1, UNIT_GROUP.ENEMY), this);
+                this.boss.SetHP(begin.hp);
+                this._ReadyList.Add(this.boss);
 
                 // 레이드 종료 리퀘스트.
                 this.endReq = new RaidBossEnd.Req();
@@ -120,6 +131,13 @@ namespace App.Game
                         else
                         {
                             this.lastJoinStandy -= this.DeltaTime * this.TimeScale;
+                            if (this.lastJoinStandy < 0f && this.standBy.Count > 0)
+                            {
+                                this.lastJoinStandy = Singleton<TableConst>.Instance.Raid_Char_Enter_Time;
+                                this.JoinPC(this.standBy[0]);
+                                this.OnPcBattleEnter(this.standBy[0]);
+                                this.standBy.RemoveAt(0);
+                            }
                             this.Works();
                         }
                         break;
@@ -193,14 +211,40 @@ namespace App.Game
                     DebugX.LogWarning( $"Raid.InitJoinParty. idx:{idx}. not_existed_pc");
                     continue;
                 }
+                this.JoinPC(idx);
             }
 
             this.MoveCamera(startX, true);
+        }
+
+        /// <summary>
+        /// 캐릭터 참전.-
+        /// </summary>
+        protected void JoinPC(int idx)
+        {
+            App.Data.PC pc = Global.Data.User.CharacterInven[idx].Tag;
+            pc.IsStandBy = false;
+
+            NewPC unit = Global.Pool.NewAllocPC(idx);
+            unit.Init(pc, this);
+            newctrlList.AddUnit(unit);
         }
         #endregion
 
         protected void InitStandBy(List<int> pList)
         {
+            this.standBy = pList.FindAll(idx => Global.Data.User.CharacterInven.ContainsKey(idx));
+        }
+
+        /// <summary>
+        /// 보스 격파; 쓰러진 캐릭터의 데미지.-
+        /// </summary>
+        protected override void OnUnitDead(NewGameUnit unit)
+        {
+            if (unit == this.boss)
+                this.bKillBoss = true;
+            else if (unit.GENERIC == UNIT_GENERIC.PC_UNIT)
+                this.endReq.damage[unit.Data.Idx] = ((NewPC)unit).DamageMeter.ToNet();
         }
 
         /// <summary>
@@ -243,6 +287,12 @@ namespace App.Game
             {
                 // 보스에게 입힌 데미지.-
                 this.endReq.hp = this.GetBossHp().ToNet();
+                for (int i = 0; i < this.newctrlList.Units.Count; ++i)
+                {
+                    NewGameUnit unit = this.newctrlList.Units[i];
+                    if (unit.GENERIC == UNIT_GENERIC.PC_UNIT)
+                        this.endReq.damage[unit.Data.Idx] = ((NewPC)unit).DamageMeter.ToNet();
+                }
                 if( Global.Data.User.RaidBegin.practice == 1)
                 {
                     this.OnGameEndAck();
@@ -312,7 +362,7 @@ namespace App.Game
             if (this.bKillBoss)
                 return BigInteger.Zero;
             else
-                return 0;
+                return this.boss.NowHP;
         }
 
         protected override BigInteger maxHp(App.Data.Unit unit, int level, int grade)

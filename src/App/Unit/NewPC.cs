@@ -250,6 +250,7 @@ namespace App.Unit
 
 		public override void AddDamageValue(BigInteger damage)
 		{
+			damageMeter += damage;
 		}
 
 		protected virtual IEnumerator StandByNext()

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
+using App.Net;
 using Game.Tests.Support;
 using Xunit;
 
@@ -81,23 +82,45 @@ namespace Game.Tests.Battle
 		}
 
 		// A new guild's member is mailed its raid; the mail's button opens the raid screen, where the raid is opened and
-		// the team picked. The raid screen opened again ranks the fighter by damage. The raid screen and the fight show the first
-		// level's boss at the same life.
+		// fought by the party saved for it (Rael, Lina waiting): the boss enters with its life, Lina enters after 5 s and is
+		// marked, and the damage each dealt is shown, taken off the boss on the server and ranked on the raid screen.
 		[Fact]
 		public void ARaidIsReachedFromItsMailFoughtAndRanked()
 		{
-			var run = Run("--seconds", "1", "--click", "GuildBtn", "--click", "GOYesBtnGrp", "--type", "GOGuildNameInput=Knights",
-				"--click", "GOCreateBtn", "--wait", "2", "--click", "newguildpanel/MainPanel/CloseBtn", "--click", "PostBtnGrp",
-				"--click", "GORaidBtn", "--click", "GOOpenRaidBtn", "--click", "raidpanel/MainPanel/BtnGrp/GOPartyEditBtn",
-				"--click", "GOCharGrid/1001", "--click", "raidpartypanel/MainPanel/GORaidBattleBtn", "--wait", "10",
-				"--click", "PostBtnGrp", "--click", "GORaidBtn", "--click", "GORankingBtn");
+			// The guild's price leaves the diamonds that buy Lina.
+			using var fixture = ServerFixture.WithRow("CONST", "R3VpbGRfU2V0dGxlX1ByaWNl,500.0", "R3VpbGRfU2V0dGxlX1ByaWNl,200.0");
+			var party = new Account.RaidJoin { join = new List<int> { 1001 }, standBy = new List<int> { 1002 } };
+			Assert.Equal(new[] { "success", "success" }, ServerFixture.Play("raider", new PcShopBuy.Req(1002, 1), new RaidBossTeam.Req { idx = 1, boss = 5201, team = party }));
+
+			var run = Run("--server", fixture.Server.Url, "--device", "raider", "--seconds", "1", "--click", "GuildBtn", "--click", "GOYesBtnGrp",
+				"--type", "GOGuildNameInput=Knights", "--click", "GOCreateBtn", "--wait", "2", "--click", "newguildpanel/MainPanel/CloseBtn",
+				"--click", "PostBtnGrp", "--click", "GORaidBtn", "--click", "GOOpenRaidBtn", "--click", "raidpanel/MainPanel/BtnGrp/GOPartyEditBtn",
+				"--click", "raidpartypanel/MainPanel/GORaidBattleBtn", "--wait", "70", "--click", "PostBtnGrp", "--click", "GORaidBtn", "--click", "GORankingBtn");
 
 			Assert.Matches(@"_raid_boss_open success[\s\S]*_raid_boss_begin success[\s\S]*RAID stage 0: BATTLE[\s\S]*_raid_boss_end success", run.Output);
-			Assert.True(run.Shows("raidresultpanel/MainPanel/DamageGrp/LBDamageNum: 0"));
+			Assert.True(run.Shows("raidmainpanel/LeftAnchor/GOPartyGrp/1002/GORaidBattle/GOOrderGrp/LBOrder: 1"));
+			Assert.Matches(@"raidmainpanel/BossGrp/LBHPNum: 4\d\d(\.\d+)?A / 500A \( 99\.\d\d % \)", run.Output);
+			var damage = Regex.Match(run.Output, @"raidresultpanel/MainPanel/DamageGrp/LBDamageNum: (\S+)").Groups[1].Value;
+			Assert.Matches(@"^[1-9]", damage);
+			Assert.Matches(@"raidresultpanel/MainPanel/DamageGrp/GODamageRankGrid/\w+/LBCharName: Lina", run.Output);
+			Assert.True(run.Shows("raiddamagerankpanel/MainPanel/Scroll/GORankGrid/1/LBDamage: " + damage));
 			Assert.Matches(@"raiddamagerankpanel/MainPanel/Scroll/GORankGrid/\w+/LBBossName: Stone Golem", run.Output);
-			Assert.True(run.Shows("raidpanel/MainPanel/Left/LBHPValue: 500A (100.00%)"));
-			Assert.DoesNotMatch(@"LBHPValue: (?!500A )", run.Output);
-			Assert.True(run.Shows("raidmainpanel/BossGrp/LBHPNum: 0 / 500A"));
+			Assert.Matches(@"raidpanel/MainPanel/Left/LBHPValue: 4\d\d(\.\d+)?A \(99\.\d\d%\)", run.Output);
+		}
+
+		// Another player has bought Lina and made her his defense team; the player opens the arena from the top bar, saves Rael as
+		// his team and is matched with him: both teams fight until Lina falls, and the win reaches the server and its screen.
+		[Fact]
+		public void APvPMatchIsFoughtByBothTeamsAndWon()
+		{
+			using var fixture = new ServerFixture();
+			Assert.Equal(new[] { "success", "success" }, ServerFixture.Play("rival", new PcShopBuy.Req(1002, 1), new PvPTeamSet.Req { team = new List<int> { 1002 } }));
+
+			var run = Run("--server", fixture.Server.Url, "--seconds", "40", "--click", "UtilGrp/PvPBtnGrp", "--click", "GODeckBtn",
+				"--click", "GOItemGrid/1001/GOChangeBtn", "--click", "GOSaveBtn", "--click", "pvpinfopanel/MainPanel/BtnGrp/GOCloseBtn", "--click", "PvPBtnGrp/GOPvPStartGrp");
+
+			Assert.Matches(@"_pvp_team_set success[\s\S]*_pvp_game_start success[\s\S]*PVP stage 0: BATTLE[\s\S]*_pvp_game_end success[\s\S]*PVP ends, won: \{""pvpResult"":1,", run.Output);
+			Assert.True(run.Shows("pvpresultpanel/MainPanel/LBTitle: Victory"));
 		}
 
 		[Fact]
