@@ -24,7 +24,7 @@ namespace GameServer
 			handlers["_pvp_game_start"] = PvPBattleStart;
 			handlers["_pvp_game_end"] = PvPBattleEnd;
 			// The PvP start answers the opponent's account (PvPBattleStart), not the caller's.
-			subjects["_pvp_game_start"] = req => new Account { State = new JObject() };
+			subjects["_pvp_game_start"] = req => noAccount;
 		}
 
 		// A raid battle ends: the boss loses the damage the client reports (character -> damage), the fight is over for
