@@ -23,8 +23,9 @@ namespace GameServer
 			handlers["_pvp_next_get"] = PvPMatchNext;
 			handlers["_pvp_game_start"] = PvPBattleStart;
 			handlers["_pvp_game_end"] = PvPBattleEnd;
-			// The PvP start answers the opponent's account (PvPBattleStart), not the caller's.
-			subjects["_pvp_game_start"] = req => noAccount;
+			// The PvP start answers the opponent's account (PvPBattleStart), not the caller's: its subject holds no account,
+			// as noAccount's empty one would be written over the opponent's.
+			subjects["_pvp_game_start"] = req => new Account { State = new JObject() };
 		}
 
 		// A raid battle ends: the boss loses the damage the client reports (character -> damage), the fight is over for
@@ -81,10 +82,10 @@ namespace GameServer
 			return grades;
 		}
 
-		// The next PvP opponent: another player of the account's league, or, alone in it, the account's own party.
+		// The next PvP opponent: another player of the account's league with a team saved, or, with none, the account's own.
 		protected string PvPMatchNext(Account account, JObject req, JObject ack)
 		{
-			Account opponent = PvPRanking(account).FirstOrDefault(other => other != account) ?? account;
+			Account opponent = PvPRanking(account).FirstOrDefault(other => other != account && PvP(other)["team"].HasValues) ?? account;
 			pvpOpponents[account] = opponent;
 			ack["uid"] = long.Parse(Uid(opponent));
 			ack["nick"] = opponent.Data["nick"];

@@ -1775,7 +1775,7 @@ namespace App.Game
             {
                 _NewFindUnit_Var = newctrlList.Units[i];
                 
-                if (self.Data.Idx == _NewFindUnit_Var.Data.Idx)
+                if (self == _NewFindUnit_Var)
                     continue;
 
                 if (_NewFindUnit_Var.State == UNIT_STATE.DEAD)

@@ -119,8 +119,23 @@ namespace Game.Tests.Battle
 			var run = Run("--server", fixture.Server.Url, "--seconds", "40", "--click", "UtilGrp/PvPBtnGrp", "--click", "GODeckBtn",
 				"--click", "GOItemGrid/1001/GOChangeBtn", "--click", "GOSaveBtn", "--click", "pvpinfopanel/MainPanel/BtnGrp/GOCloseBtn", "--click", "PvPBtnGrp/GOPvPStartGrp");
 
-			Assert.Matches(@"_pvp_team_set success[\s\S]*_pvp_game_start success[\s\S]*PVP stage 0: BATTLE[\s\S]*_pvp_game_end success[\s\S]*PVP ends, won: \{""pvpResult"":1,", run.Output);
+			// The rival's hero stands some seconds of the battle's timer before it falls.
+			Assert.Matches(@"_pvp_team_set success[\s\S]*_pvp_game_start success[\s\S]*PVP stage 0: BATTLE[\s\S]*LBTimer: 00:58[\s\S]*_pvp_game_end success[\s\S]*PVP ends, won: \{""pvpResult"":1,", run.Output);
 			Assert.True(run.Shows("pvpresultpanel/MainPanel/LBTitle: Victory"));
+		}
+
+		// Both teams are Rael alone: each Rael takes the other as his target, and the fight ends with one fallen before the
+		// timer, not in the draw of two heroes left standing.
+		[Fact]
+		public void MirroredHeroesFightEachOther()
+		{
+			using var fixture = new ServerFixture();
+			Assert.Equal(new[] { "success" }, ServerFixture.Play("rival", new PvPTeamSet.Req { team = new List<int> { 1001 } }));
+
+			var run = Run("--server", fixture.Server.Url, "--seconds", "70", "--click", "UtilGrp/PvPBtnGrp", "--click", "GODeckBtn",
+				"--click", "GOItemGrid/1001/GOChangeBtn", "--click", "GOSaveBtn", "--click", "pvpinfopanel/MainPanel/BtnGrp/GOCloseBtn", "--click", "PvPBtnGrp/GOPvPStartGrp");
+
+			Assert.Matches(@"_pvp_game_start success[\s\S]*PVP stage 0: BATTLE[\s\S]*PVP ends, (won|not won): \{""pvpResult"":[12],", run.Output);
 		}
 
 		[Fact]
