@@ -4371,10 +4371,17 @@ namespace App.Unit
                 
             }
 
-            if(colliderInfo.TargetGroup == unit.Group ||
-               (colliderInfo.TargetGroup == Enum.UNIT_GROUP.PLAYER_N_HELPER 
+            // In PvP heroes shoot from both sides: a shot hits the side opposite its shooter.
+            Enum.UNIT_GROUP targetGroup = colliderInfo.TargetGroup;
+            if (manager.Mode == Enum.GAME_MODE.PVP && colliderInfo.GameUnit != null)
+            {
+                targetGroup = colliderInfo.GameUnit.Data.Group == Enum.UNIT_GROUP.ENEMY ? Enum.UNIT_GROUP.PLAYER : Enum.UNIT_GROUP.ENEMY;
+            }
+
+            if(targetGroup == unit.Group ||
+               (targetGroup == Enum.UNIT_GROUP.PLAYER_N_HELPER 
                && (unit.Group == Enum.UNIT_GROUP.PLAYER || unit.Group == Enum.UNIT_GROUP.HELPER)) ||
-                (colliderInfo.TargetGroup == Enum.UNIT_GROUP.ENEMY_N_CRYSTAL
+                (targetGroup == Enum.UNIT_GROUP.ENEMY_N_CRYSTAL
                && (unit.Group == Enum.UNIT_GROUP.ENEMY || unit.Group == Enum.UNIT_GROUP.ENEMY_CRYSTAL)) ||
                 unit.Group == Enum.UNIT_GROUP.FEVERTIME
                )

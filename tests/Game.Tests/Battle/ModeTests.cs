@@ -109,7 +109,8 @@ namespace Game.Tests.Battle
 		}
 
 		// Another player has bought Lina and made her his defense team; the player opens the arena from the top bar, saves Rael as
-		// his team and is matched with him: both teams fight until Lina falls, and the win reaches the server and its screen.
+		// his team (the save's message says so) and is matched with him: both teams fight until Lina falls, and the win reaches
+		// the server and its screen.
 		[Fact]
 		public void APvPMatchIsFoughtByBothTeamsAndWon()
 		{
@@ -122,6 +123,22 @@ namespace Game.Tests.Battle
 			// The rival's hero stands some seconds of the battle's timer before it falls.
 			Assert.Matches(@"_pvp_team_set success[\s\S]*_pvp_game_start success[\s\S]*PVP stage 0: BATTLE[\s\S]*LBTimer: 00:58[\s\S]*_pvp_game_end success[\s\S]*PVP ends, won: \{""pvpResult"":1,", run.Output);
 			Assert.True(run.Shows("pvpresultpanel/MainPanel/LBTitle: Victory"));
+			Assert.True(run.Shows("shorttimemsgpanel/MainPanel/LBMsg: Your defense team is saved."));
+		}
+
+		// The rival's Lina, an archer, shoots from the opponent's side: her arrows hit the player's Rael, not herself. With ten
+		// times her attack she fells him before he reaches her, and the fight is lost.
+		[Fact]
+		public void AnOpponentsArcherShootsThePlayersHeroes()
+		{
+			using var fixture = ServerFixture.WithRow("Character", "UnVuXzEwMDI=,220.0,18.0,", "UnVuXzEwMDI=,220.0,180.0,");
+			Assert.Equal(new[] { "success", "success" }, ServerFixture.Play("rival", new PcShopBuy.Req(1002, 1), new PvPTeamSet.Req { team = new List<int> { 1002 } }));
+
+			var run = Run("--server", fixture.Server.Url, "--seconds", "40", "--click", "UtilGrp/PvPBtnGrp", "--click", "GODeckBtn",
+				"--click", "GOItemGrid/1001/GOChangeBtn", "--click", "GOSaveBtn", "--click", "pvpinfopanel/MainPanel/BtnGrp/GOCloseBtn", "--click", "PvPBtnGrp/GOPvPStartGrp");
+
+			Assert.Matches(@"_pvp_game_start success[\s\S]*PVP stage 0: BATTLE[\s\S]*PVP ends, not won: \{""pvpResult"":2,", run.Output);
+			Assert.True(run.Shows("pvpresultpanel/MainPanel/LBTitle: Defeat"));
 		}
 
 		// Both teams are Rael alone: each Rael takes the other as his target, and the fight ends with one fallen before the
