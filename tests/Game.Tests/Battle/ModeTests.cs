@@ -17,6 +17,14 @@ namespace Game.Tests.Battle
 			return run;
 		}
 
+		// The README's arena clicks on this server: Rael saved as the team on the top bar's arena screen, then a match found
+		// by the main screen's PvP button.
+		static PlayerRun FightInTheArena(ServerFixture fixture, string seconds)
+		{
+			return Run("--server", fixture.Server.Url, "--seconds", seconds, "--click", "UtilGrp/PvPBtnGrp", "--click", "GODeckBtn",
+				"--click", "GOItemGrid/1001/GOChangeBtn", "--click", "GOSaveBtn", "--click", "pvpinfopanel/MainPanel/BtnGrp/GOCloseBtn", "--click", "PvPBtnGrp/GOPvPStartGrp");
+		}
+
 		// Two minutes of the battle: no stage stays uncleared for more than 40 s (a hero that attacks must hit).
 		[Fact]
 		public void AScenarioStageClearsAndTheNextBegins()
@@ -117,8 +125,7 @@ namespace Game.Tests.Battle
 			using var fixture = new ServerFixture();
 			Assert.Equal(new[] { "success", "success" }, ServerFixture.Play("rival", new PcShopBuy.Req(1002, 1), new PvPTeamSet.Req { team = new List<int> { 1002 } }));
 
-			var run = Run("--server", fixture.Server.Url, "--seconds", "40", "--click", "UtilGrp/PvPBtnGrp", "--click", "GODeckBtn",
-				"--click", "GOItemGrid/1001/GOChangeBtn", "--click", "GOSaveBtn", "--click", "pvpinfopanel/MainPanel/BtnGrp/GOCloseBtn", "--click", "PvPBtnGrp/GOPvPStartGrp");
+			var run = FightInTheArena(fixture, "40");
 
 			// The rival's hero stands some seconds of the battle's timer before it falls.
 			Assert.Matches(@"_pvp_team_set success[\s\S]*_pvp_game_start success[\s\S]*PVP stage 0: BATTLE[\s\S]*LBTimer: 00:58[\s\S]*_pvp_game_end success[\s\S]*PVP ends, won: \{""pvpResult"":1,", run.Output);
@@ -134,8 +141,7 @@ namespace Game.Tests.Battle
 			using var fixture = ServerFixture.WithRow("Character", "UnVuXzEwMDI=,220.0,18.0,", "UnVuXzEwMDI=,220.0,180.0,");
 			Assert.Equal(new[] { "success", "success" }, ServerFixture.Play("rival", new PcShopBuy.Req(1002, 1), new PvPTeamSet.Req { team = new List<int> { 1002 } }));
 
-			var run = Run("--server", fixture.Server.Url, "--seconds", "40", "--click", "UtilGrp/PvPBtnGrp", "--click", "GODeckBtn",
-				"--click", "GOItemGrid/1001/GOChangeBtn", "--click", "GOSaveBtn", "--click", "pvpinfopanel/MainPanel/BtnGrp/GOCloseBtn", "--click", "PvPBtnGrp/GOPvPStartGrp");
+			var run = FightInTheArena(fixture, "40");
 
 			Assert.Matches(@"_pvp_game_start success[\s\S]*PVP stage 0: BATTLE[\s\S]*PVP ends, not won: \{""pvpResult"":2,", run.Output);
 			Assert.True(run.Shows("pvpresultpanel/MainPanel/LBTitle: Defeat"));
@@ -149,8 +155,7 @@ namespace Game.Tests.Battle
 			using var fixture = new ServerFixture();
 			Assert.Equal(new[] { "success" }, ServerFixture.Play("rival", new PvPTeamSet.Req { team = new List<int> { 1001 } }));
 
-			var run = Run("--server", fixture.Server.Url, "--seconds", "70", "--click", "UtilGrp/PvPBtnGrp", "--click", "GODeckBtn",
-				"--click", "GOItemGrid/1001/GOChangeBtn", "--click", "GOSaveBtn", "--click", "pvpinfopanel/MainPanel/BtnGrp/GOCloseBtn", "--click", "PvPBtnGrp/GOPvPStartGrp");
+			var run = FightInTheArena(fixture, "70");
 
 			Assert.Matches(@"_pvp_game_start success[\s\S]*PVP stage 0: BATTLE[\s\S]*PVP ends, (won|not won): \{""pvpResult"":[12],", run.Output);
 		}
