@@ -66,11 +66,12 @@ namespace Game.Tests.Battle
 		}
 
 		// The helper's Battle Cry from its button on the hero row: its action gives the heroes their rage (its use logged) and
-		// its end lets the battle, stopped while it casts, go on to the next clear.
+		// its end lets the battle, stopped while it casts, go on to the next clear. It is clicked early in the first stage's
+		// battle (which clears about 8 s after it begins), as a click between a clear and the next battle is not taken.
 		[Fact]
 		public void TheHelpersSkillGivesTheHeroesRageAndTheStagesGoOn()
 		{
-			var run = Run("--seconds", "20", "--wait", "5", "--click", "SkillBtnFirst");
+			var run = Run("--seconds", "20", "--wait", "2", "--click", "SkillBtnFirst");
 
 			Assert.Matches(@"click [^\n]*SkillBtnFirst\r?\n[\s\S]*?_set_daily_mission_progress success[\s\S]*?_push_game_log success[\s\S]*?stage \d+ cleared", run.Output);
 		}
