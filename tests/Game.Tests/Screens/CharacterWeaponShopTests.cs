@@ -99,11 +99,11 @@ namespace Game.Tests.Screens
 		}
 
 		// Stage 4 brings Lina in (StageReward ImageID and her box): her introduction at its end, then she is in the party
-		// that fights stage 5.
+		// that fights stage 5, some 55 s into the battle (each stage's length varies by a few seconds).
 		[Fact]
 		public void ANewHeroIsIntroducedAndJoinsTheParty()
 		{
-			var run = PlayerRun.Start("--seconds", "60");
+			var run = PlayerRun.Start("--seconds", "80");
 
 			Assert.Matches(@"stage 4 cleared[\s\S]*charintroducepanel/MainPanel/LBTitle: Lina joins![\s\S]*CharInfoBtnGrp/1002/" +
 				@"[\s\S]*stage 5 loads[\s\S]*SCENARIO stage 5: BATTLE", run.Output);
