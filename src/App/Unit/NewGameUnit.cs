@@ -4375,7 +4375,7 @@ namespace App.Unit
             Enum.UNIT_GROUP targetGroup = colliderInfo.TargetGroup;
             if (manager.Mode == Enum.GAME_MODE.PVP && colliderInfo.GameUnit != null)
             {
-                targetGroup = colliderInfo.GameUnit.Data.Group == Enum.UNIT_GROUP.ENEMY ? Enum.UNIT_GROUP.PLAYER : Enum.UNIT_GROUP.ENEMY;
+                targetGroup = colliderInfo.GameUnit.AttackGroup;
             }
 
             if(targetGroup == unit.Group ||
