@@ -125,7 +125,9 @@ namespace App.Data {
 		public void SetTempWeapon(int idx)
 		{
 			this.pWeapon = idx;
-			Global.Data.User.WeaponInven[character.weapon].SetEquip(false);
+			if (character.weapon > 0) {
+				Global.Data.User.WeaponInven[character.weapon].SetEquip(false);
+			}
 			Global.Data.User.WeaponInven[pWeapon].SetEquip(true);
 			ModifyStats();
 			ApplyGameStats();
@@ -134,7 +136,9 @@ namespace App.Data {
 
 		public void RestoreTempWeapon() {
 			Global.Data.User.WeaponInven[pWeapon].SetEquip(false);
-			Global.Data.User.WeaponInven[character.weapon].SetEquip(true);
+			if (character.weapon > 0) {
+				Global.Data.User.WeaponInven[character.weapon].SetEquip(true);
+			}
 			pWeapon = 0;
 			
 			ModifyStats();
