@@ -265,7 +265,7 @@ namespace App.Data
 
             onFunRecv = onRecv;
             Singleton<ApiTrans>.Inst.Push(new GetRank.Req(GetRank.Req.e_Type.USER_CANDY_SCORE),
-                    this.AckUserCandyRankList);
+                    (string result, string reply, ReqBase req) => { onFunRecv = onRecv; this.AckUserCandyRankList(result, reply, req); });
         }
 
         private void ClearUserCandyScoreData()
@@ -438,7 +438,7 @@ namespace App.Data
 
             onFunRecv = onRecv;
             Singleton<ApiTrans>.Inst.Push(new GetRank.Req(GetRank.Req.e_Type.GUILD_CANDY_SCORE),
-                    this.AckGuildCandyRankList);
+                    (string result, string reply, ReqBase req) => { onFunRecv = onRecv; this.AckGuildCandyRankList(result, reply, req); });
         }
 
         private void ClearGuildCandyScoreData()
@@ -621,7 +621,7 @@ namespace App.Data
 
             onFunRecv = onRecv;
             Singleton<ApiTrans>.Inst.Push(new GetRank.Req(GetRank.Req.e_Type.DAILY_STAGE),
-                    this.AckRankList);
+                    (string result, string reply, ReqBase req) => { onFunRecv = onRecv; this.AckRankList(result, reply, req); });
         }
 
         /// <summary>
@@ -897,7 +897,7 @@ namespace App.Data
 
             onFunRecv = onRecv;
             Singleton<ApiTrans>.Inst.Push(new GetRank.Req(GetRank.Req.e_Type.WEAPON_SCORE),
-                    this.AckWeaponScoreList);
+                    (string result, string reply, ReqBase req) => { onFunRecv = onRecv; this.AckWeaponScoreList(result, reply, req); });
         }
 
         /// <summary>
@@ -1177,7 +1177,7 @@ namespace App.Data
 
             onFunRecv = onRecv;
             Singleton<ApiTrans>.Inst.Push(new GetRank.Req(GetRank.Req.e_Type.CHARACTER_SCORE),
-                    this.AckCharacterScore);
+                    (string result, string reply, ReqBase req) => { onFunRecv = onRecv; this.AckCharacterScore(result, reply, req); });
         }
 
         /// <summary>
@@ -1386,7 +1386,7 @@ namespace App.Data
 
             this.onFunRecv = onRecv;
             Singleton<ApiTrans>.Inst.Push(new GetRank.Req(GetRank.Req.e_Type.GROUP_STAGE),
-                    this.AckGroupRankList);
+                    (string result, string reply, ReqBase req) => { onFunRecv = onRecv; this.AckGroupRankList(result, reply, req); });
         }
         #endregion
 
@@ -1593,7 +1593,7 @@ namespace App.Data
 
             this.onFunRecv = onRecv;
             Singleton<ApiTrans>.Inst.Push(new GetRank.Req(GetRank.Req.e_Type.GROUP_WEAPON_SCORE),
-                    this.AckGroupWeaponScoreList);
+                    (string result, string reply, ReqBase req) => { onFunRecv = onRecv; this.AckGroupWeaponScoreList(result, reply, req); });
         }
 
         /// <summary>
@@ -1807,7 +1807,7 @@ namespace App.Data
 
             this.onFunRecv = onRecv;
             Singleton<ApiTrans>.Inst.Push(new GetRank.Req(GetRank.Req.e_Type.GROUP_CHARACTER_SCORE),
-                    this.AckGroupCharacterScore);
+                    (string result, string reply, ReqBase req) => { onFunRecv = onRecv; this.AckGroupCharacterScore(result, reply, req); });
         }
 
         /// <summary>
@@ -2014,7 +2014,7 @@ namespace App.Data
             ClearKarmaAccount();
 
             this.onFunRecv = onRecv;
-            Singleton<ApiTrans>.Inst.Push(new GetRank.Req(GetRank.Req.e_Type.GROUP_KARMA_ACCOUNT), this.AckGroupKamraAccount);
+            Singleton<ApiTrans>.Inst.Push(new GetRank.Req(GetRank.Req.e_Type.GROUP_KARMA_ACCOUNT), (string result, string reply, ReqBase req) => { onFunRecv = onRecv; this.AckGroupKamraAccount(result, reply, req); });
         }
 
         private void ClearKarmaAccount()
