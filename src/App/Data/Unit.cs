@@ -115,6 +115,7 @@ namespace App.Data
                 if (sidx == 0)
                     break;
 
+                _Unit_skill = new NET.Skill();
                 _Unit_skill.idx = sidx;
                 _Unit_skill.level = 1;
 
