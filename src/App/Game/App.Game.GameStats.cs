@@ -540,6 +540,10 @@ namespace App.Game
                     wEtor = stats.weaponMap.GetEnumerator();
                     while (wEtor.MoveNext())
                     {
+                        if (wEtor.Current.Key != unitType)
+                        {
+                            continue;
+                        }
                         Result.Weapon w = wEtor.Current.Value;
                         Result.TargetGroup targets = w.collection;
                         if (targets.ContainsKey(App.Enum.STAT_TARGET.UNIT))
