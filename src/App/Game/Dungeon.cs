@@ -534,6 +534,7 @@ namespace App.Game
 			catch(Exception e)
 			{
 				AppLogger.OnException(e);
+				OnEnd(pLevel.ID, false, mode, null);
 			}
 		}
 
