@@ -1108,9 +1108,10 @@ namespace App.Game
                 _SetHelperSkill_Pc = null;
                 if ((_SetHelperSkill_Pc = (NewPC)newctrlList.GetPC(_HelperSkillKey)) != null)
                 {
+                    bool bEnb = _bEnable;
                     if (_SetHelperSkill_Pc.Data.Idx == _idx)
-                        _bEnable = true;
-                    _SetHelperSkill_Pc.EnableRenderer(_bEnable);
+                        bEnb = true;
+                    _SetHelperSkill_Pc.EnableRenderer(bEnb);
                 }
             }
             this._SortPC.Dispose();
@@ -1405,9 +1406,9 @@ namespace App.Game
 
         public void RemoveAll()
         {            
-            while (ctrlList.Count > 0)
+            for (int i = 0; i < ctrlList.Count; i++)
             {
-                BaseCtrl ctrl = ctrlList[0];
+                BaseCtrl ctrl = ctrlList[i];
                 RemoveUnit(ctrl);
             }
 
@@ -2008,6 +2009,8 @@ namespace App.Game
         {
             public int _Level = 0;
             public int _Grade = 0;
+            public float _BaseAtk = 0;
+            public float _AtkRate = 0;
             public BigInteger _Atk = new BigInteger();
         }
 
@@ -2029,6 +2032,8 @@ namespace App.Game
                 _CheckUnitAtk_Item = new UnitAtkItem();
                 _CheckUnitAtk_Item._Level = level;
                 _CheckUnitAtk_Item._Grade = grade;
+                _CheckUnitAtk_Item._BaseAtk = unit.GameStats[STATS.BASE_ATK];
+                _CheckUnitAtk_Item._AtkRate = unit.GameStats[STATS.ATK];
                 _CheckUnitAtk_Item._Atk = _atk(unit, level, grade);
 
                 DictUnitAtk.Add(unit.Idx, _CheckUnitAtk_Item);
@@ -2036,10 +2041,12 @@ namespace App.Game
             }
 
             _CheckUnitAtk_UnitAtkItem = DictUnitAtk[unit.Idx];
-            if (_CheckUnitAtk_UnitAtkItem._Level != level || _CheckUnitAtk_UnitAtkItem._Grade != grade)
+            if (_CheckUnitAtk_UnitAtkItem._Level != level || _CheckUnitAtk_UnitAtkItem._Grade != grade || _CheckUnitAtk_UnitAtkItem._BaseAtk != unit.GameStats[STATS.BASE_ATK] || _CheckUnitAtk_UnitAtkItem._AtkRate != unit.GameStats[STATS.ATK])
             {
                 _CheckUnitAtk_UnitAtkItem._Level = level;
                 _CheckUnitAtk_UnitAtkItem._Grade = grade;
+                _CheckUnitAtk_UnitAtkItem._BaseAtk = unit.GameStats[STATS.BASE_ATK];
+                _CheckUnitAtk_UnitAtkItem._AtkRate = unit.GameStats[STATS.ATK];
                 _CheckUnitAtk_UnitAtkItem._Atk = _atk(unit, level, grade);
             }
 
@@ -2085,6 +2092,7 @@ namespace App.Game
             public int _Level = 0;
             public int _Grade = 0;
             public float _Buff = 0;
+            public float _DefRate = 0;
             public BigInteger _Def = new BigInteger();
         }
 
@@ -2107,6 +2115,7 @@ namespace App.Game
                 _CheckUnitDef_Item._Level = level;
                 _CheckUnitDef_Item._Grade = grade;
                 _CheckUnitDef_Item._Buff = unit.GameStats[STATS.BASE_DEF];
+                _CheckUnitDef_Item._DefRate = unit.GameStats[STATS.DEF];
                 _CheckUnitDef_Item._Def = _def(unit, level, grade, _CheckUnitDef_Item._Buff);
 
                 DictUnitDef.Add(unit.Idx, _CheckUnitDef_Item);
@@ -2114,11 +2123,12 @@ namespace App.Game
             }
 
             _CheckUnitDef_UnitDefItem = DictUnitDef[unit.Idx];
-            if (_CheckUnitDef_UnitDefItem._Level != level || _CheckUnitDef_UnitDefItem._Grade != grade || _CheckUnitDef_UnitDefItem._Buff != unit.GameStats[STATS.BASE_DEF])
+            if (_CheckUnitDef_UnitDefItem._Level != level || _CheckUnitDef_UnitDefItem._Grade != grade || _CheckUnitDef_UnitDefItem._Buff != unit.GameStats[STATS.BASE_DEF] || _CheckUnitDef_UnitDefItem._DefRate != unit.GameStats[STATS.DEF])
             {
                 _CheckUnitDef_UnitDefItem._Level = level;
                 _CheckUnitDef_UnitDefItem._Grade = grade;
                 _CheckUnitDef_UnitDefItem._Buff = unit.GameStats[STATS.BASE_DEF];
+                _CheckUnitDef_UnitDefItem._DefRate = unit.GameStats[STATS.DEF];
                 _CheckUnitDef_UnitDefItem._Def = _def(unit, level, grade, _CheckUnitDef_UnitDefItem._Buff);
             }
 
