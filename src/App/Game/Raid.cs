@@ -154,7 +154,7 @@ namespace App.Game
 
                     case STAGE_STATE.TIMEOUT:
                         List<BaseCtrl> removeList = new List<BaseCtrl>();
-                        for (int i = 0; i < ctrlList.Count; ++i)
+                        for (int i = 0; i < this.newctrlList.Count; ++i)
                         {
                             BaseCtrl ctrl = this.newctrlList[i];
                             if (ctrl.GENERIC == UNIT_GENERIC.PC_UNIT || ctrl.GENERIC == UNIT_GENERIC.NPC_UNIT)
