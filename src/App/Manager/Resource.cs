@@ -389,6 +389,8 @@ namespace App.Manager
                 if (AnimationDatasDic.ContainsKey(obj.name))
                 {
                     AnimationClipData animaitionClipData = AnimationDatasDic[obj.name].AnimaitionClipData.Find(x => x.AnimaitionState == enAnimationState);
+                    if (animaitionClipData == null)
+                        return null;
                     List<string> AnimaitionClipPath = animaitionClipData.AnimaitionClipPath;
                     List<AnimationClip> clips = new List<AnimationClip>();
 
@@ -881,7 +883,7 @@ namespace App.Manager
                         else
                         {
                             bool flag = false;
-                            for (int i = 0; i < go.transform.childCount; i++)
+                            for (int i = go.transform.childCount - 1; i >= 0; i--)
                             {
                                 bool ret = Release(go.transform.GetChild(i).gameObject, bTerminated);
                                 if (ret)
