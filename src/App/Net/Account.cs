@@ -707,6 +707,7 @@ namespace App.Net
             }
             else
             {
+                item.SetMap(this);
                 base.Add(item.Idx.ToString(), item);
             }
         }
