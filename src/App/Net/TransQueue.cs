@@ -85,7 +85,12 @@ namespace App.Net
 				HttpResponseMessage res;
 				if (job.form != null)
 				{
-					res = await http.PostAsync(job.url, new ByteArrayContent(job.form.data));
+					ByteArrayContent content = new ByteArrayContent(job.form.data);
+					foreach (KeyValuePair<string, string> h in job.form.headers)
+					{
+						content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+					}
+					res = await http.PostAsync(job.url, content);
 				}
 				else
 				{
