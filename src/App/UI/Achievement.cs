@@ -34,19 +34,26 @@ namespace App.UI
                 return;
             }
 
-            Singleton<Net.ApiTrans>.Inst.IfErrorThrowException(result);
+            try
+            {
+                Singleton<Net.ApiTrans>.Inst.IfErrorThrowException(result);
 
-            Net.AchieveReward.Ack msg = Core.Utils.NJson.Decode<Net.AchieveReward.Ack>(reply);
+                Net.AchieveReward.Ack msg = Core.Utils.NJson.Decode<Net.AchieveReward.Ack>(reply);
 
-            Global.GLog_AchiReward(msg.achieve.idx, msg.achieve.level, msg.gain.cost);
+                Global.GLog_AchiReward(msg.achieve.idx, msg.achieve.level, msg.gain.cost);
 
-            Global.Data.User.Assets[Enum.ASSET.DIAMOND].SetCost(msg.gain.value);
+                Global.Data.User.Assets[Enum.ASSET.DIAMOND].SetCost(msg.gain.value);
 
-            Global.Data.User.Achievements[msg.achieve.idx] = msg.achieve;
+                Global.Data.User.Achievements[msg.achieve.idx] = msg.achieve;
 
-            next.Invoke();
-            isReq = false;
-            next = null;
+                next.Invoke();
+                isReq = false;
+                next = null;
+            }
+            finally
+            {
+                isReq = false;
+            }
         }
     }
 }
