@@ -1286,7 +1286,7 @@ namespace App.UI
         {
             if (IsActivePanel(UI_PANEL.ASSET_PANEL) == UI_PANEL.ASSET_PANEL)
             {
-                loadedPanel[UI_PANEL.ASSET_PANEL].GetComponent<GameInfoPanel>().RefrashWeapon(0, true);
+                loadedPanel[UI_PANEL.ASSET_PANEL].GetComponent<AssetPanel>().NotifyAchienement(true);
             }
         }
 
