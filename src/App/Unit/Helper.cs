@@ -776,7 +776,7 @@ namespace App.Unit
 
 			random = (int)TableConst.Instance.STAGE_BOX_CASH_RATIO;
 
-			bool bDiaGainRate = random < Global.Manager.Random.Helper.Diamond.Next;
+			bool bDiaGainRate = Global.Manager.Random.Helper.Diamond.Next <= random;
 
 			int vMax = (int)TableConst.Instance.STAGE_BOX_CASH_VALUE_MAX;
 			int vMin = (int)TableConst.Instance.STAGE_BOX_CASH_VALUE_MIN;
@@ -1121,6 +1121,8 @@ namespace App.Unit
 										if (helpUnit.State == UNIT_STATE.DEAD) continue;
 										helpUnit.NewApplyEffect(94, Vector3.zero);
 										healValue = helpUnit.NowHP + (helpUnit.MaxHP * (BigInteger)fValue);
+										if (healValue > helpUnit.MaxHP)
+											healValue = helpUnit.MaxHP;
 										if (helpUnit.MaxHP >= healValue)
 										{
 											helpUnit.SetHP(healValue);
