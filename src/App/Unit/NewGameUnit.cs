@@ -2634,7 +2634,7 @@ namespace App.Unit
 
                 if (st == WaitTimer.eState.END)
                 {
-                    ApplySkillEvent(param, st);
+                    ApplyDelayEvent(param, st);
                 }
             }
             catch (Exception ex)
