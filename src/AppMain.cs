@@ -93,6 +93,7 @@ public class AppMain : MonoBehaviour
 		float waitTime = 30.0f;
 		int waitLogin = 3;
 		bool bShowPanel = false;
+		bool bLoginReq = false;
 		LoadResources();
 
 		for( ; ; )
@@ -232,7 +233,11 @@ public class AppMain : MonoBehaviour
 			{
 				Global.Manager.UI.Panel.ShowTitleProcess( 13, pTotal );
 				Singleton<Platform.DradevoTrackerPlatform>.Inst.FunnelInitializeEnd();
-				DeviceLoginReq();
+				if( !bLoginReq )
+				{
+					bLoginReq = true;
+					DeviceLoginReq();
+				}
 
 				if( _Load.IsComplate() == false )
 					continue;
