@@ -439,6 +439,10 @@ public class AttendancePanel : TSBasePanel
         {
             Core.Utils.AppLogger.OnException(ex);
         }
+        finally
+        {
+            isReward = false;
+        }
     }
 
     void ChangeAttDic(AttBtn attlist, int idx, int _isSelected = -1, int _isActive = -1, int _isSpecial = -1, int _isFinished = -1)
