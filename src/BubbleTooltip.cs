@@ -40,7 +40,7 @@ public class BubbleTooltip : MonoBehaviour
 			objecWindowBounds[i] = v;
 		}
 
-		Quaternion bubblesRotation = new Quaternion(0,0,0,0);
+		Quaternion bubblesRotation = Quaternion.identity;
 
 		// x축
 		if (pos.x+bgSize.x > objecWindowBounds[2].x)
@@ -55,7 +55,7 @@ public class BubbleTooltip : MonoBehaviour
 		}
 
 		//y축
-		if (pos.y > objecWindowBounds[0].y)
+		if (pos.y > objecWindowBounds[1].y)
 		{
 			bubblesRotation = new Quaternion(0,180,0,0);
 		}
