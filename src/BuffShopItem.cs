@@ -470,6 +470,7 @@ public class BuffShopItem : MonoBehaviour
             return;
         }
 
+        goEvent.SetActive(true);
         nodes["LBSaleTitle"].Label.text = eventInfo.Shop_Message;
 
         eventEndTime = Global.Info.Events.GetEventEndTime(SHOP_EVENT.GOODS, idx);
