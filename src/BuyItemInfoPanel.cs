@@ -169,7 +169,7 @@ public class BuyItemInfoPanel : TSBasePanel
                 SetCashBtnGrp();
             }
         }
-        else if (nItemSellType == 100)
+        else if (nItemSellType == 100 || nItemSellType == 200)
         {
             return;
         }
