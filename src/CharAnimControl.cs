@@ -169,6 +169,7 @@ public class CharAnimControl : MonoBehaviour
             else if (source.target == EffectTarget.Target)
             {
                 target = Target;
+                targetLDPawn = Target != null ? Target.GetComponent<LDPawn>() : null;
             }
 
             if (source.effectType == EffectType.AttachToBone)
