@@ -248,7 +248,7 @@ public class CharInfo
         }
         else if(needCost > Global.Data.User.Assets[App.Enum.ASSET.KARMA].Value)
         {
-            nodes["GOActiveBtnGrp"].GameObject.SetActive(true);
+            nodes["GOInactiveBtn"].GameObject.SetActive(true);
             nodes["LBInactiveTitle"].Label.text = Table.Manager.Inst.Data.pUIText.Items["UI_Character_005"].Text;
         }
         else
