@@ -109,7 +109,7 @@ namespace Core.Collections.Concurrent
         {
             lock(rl)
             {
-                return this.Inner.GetEnumerator();
+                return this.Inner.ToList().GetEnumerator();
             }
         }
 
@@ -117,7 +117,7 @@ namespace Core.Collections.Concurrent
         {
             lock(rl)
             {
-                return ((System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<TKey,TValue>>)this.Inner).GetEnumerator();
+                return this.Inner.ToList().GetEnumerator();
             }
         }
 
