@@ -417,6 +417,13 @@ public class CostumeInfoPanel : TSBasePanel {
 				SetCostIcon(activeGo);
 			}
 		}
+		else
+		{
+			bool isWearing = isHelper ? Global.Data.User.Helper.Costume == costumeIdx
+				: (Global.Data.User.CharacterInven.ContainsKey(costumeInfo.Character) && Global.Data.User.CharacterInven[costumeInfo.Character].costume == costumeIdx);
+			wearingBtn.SetActive(isWearing);
+			wearBtn.SetActive(!isWearing);
+		}
 	}
 	
 	void SetCostIcon( GameObject goActive ) {
