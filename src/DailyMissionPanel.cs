@@ -73,6 +73,11 @@ public class DailyMissionPanel : TSBasePanel
 	private void SetRequestItemInfoList()
 	{
 		dailyMissionList.Clear();
+		foreach(GameObject go in dailyMissionPrefab)
+		{
+			if(go != null)
+				NGUITools.Destroy(go);
+		}
 		dailyMissionPrefab.Clear();
 		foreach(KeyValuePair<string, DailyMission> iter in dailyMissionListInfo)
 		{
