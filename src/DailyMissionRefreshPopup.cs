@@ -21,6 +21,7 @@ public class DailyMissionRefreshPopup : TSBasePanel
 			SetEvent();
 		}
 		iMissionClass = (int)data[0];
+		action = null;
 		if(data.Length >= 2)
 		{
 			action = (System.Action)data[1];
@@ -95,7 +96,10 @@ public class DailyMissionRefreshPopup : TSBasePanel
 	
 	private void ClickBuyBtn(UnityEngine.GameObject go)
 	{
-		action();
+		if(action != null)
+		{
+			action();
+		}
 		ClickCloseBtn (go);
 	}
 }
