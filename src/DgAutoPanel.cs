@@ -107,6 +107,11 @@ public class DgAutoPanel : TSBasePanel
         {
             RewardItemSort = new Dictionary<int, RewardItem>();
         }
+        else
+        {
+            RewardItemSort.Clear();
+        }
+        rewardItemInfoList.Clear();
 
 
         RewardList itemlist = (RewardList)data[6];
