@@ -217,6 +217,7 @@ public class DgClearItem : MonoBehaviour {
 
                 break;
             case REWARD_TYPE.ARMS:
+            case REWARD_TYPE.ARMS_BOX:
             case REWARD_TYPE.WEAPON:
 
                 VisibleSprite(true);
