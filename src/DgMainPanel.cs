@@ -11,8 +11,8 @@ public class DgMainPanel : BasePanel {
 
     Dictionary<string, UnityNode> nodes;
     private List<GameObject> prefabs;
-    private Dictionary<int, int> monsterCount;
-    private Dictionary<int, string> monsterInfo; 
+    private Dictionary<int, int> monsterCount = new Dictionary<int, int>();
+    private Dictionary<int, string> monsterInfo = new Dictionary<int, string>();
     private GameObject gameSpd;
     public GameObject StageDpGrp;
     public GameObject leftAnchorPivotObject;
