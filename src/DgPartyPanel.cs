@@ -178,7 +178,7 @@ public class DgPartyPanel : TopMainBasePanel
             if (!dungeon.Joins.Contains(charNo))
                 continue;
             //펭귄은 제외한 슬롯 생성.
-            if (AutoPC.Contains(charNo))
+            if (AutoPC != null && AutoPC.Contains(charNo))
                 continue;
 
 
@@ -561,7 +561,7 @@ public class DgPartyPanel : TopMainBasePanel
         UIGrid grid = goRewardGrid.GetComponent<UIGrid>();
 
         //前回のリワードを削除
-        for (int i = 0; i < grid.transform.childCount; ++i)
+        for (int i = grid.transform.childCount - 1; i >= 0; --i)
         {
             NGUITools.Destroy(grid.transform.GetChild(i).gameObject);
         }
