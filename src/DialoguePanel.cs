@@ -288,6 +288,9 @@ public class DialoguePanel : BasePanel
         goRightDialogue.SetActive(false);
 
         Global.Manager.UI.Panel.CoroutineManager.Del("DgAutoPanel_Timer");
+        Global.Manager.UI.Panel.CoroutineManager.Del("DialogueTimeCheck_Timer");
+        Global.Manager.UI.Panel.CoroutineManager.Del("DialogueCloseTiemCheck_Timer");
+        Global.Manager.Battle.Now.IsDialoguePlay = false;
     }
 
     private void ClosePanel(GameObject go)
@@ -298,6 +301,8 @@ public class DialoguePanel : BasePanel
 
     public virtual void OnDestroy()
     {
+        Global.Manager.UI.Panel.CoroutineManager.Del("DialogueTimeCheck_Timer");
+        Global.Manager.UI.Panel.CoroutineManager.Del("DialogueCloseTiemCheck_Timer");
         if (pShowDialogueInfo != null)
         {
             foreach (var v in pShowDialogueInfo)
