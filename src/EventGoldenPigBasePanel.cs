@@ -379,7 +379,7 @@ public class EventGoldenPigBasePanel : TSBasePanel
                 else
                 {
                     long currPntCount = System.Convert.ToInt64(Global.Data.User.GoldenPigEvent.remain.value);
-                    if (currPntCount > itemData.price)
+                    if (currPntCount >= itemData.price)
                     {
                         itemData.btnState = 1;
                     }
