@@ -320,16 +320,16 @@ public class EventListener
 		}
 
 		EventContainner.Clear();
-		EventContainner = null;
+		EventContainner = new Dictionary<string, NoParameterFunc>();
 
 		EventContainnerParameter1.Clear();
-		EventContainnerParameter1 = null;
+		EventContainnerParameter1 = new Dictionary<string, OneParameterFunc>();
 
 		EventContainnerParameter2.Clear();
-		EventContainnerParameter2 = null;
+		EventContainnerParameter2 = new Dictionary<string, TwoParameterFunc>();
 
 		EventContainnerParameter3.Clear();
-		EventContainnerParameter3 = null;
+		EventContainnerParameter3 = new Dictionary<string, ThreeParameterFunc>();
 	}
 
 
