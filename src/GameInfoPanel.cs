@@ -467,11 +467,13 @@ public class GameInfoPanel : TSBasePanel
             if (Singleton<Table.Manager>.Inst.Data.pHelper.Items.ContainsKey(charIdx))
             {
                 SetHolyItem(); //신성한 도끼로 초기화
-                weaponInfo.Init(nowIdx, nowWeaponIdx, true);
+                weaponInfo.Init(charIdx, nowWeaponIdx, true);
+                nowIdx = charIdx;
+                charIcon.SelectIcon(charIdx);
                 return;
             }
 
-            weaponInfo.Init(nowIdx, Global.Manager.UI.Data.Unit[charIdx].Base.Weapon);
+            weaponInfo.Init(charIdx, Global.Manager.UI.Data.Unit[charIdx].Base.Weapon);
         }
               
         nowIdx = charIdx;
@@ -1114,7 +1116,7 @@ public class GameInfoPanel : TSBasePanel
         {  
             {
                 Table.Sheet.Arms.Item armInfo = Singleton<Table.Manager>.Inst.Data.pArms.Items[item.Value.Idx];                 
-                if (armInfo.Grade != 6 && armInfo.Guild != 2) continue;
+                if (armInfo.Grade != 6 || armInfo.Guild != 2) continue;
                 else
                 {
                     nowWeaponIdx = item.Value.Idx;
