@@ -887,8 +887,11 @@ public class Global
 					Singleton<Net.ApiTrans>.Inst.Push(new Net.PushGameLog.Req(GAME_LOG.GAMELOG_STAGE_REWARD, REWARD_TYPE.DUNGEON_TICKET.ToString(), string.Empty, item.count.ToString(), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty));
 					break;
 				case REWARD_TYPE.ARMS_BOX:
-					Game.ArmBox.RewardBox armBox = NJson.Decode<Game.ArmBox.RewardBox>(item._result);
-					Singleton<Net.ApiTrans>.Inst.Push(new Net.PushGameLog.Req(GAME_LOG.GAMELOG_STAGE_REWARD, REWARD_TYPE.ARMS_BOX.ToString(), armBox.idx.ToString(), armBox.count.ToString(), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty));
+					Game.ArmBox.RewardBox armBox = item._result != null ? NJson.Decode<Game.ArmBox.RewardBox>(item._result) : null;
+					if (armBox != null)
+						Singleton<Net.ApiTrans>.Inst.Push(new Net.PushGameLog.Req(GAME_LOG.GAMELOG_STAGE_REWARD, REWARD_TYPE.ARMS_BOX.ToString(), armBox.idx.ToString(), armBox.count.ToString(), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty));
+					else
+						Singleton<Net.ApiTrans>.Inst.Push(new Net.PushGameLog.Req(GAME_LOG.GAMELOG_STAGE_REWARD, REWARD_TYPE.ARMS_BOX.ToString(), item.value.ToString(), item.count.ToString(), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty));
 					break;
 				case REWARD_TYPE.SHOP_BUFF:
 					Net.ShopReward shop = NJson.Decode<Net.ShopReward>(item._result);
