@@ -55,8 +55,8 @@ public class GroupRankHelpRewardItem : MonoBehaviour
     {
         nodes["GORankAddReward"].transform.gameObject.SetActive(false);
         nodes["LBAddRewardNone"].transform.gameObject.SetActive(true);
-        nodes["GORankReward"].transform.gameObject.SetActive(false);
-        nodes["LBRewardNone"].transform.gameObject.SetActive(true);
+        nodes["GORankReward"].transform.gameObject.SetActive(true);
+        nodes["LBRewardNone"].transform.gameObject.SetActive(false);
 
         Table.Sheet.Ranking_Reward.Item item = Core.Utils.Singleton<Table.Manager>.Inst.GenData.RankingRewardInfoList.Find(rewardtype, rewardset, rewardrankmin);
 
@@ -74,6 +74,7 @@ public class GroupRankHelpRewardItem : MonoBehaviour
         if ( subRewardItem != null )
         {
             nodes["GORankAddReward"].transform.gameObject.SetActive(true);
+            nodes["LBAddRewardNone"].transform.gameObject.SetActive(false);
             nodes["SPAddRewardIcon"].transform.GetComponent<UISprite>().spriteName = subRewardItem.Icon_Sprite;
             nodes["SPAddRewardIcon"].transform.GetComponent<UISprite>().atlas = Global.Manager.UI.Data.AtlasPool.Get(subRewardItem.Icon_Atlas);
             nodes["LBAddRewardCnt"].transform.GetComponent<UILabel>().text = "x " + item.ArmBox_Sub_Count.ToString();
