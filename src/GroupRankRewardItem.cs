@@ -122,9 +122,12 @@ public class GroupRankRewardItem : MonoBehaviour
             nodes["SPRewardIcon"].transform.GetComponent<UISprite>().spriteName = mainRewardItem.Icon_Sprite;
             nodes["SPRewardIcon"].transform.GetComponent<UISprite>().atlas = Global.Manager.UI.Data.AtlasPool.Get(mainRewardItem.Icon_Atlas);
             nodes["LBRankRewardCnt"].transform.GetComponent<UILabel>().text = "x " + rankItem.ArmBox_Main_Count.ToString();
+            nodes["GORankReward"].transform.gameObject.SetActive(true);
+            nodes["LBRewardNone"].transform.gameObject.SetActive(false);
             if ( subRewardItem != null )
             {
                 nodes["GORankAddReward"].transform.gameObject.SetActive(true);
+                nodes["LBAddRewardNone"].transform.gameObject.SetActive(false);
                 nodes["SPAddRewardIcon"].transform.GetComponent<UISprite>().spriteName = subRewardItem.Icon_Sprite;
                 nodes["SPAddRewardIcon"].transform.GetComponent<UISprite>().atlas = Global.Manager.UI.Data.AtlasPool.Get(subRewardItem.Icon_Atlas);
                 nodes["LBAddRewardCnt"].transform.GetComponent<UILabel>().text = "x " + rankItem.ArmBox_Sub_Count.ToString();
