@@ -386,7 +386,7 @@ public class GuildCreatePanel : TSBasePanel {
 
         pReq.joinType = nowJoinType;
         pReq.minLv = nowMinLv;
-        pReq.notice = nodes["LBGuildInfo"].Label.text.Replace("\n", string.Empty);
+        pReq.notice = nodes["GOContextInput"].transform.GetComponent<UIInput>().value.Replace("\n", string.Empty);
         
         Global.Data.Guild.EditInfo(pReq, RecvEditGuild);
     }
