@@ -323,7 +323,7 @@ public class GuildPanel : TSBasePanel
                 nodes["LBSeasonInfo"].Label.text = Global.Manager.UI.Util.UIText("UI_GUILD_086") + GetTime(now, localTime);
                 break;
             default:
-                break;
+                return;
         }
 
         if (localTime <= now && !isUpdateSeasonTime)
