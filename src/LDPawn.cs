@@ -186,7 +186,7 @@ public partial class LDPawn : Pawn
             LDControlState.AnimationState enAnimationState = (LDControlState.AnimationState) iAnimStateIndex;
 
             OverrideClipInfo kOverrideClipInfo = ltOverrideClipInfos.Find(x => x.enAnimationState == enAnimationState);
-            if (kOverrideClipInfo == null)
+            if (kOverrideClipInfo == null || kOverrideClipInfo.ltOverrideClips == null || kOverrideClipInfo.ltOverrideClips.Count == 0)
             {
                 continue;
             }
@@ -579,6 +579,12 @@ public partial class LDPawn : Pawn
     public override void OnDisable()
     {
         base.OnDisable();
+
+        if (bMutexDamageEffect)
+        {
+            SetMaterialFlash();
+            bMutexDamageEffect = false;
+        }
 
         if (OnNotify_Disable != null)
             OnNotify_Disable.Invoke();
