@@ -201,10 +201,10 @@ public class MainTitle : UnityEngine.MonoBehaviour
 		if(_BG == null)
 			return;
 		
+		__Bg = _BG.transform.GetComponent<UITexture>();
+		
 		if(__Bg == null)
 			return;
-					
-		__Bg = _BG.transform.GetComponent<UITexture>();
 		
 		corners = mPanel.worldCorners;
 		
@@ -223,7 +223,7 @@ public class MainTitle : UnityEngine.MonoBehaviour
 		_y = _y + System.Convert.ToInt32(UnityEngine.Mathf.Abs(corners[2].y));
 		_y+= 5 ;
 		
-		_x = __Bg.mainTexture.width * ((__Bg.mainTexture.height / _y)+(__Bg.mainTexture.height%_y));
+		_x = UnityEngine.Mathf.RoundToInt((float)__Bg.mainTexture.width * _y / __Bg.mainTexture.height);
 		
 		__Bg.SetDimensions(_x, _y);
 	}
