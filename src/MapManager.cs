@@ -415,7 +415,8 @@ public class MapManager : MonoBehaviour
                 continue;
             }
 
-            if (arrRenderers[j].transform.parent.transform.parent.transform.parent &&
+            if (arrRenderers[j].transform.parent.transform.parent != null &&
+                arrRenderers[j].transform.parent.transform.parent.transform.parent &&
                 arrRenderers[j].transform.parent.transform.parent.transform.parent.name.CompareTo(_EnableRenderer_Spawn) == 0)
             {
                 continue;
