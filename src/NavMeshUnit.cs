@@ -26,7 +26,7 @@ public class NavMeshUnit : MonoBehaviour
     // 목표설정
     public void SetDestination( Vector3 _vPos )
     {
-        if( IsNULL() )
+        if( navMeshAgent == null || !navMeshAgent.enabled )
             return;
 
         navMeshAgent.SetDestination( _vPos );
