@@ -529,7 +529,7 @@ public class NewGuildCreatePanel : TSBasePanel
 		
 		req.joinType = nowJoinType;
 		req.minLv = nowMinLv;
-		req.notice = nodes["LBGuildInfo"].Label.text.Replace("\n", string.Empty);
+		req.notice = nodes["GOContextInput"].transform.GetComponent<UIInput>().value.Replace("\n", string.Empty);
 
 		Global.Data.Guild.EditInfo(req, RecvEditGuild);
 	}
