@@ -50,8 +50,8 @@ public class NewGuildMsgPanel : TSBasePanel
 
     void ClickSendBtn(GameObject go)
     {
-        string title = nodes["LBMsgTitle"].Label.text;
-        string context = nodes["LBMsgContext"].Label.text;
+        string title = nodes["GOTitleInput"].transform.GetComponent<UIInput>().value;
+        string context = nodes["GOContextInput"].transform.GetComponent<UIInput>().value;
 
         title = title.Replace("\n",string.Empty);
         context = context.Replace("\n",string.Empty);
