@@ -321,7 +321,10 @@ public class Pawn : MonoBehaviour
 		{
 			ltInitiatedAnimState.Remove( _kItem );
 		}
-		ltInitiatedAnimState.Add( new KeyValuePair<int, InitiateAnimState>( iLayerIndex, new InitiateAnimState( iLayerIndex, 0.0f, strAnimStateName, kFinishCallback ) ) );
+		InitiateAnimState kNewAnimState = new InitiateAnimState( iLayerIndex, 0.0f, strAnimStateName, kFinishCallback );
+		if ( 0 != iLayerIndex && null != kAnimator && iLayerIndex < kAnimator.layerCount )
+			kNewAnimState.iHashNum = Animator.StringToHash( string.Format( "{0}.{1}", kAnimator.GetLayerName( iLayerIndex ), strAnimStateName ) );
+		ltInitiatedAnimState.Add( new KeyValuePair<int, InitiateAnimState>( iLayerIndex, kNewAnimState ) );
 	}
 
 	public virtual void ClearInitiateAnimState()

@@ -37,6 +37,17 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public Avatar avatar { get; set; }
 
+		// Only the base layer.
+		public int layerCount
+		{
+			get { return 1; }
+		}
+
+		public string GetLayerName(int layerIndex)
+		{
+			return layerIndex == 0 ? baseLayer.TrimEnd('.') : null;
+		}
+
 		public float speed
 		{
 			get { return playSpeed; }
