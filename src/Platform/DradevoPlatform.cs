@@ -365,6 +365,7 @@ namespace Platform
                     loginState = DradevoLoginState.DRADEVO_LOGIN_SUCCESS;
 
                     Dradevo.User.JLocalUser user = Dradevo.User.LocalUser;
+                    dradevoKey = user.UserKey.ToString();
 
                     if(Global.Manager.UI.Panel.IsActivePanel(App.Enum.UI_PANEL.LOGIN_PANEL) != default(App.Enum.UI_PANEL))
                     {
@@ -819,7 +820,7 @@ namespace Platform
                     }
                     else
                     {
-                        RequestPermission(strPermission);
+                        permissionState = 0;
                     }
                 }
                 else
