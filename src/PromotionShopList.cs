@@ -586,6 +586,11 @@ public class PromotionShopList
             specialBox.gameObject.SetActive(false);
             soldOut.gameObject.SetActive(true);
 
+            if (!Global.Manager.UI.Data.IAPInfo.ContainsKey(daySpcialItem.ProductID))
+            {
+                return;
+            }
+
             DateTime nowTime = Global.Manager.UI.Data.IAPInfo[daySpcialItem.ProductID]._d;
             DateTime nextDay = nowTime.AddDays(1);
             DateTime newNextDay = new DateTime(nextDay.Year, nextDay.Month, nextDay.Day);
