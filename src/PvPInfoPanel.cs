@@ -383,6 +383,8 @@ public class PvPInfoPanel : TSBasePanel
     {
         if(result != "success")
         {
+            var panel = Global.Manager.UI.Panel.LoadPanel(UI_PANEL.SMALL_CONNECTING_PANEL);
+            panel.GetComponent<SubBasePanel>().EndPanel();
             Global.Manager.UI.Panel.ShowPanel(UI_PANEL.POPUP_PANEL, new object[] { Global.Manager.UI.Util.UIText("UI_ETC_140"), Global.Manager.UI.Util.UIText(result) });
             return;
         }
@@ -492,9 +494,9 @@ public class PvPInfoPanel : TSBasePanel
             rankListNodes["GOFlagGrp"].GameObject.SetActive(true);
 
             rankListNodes["LBGuildName"].Label.text = Global.Data.Guild.Data.name;
-            rankListNodes["GOFlagBg"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(guildIconDic[gData.emblem.bg].BG_Color);
-            rankListNodes["GOMark"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(guildIconDic[gData.emblem.color].Icon_Color);
-            rankListNodes["GOMark"].Sprite.spriteName = guildIconDic[gData.emblem.mark].Icon;
+            rankListNodes["GOFlagBg"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(guildIconDic[Math.Max(1, gData.emblem.bg)].BG_Color);
+            rankListNodes["GOMark"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(guildIconDic[Math.Max(1, gData.emblem.color)].Icon_Color);
+            rankListNodes["GOMark"].Sprite.spriteName = guildIconDic[Math.Max(1, gData.emblem.mark)].Icon;
         }
         else
         {
@@ -533,13 +535,13 @@ public class PvPInfoPanel : TSBasePanel
             if(now.Hour <= startHour - 1)
             {
                 genPvPStartTime = new DateTime(now.Year, now.Month, now.Day, startHour - 1, startMin, 0);
-                genPvPEndTime = new DateTime(now.Year, now.Month, now.Day, startHour - 1, 0, 0);
+                genPvPEndTime = new DateTime(now.Year, now.Month, now.Day, startHour - 1, 0, 0).AddHours(1);
             }
             else
             {
                 DateTime    nextDay = now.AddDays(1);
                 genPvPStartTime = new DateTime(nextDay.Year, nextDay.Month, nextDay.Day, startHour - 1, startMin, 0);
-                genPvPEndTime = new DateTime(nextDay.Year, nextDay.Month, nextDay.Day, startHour - 1, 0, 0);
+                genPvPEndTime = new DateTime(nextDay.Year, nextDay.Month, nextDay.Day, startHour - 1, 0, 0).AddHours(1);
             }
 
             genPvPEndHour = now.Hour;
