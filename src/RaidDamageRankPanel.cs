@@ -81,7 +81,8 @@ public class RaidDamageRankPanel : TSBasePanel
     {
         double xDamage = System.Convert.ToInt64(x.damage);
         double yDamage = System.Convert.ToInt64(y.damage);
-        if (xDamage <= yDamage) return 1;
+        if (xDamage == yDamage) return 0;
+        if (xDamage < yDamage) return 1;
         return -1;
     }
 
