@@ -212,7 +212,11 @@ public class RaidMainPanel : BasePanel
             {
                 var item = charItem[i].GetComponent<RaidCharItem>();
 
-                if (inputIdx == 0) continue;
+                if (inputIdx == 0)
+                {
+                    --sortIndex;
+                    continue;
+                }
                 item.Init(Global.Manager.UI.Data.Unit[inputIdx], false, sortIndex + 1);
 
                 charItem[sortIndex].name = inputIdx.ToString();
