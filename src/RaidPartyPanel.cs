@@ -599,6 +599,15 @@ public class RaidPartyPanel : TSBasePanel
         subPartyLists = subMembers;
     }
 
+    private void RestorePartyLists()
+    {
+        mainPartyLists = new List<int>(mainPartyLists);
+        subPartyLists = new List<int>(subPartyLists);
+        while (mainPartyLists.Count < selectItemNum) mainPartyLists.Add(0);
+        while (subPartyLists.Count < selectItemNum) subPartyLists.Add(0);
+        SetSelectParty();
+    }
+
     private void OnClickSaveBtn()
     {
         RemoveEmptyItem();
@@ -607,6 +616,7 @@ public class RaidPartyPanel : TSBasePanel
         bossTeam.boss = raidTableInfo.Boss_ID;
         bossTeam.team.join = mainPartyLists;
         bossTeam.team.standBy = subPartyLists;
+        RestorePartyLists();
         Core.Utils.Singleton<App.Net.ApiTrans>.Inst.Push(bossTeam, (string result, string reply, App.Net.ReqBase reqBase) =>
         {
             RaidTeamSaveAck(result, reply, bossTeam);
@@ -682,6 +692,7 @@ public class RaidPartyPanel : TSBasePanel
         bossBegin.team = new App.Net.Account.RaidJoin();
         bossBegin.team.join = mainPartyLists;
         bossBegin.team.standBy = subPartyLists;
+        RestorePartyLists();
         Core.Utils.Singleton<App.Net.ApiTrans>.Inst.Push(bossBegin, (string result, string reply, App.Net.ReqBase reqBase) =>
         {
             if (result == "success")
@@ -732,6 +743,7 @@ public class RaidPartyPanel : TSBasePanel
         bossTeam.boss = raidTableInfo.Boss_ID;
         bossTeam.team.join = mainPartyLists;
         bossTeam.team.standBy = subPartyLists;
+        RestorePartyLists();
         Core.Utils.Singleton<App.Net.ApiTrans>.Inst.Push(bossTeam, (string result, string reply, App.Net.ReqBase reqBase) =>
         {
             RaidTeamSaveAck(result, reply, bossTeam);
