@@ -636,6 +636,7 @@ public class RankInfoPanel : TSBasePanel
     {
         if (ex != null)
         {
+            Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL).GetComponent<SubBasePanel>().EndPanel();
             Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.POPUP_PANEL, new object[] {
                 Global.Manager.UI.Util.UIText("UI_ETC_140"),
                 Global.Manager.UI.Util.UIText(ex.Message),
@@ -752,9 +753,9 @@ public class RankInfoPanel : TSBasePanel
                 userCandyNodes["GOFlagGrp"].GameObject.SetActive(true);
 
                 userCandyNodes["LBGuildName"].Label.text = Global.Data.Guild.Data.name;
-                userCandyNodes["GOFlagBg"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(infoList[guild.emblem.bg].BG_Color);
-                userCandyNodes["GOMark"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(infoList[guild.emblem.color].Icon_Color);
-                userCandyNodes["GOMark"].Sprite.spriteName = infoList[guild.emblem.mark].Icon;
+                userCandyNodes["GOFlagBg"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(infoList[Math.Max(1, guild.emblem.bg)].BG_Color);
+                userCandyNodes["GOMark"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(infoList[Math.Max(1, guild.emblem.color)].Icon_Color);
+                userCandyNodes["GOMark"].Sprite.spriteName = infoList[Math.Max(1, guild.emblem.mark)].Icon;
             }
             else
             {
@@ -773,7 +774,7 @@ public class RankInfoPanel : TSBasePanel
                 {
                     if (data.nick == Global.Data.User.Nick)
                     {
-                        if (Global.Data.Guild.Data.name != data.guildName)
+                        if (Global.Data.Guild.Data != null && Global.Data.Guild.Data.name != data.guildName)
                         {
                             userCandyNodes["GOMyRank"].GameObject.SetActive(false);
                             return;
@@ -821,6 +822,7 @@ public class RankInfoPanel : TSBasePanel
     {
         if (ex != null)
         {
+            Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL).GetComponent<SubBasePanel>().EndPanel();
             Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.POPUP_PANEL, new object[] {
                 Global.Manager.UI.Util.UIText("UI_ETC_140"),
                 Global.Manager.UI.Util.UIText(ex.Message),
@@ -1008,6 +1010,7 @@ public class RankInfoPanel : TSBasePanel
     {
         if (ex != null)
         {            
+            Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL).GetComponent<SubBasePanel>().EndPanel();
             Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.POPUP_PANEL, new object[] {
                 Global.Manager.UI.Util.UIText("UI_ETC_140"),
                 Global.Manager.UI.Util.UIText(ex.Message),
@@ -1136,9 +1139,9 @@ public class RankInfoPanel : TSBasePanel
             weaponScoreNodes["GOFlagGrp"].GameObject.SetActive(true);
 
             weaponScoreNodes["LBGuildName"].Label.text = Global.Data.Guild.Data.name;
-            weaponScoreNodes["GOFlagBg"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(infoList[guild.emblem.bg].BG_Color);
-            weaponScoreNodes["GOMark"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(infoList[guild.emblem.color].Icon_Color);
-            weaponScoreNodes["GOMark"].Sprite.spriteName = infoList[guild.emblem.mark].Icon;
+            weaponScoreNodes["GOFlagBg"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(infoList[Math.Max(1, guild.emblem.bg)].BG_Color);
+            weaponScoreNodes["GOMark"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(infoList[Math.Max(1, guild.emblem.color)].Icon_Color);
+            weaponScoreNodes["GOMark"].Sprite.spriteName = infoList[Math.Max(1, guild.emblem.mark)].Icon;
         }
         else
         {
@@ -1208,6 +1211,7 @@ public class RankInfoPanel : TSBasePanel
     {
         if (ex != null)
         {
+            Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL).GetComponent<SubBasePanel>().EndPanel();
             Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.POPUP_PANEL, new object[] {
                 Global.Manager.UI.Util.UIText("UI_ETC_140"),
                 Global.Manager.UI.Util.UIText(ex.Message),
@@ -1337,9 +1341,9 @@ public class RankInfoPanel : TSBasePanel
             characterScoreNodes["GOFlagGrp"].GameObject.SetActive(true);
 
             characterScoreNodes["LBGuildName"].Label.text = Global.Data.Guild.Data.name;
-            characterScoreNodes["GOFlagBg"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(infoList[guild.emblem.bg].BG_Color);
-            characterScoreNodes["GOMark"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(infoList[guild.emblem.color].Icon_Color);
-            characterScoreNodes["GOMark"].Sprite.spriteName = infoList[guild.emblem.mark].Icon;
+            characterScoreNodes["GOFlagBg"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(infoList[Math.Max(1, guild.emblem.bg)].BG_Color);
+            characterScoreNodes["GOMark"].Sprite.color = Global.Manager.UI.Util.ConvertColorHex(infoList[Math.Max(1, guild.emblem.color)].Icon_Color);
+            characterScoreNodes["GOMark"].Sprite.spriteName = infoList[Math.Max(1, guild.emblem.mark)].Icon;
         }
         else
         {
@@ -1448,6 +1452,7 @@ public class RankInfoPanel : TSBasePanel
     {
         if (ex != null)
         {
+            Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL).GetComponent<SubBasePanel>().EndPanel();
             Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.POPUP_PANEL, new object[] {
                 Global.Manager.UI.Util.UIText("UI_ETC_140"),
                 Global.Manager.UI.Util.UIText(ex.Message),
@@ -2206,6 +2211,7 @@ public class RankInfoPanel : TSBasePanel
     {
         if (ex != null)
         {
+            Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL).GetComponent<SubBasePanel>().EndPanel();
             Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.POPUP_PANEL, new object[] {
                 Global.Manager.UI.Util.UIText("UI_ETC_140"),
                 Global.Manager.UI.Util.UIText(ex.Message),
@@ -2340,11 +2346,11 @@ public class RankInfoPanel : TSBasePanel
 
             userStageNodes["LBGuildName"].Label.text = Global.Data.Guild.Data.name;
             userStageNodes["GOFlagBg"].Sprite.color
-                = Global.Manager.UI.Util.ConvertColorHex(infoList[guild.emblem.bg].BG_Color);
+                = Global.Manager.UI.Util.ConvertColorHex(infoList[Math.Max(1, guild.emblem.bg)].BG_Color);
             userStageNodes["GOMark"].Sprite.color
-                = Global.Manager.UI.Util.ConvertColorHex(infoList[guild.emblem.color].Icon_Color);
+                = Global.Manager.UI.Util.ConvertColorHex(infoList[Math.Max(1, guild.emblem.color)].Icon_Color);
             userStageNodes["GOMark"].Sprite.spriteName
-                = infoList[guild.emblem.mark].Icon;
+                = infoList[Math.Max(1, guild.emblem.mark)].Icon;
         }
         else
         {
