@@ -500,7 +500,7 @@ public class RetrunPanel : TSBasePanel
 		{
 			App.Net.Shop	shop	= kvp.Value;
 			if( !Singleton<Table.Manager>.Inst.Data.pShop.Items.ContainsKey( shop.Index ) )
-				return;
+				continue;
 				
 			Table.Sheet.Shop.Item	shopItem	= Singleton<Table.Manager>.Inst.Data.pShop.Items[shop.Index];
 			// NOTE:스킬 최초 1회 획득
