@@ -181,7 +181,11 @@ public class ShopCharIcon
                     continue;
                 }
 
-                App.UI.Unit unit = Global.Manager.UI.Data.Unit[System.Convert.ToInt32(idx)];
+                App.UI.Unit unit;
+                if (!Global.Manager.UI.Data.Unit.TryGetValue(System.Convert.ToInt32(idx), out unit))
+                {
+                    continue;
+                }
                 if (unit.isHelper)
                 {
                     prefabPools[i].GetComponent<ShopCharSelectIcon>().Init((Table.Sheet.Helper.Item)unit.tag);
