@@ -140,6 +140,10 @@ public class SkillList
         {
             return -1;
         }
+        else if (xId == yId)
+        {
+            return 0;
+        }
 
         return 1;
     }
@@ -183,9 +187,9 @@ public class SkillList
         // 오브젝트 캐싱
         if (prefabPool.Count < 1)
         {
-            for (int i = 0; i < 7; ++i)
+            for (int i = 0; i < 7 && nowItems.Count > 0; ++i)
             {
-                AllcateIcon(nowItems[i]);
+                AllcateIcon(nowItems[Mathf.Min(i, nowItems.Count - 1)]);
             }
         }
 
