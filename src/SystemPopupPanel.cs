@@ -86,7 +86,10 @@ public class SystemPopupPanel : TSBasePanel
 
     void ChangeNextMessage()
     {
-        popupList.RemoveAt(0);
+        if (popupList.Count > 0)
+        {
+            popupList.RemoveAt(0);
+        }
 
         if (popupList.Count <= 0)
         {
