@@ -112,7 +112,7 @@ public class TSBasePanel : BasePanel
     {
         base.EndPanel();
 
-        AniTweenClear();
+        ts.onFinished.Clear();
 
         ts.onFinished.Add(new EventDelegate(() =>
         {
