@@ -173,7 +173,7 @@ namespace Table
             state = TABLE_LOAD.INIT;
             tables = null;
             genData = null;
-            working.Clear();
+            if (working != null) working.Clear();
             reqFiles = 0;
             tblDir = UnityEngine.Application.persistentDataPath + Path.DirectorySeparatorChar + "TBL";
         }
@@ -230,12 +230,17 @@ namespace Table
                                 {
                                     reqFiles--;
                                     string n = (string)((App.Net.JobItem)sender2).Tag;
+                                    if (string.IsNullOrEmpty(tbl2))
+                                    {
+                                        throw new System.Exception(string.Format("{0} AccessDenied.", n));
+                                    }
                                     Core.Utils.AppLogger.Debug("{0} is saving...", n);
                                     File.WriteAllText(n, tbl2);
                                 }
                                 catch (System.Exception e)
                                 {
                                     Core.Utils.AppLogger.OnException(e, false);
+                                    state = TABLE_LOAD.FAIL;
                                 }
                             }, filename);
                         }
@@ -245,6 +250,7 @@ namespace Table
                 catch (System.Exception e)
                 {
                     Core.Utils.AppLogger.OnException(e, false);
+                    state = TABLE_LOAD.FAIL;
                 }
             });
         }
