@@ -40,9 +40,9 @@ namespace Table.Sheet
             public int Dungeon => Convert.ToInt32(_items[12]);
             public int Mimic => Convert.ToInt32(_items[13]);
             public int Raid => Convert.ToInt32(_items[14]);
-            public float Select_Icon_Size => (float)Convert.ToDouble(_items[15]);
-            public float Info_Icon_Size => (float)Convert.ToDouble(_items[16]);
-            public float Upgrade_Icon_Size => (float)Convert.ToDouble(_items[17]);
+            public float Select_Icon_Size => (float)Convert.ToDouble(_items[15], System.Globalization.CultureInfo.InvariantCulture);
+            public float Info_Icon_Size => (float)Convert.ToDouble(_items[16], System.Globalization.CultureInfo.InvariantCulture);
+            public float Upgrade_Icon_Size => (float)Convert.ToDouble(_items[17], System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }
