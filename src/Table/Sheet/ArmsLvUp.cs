@@ -49,7 +49,7 @@ namespace Table.Sheet
             }
             public int Key => Grade;
             public int Grade => Convert.ToInt32(_items[0]);
-            public float ValueInc_per_Lv => (float)Convert.ToDouble(_items[1]);
+            public float ValueInc_per_Lv => (float)Convert.ToDouble(_items[1], System.Globalization.CultureInfo.InvariantCulture);
             public List<int> Lv_Cap => m_Lv_Cap.obj;
             public List<float> ADH_Par => m_ADH_Par.obj;
             public List<int> ArmsCost => m_ArmsCost.obj;
