@@ -103,7 +103,7 @@ public class Item{
 	/// </summary>
 	public float Apply_Value{
     	get{
-			return (float)System.Convert.ToDouble(_items[7]);
+			return (float)System.Convert.ToDouble(_items[7], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -112,7 +112,7 @@ public class Item{
 	/// </summary>
 	public float Apply_Time{
     	get{
-			return (float)System.Convert.ToDouble(_items[8]);
+			return (float)System.Convert.ToDouble(_items[8], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -121,7 +121,7 @@ public class Item{
 	/// </summary>
 	public float Apply_Level{
     	get{
-			return (float)System.Convert.ToDouble(_items[9]);
+			return (float)System.Convert.ToDouble(_items[9], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -130,7 +130,7 @@ public class Item{
 	/// </summary>
 	public float Period{
     	get{
-			return (float)System.Convert.ToDouble(_items[10]);
+			return (float)System.Convert.ToDouble(_items[10], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -184,7 +184,7 @@ public class Item{
 	/// </summary>
 	public float Fill_Alpha{
     	get{
-			return (float)System.Convert.ToDouble(_items[16]);
+			return (float)System.Convert.ToDouble(_items[16], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
