@@ -74,7 +74,7 @@ public class Item{
 	/// </summary>
 	public float Parameter{
     	get{
-			return (float)System.Convert.ToDouble(_items[4]);
+			return (float)System.Convert.ToDouble(_items[4], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
