@@ -176,15 +176,15 @@ namespace Table.Sheet
 			/// <summary>
 			/// 적 체력 계수
 			/// </summary>
-			public Single MonsterHPRatio => (Single)Convert.ToDouble(_items[9]);
+			public Single MonsterHPRatio => (Single)Convert.ToDouble(_items[9], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// 시작 레벨
 			/// </summary>
-			public Single MonsterLevel => (Single)Convert.ToDouble(_items[10]);
+			public Single MonsterLevel => (Single)Convert.ToDouble(_items[10], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// 레벨 증감치
 			/// </summary>
-			public Single MonsterLevel_Inc => (Single)Convert.ToDouble(_items[11]);
+			public Single MonsterLevel_Inc => (Single)Convert.ToDouble(_items[11], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// HIT 증가시작 레벨
 			/// </summary>
@@ -192,11 +192,11 @@ namespace Table.Sheet
 			/// <summary>
 			/// HIT증감수치
 			/// </summary>
-			public Single HIT_inc => (Single)Convert.ToDouble(_items[13]);
+			public Single HIT_inc => (Single)Convert.ToDouble(_items[13], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// DOD증감수치
 			/// </summary>
-			public Single DOD_inc => (Single)Convert.ToDouble(_items[14]);
+			public Single DOD_inc => (Single)Convert.ToDouble(_items[14], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// 던전오픈일
 			/// </summary>
@@ -240,11 +240,11 @@ namespace Table.Sheet
 			/// <summary>
 			/// 무기 개수
 			/// </summary>
-			public Single RewardArm_Count => (Single)Convert.ToDouble(_items[25]);
+			public Single RewardArm_Count => (Single)Convert.ToDouble(_items[25], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// 무기 증가치
 			/// </summary>
-			public Single RewardArm_Count_Inc => (Single)Convert.ToDouble(_items[26]);
+			public Single RewardArm_Count_Inc => (Single)Convert.ToDouble(_items[26], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// 무기 정보
 			/// </summary>
