@@ -46,9 +46,9 @@ namespace Table.Sheet
 	        public string CharacterIcon => System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(_items[3]));
 	        public string CharacterIcon_Close => System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(_items[4]));
 	        public string Prefab => System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(_items[5]));
-	        public float Scale => (float)Convert.ToDouble(_items[6]);
+	        public float Scale => (float)Convert.ToDouble(_items[6], System.Globalization.CultureInfo.InvariantCulture);
 	        public int Pos => Convert.ToInt32(_items[7]);
-	        public float MOVSPD => (float)Convert.ToDouble(_items[8]);
+	        public float MOVSPD => (float)Convert.ToDouble(_items[8], System.Globalization.CultureInfo.InvariantCulture);
 	        public int isSale => Convert.ToInt32(_items[9]);
 	        public string Sale_Img => System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(_items[10]));
 	        public int SaleCondition_Stage => Convert.ToInt32(_items[11]);
