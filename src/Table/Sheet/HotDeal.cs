@@ -46,8 +46,8 @@ namespace Table.Sheet
 	        public int RealGrade => Convert.ToInt32(_items[3]);
 	        public int BuyingCash => Convert.ToInt32(_items[4]);
 	        public int PricePerCount => Convert.ToInt32(_items[5]);
-	        public float Min_Count => (float)Convert.ToDouble(_items[6]);
-	        public float Max_Count => (float)Convert.ToDouble(_items[7]);
+	        public float Min_Count => (float)Convert.ToDouble(_items[6], System.Globalization.CultureInfo.InvariantCulture);
+	        public float Max_Count => (float)Convert.ToDouble(_items[7], System.Globalization.CultureInfo.InvariantCulture);
 	        public int Lifetime => Convert.ToInt32(_items[8]);
 	    }// Item
 	}
