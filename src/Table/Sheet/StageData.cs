@@ -63,27 +63,27 @@ namespace Table.Sheet
             
             public float dec_CRIT
             { 
-                get{ return (float)System.Convert.ToDouble(_items[5]);  }
+                get{ return (float)System.Convert.ToDouble(_items[5], System.Globalization.CultureInfo.InvariantCulture);  }
             }
             
             public float dec_CPOW
             { 
-                get{ return (float)System.Convert.ToDouble(_items[6]);  }
+                get{ return (float)System.Convert.ToDouble(_items[6], System.Globalization.CultureInfo.InvariantCulture);  }
             }
             
             public float dec_ATTDELAY
             { 
-                get{ return (float)System.Convert.ToDouble(_items[7]);  }
+                get{ return (float)System.Convert.ToDouble(_items[7], System.Globalization.CultureInfo.InvariantCulture);  }
             }
             
             public float dec_MOVSPD
             { 
-                get{ return (float)System.Convert.ToDouble(_items[8]);  }
+                get{ return (float)System.Convert.ToDouble(_items[8], System.Globalization.CultureInfo.InvariantCulture);  }
             }
             
             public float GRASSRatePenalty
             { 
-                get{ return (float)System.Convert.ToDouble(_items[9]);  }
+                get{ return (float)System.Convert.ToDouble(_items[9], System.Globalization.CultureInfo.InvariantCulture);  }
             }
             
             public int GRASSPenalty
