@@ -35,6 +35,11 @@ public class TermsPanel : TSBasePanel
     {
         nodes["GOTerms1Chk"].GameObject.SetActive(false);
         nodes["GOTerms2Chk"].GameObject.SetActive(false);
+
+        terms1 = false;
+        terms2 = false;
+        UIEventListener.Get(nodes["GOConfirmBtn"].GameObject).onClick = null;
+        nodes["SPConfirmCover"].GameObject.SetActive(true);
     }
 
     private void SetEvent()
