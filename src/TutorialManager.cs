@@ -25,9 +25,17 @@ public class TutorialManager
 		{
 			tutorialInfo = new Dictionary<int, int>();
 		}
+		else
+		{
+			tutorialInfo.Clear();
+		}
 		if(tutorialNeedETC == null)
 		{
 			tutorialNeedETC = new List<int>();
+		}
+		else
+		{
+			tutorialNeedETC.Clear();
 		}
 		
 		SetData();
