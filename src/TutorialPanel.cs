@@ -112,6 +112,7 @@ public class TutorialPanel : BasePanel {
 	/// <param name="req">Req.</param>
 	protected void AckTutorialStepEnd(string result, string reply, App.Net.ReqBase req) {
 
+		bIsReq = false;
 		try {
 			if (result == "success") {
 
