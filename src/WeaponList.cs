@@ -153,7 +153,7 @@ public class WeaponList
 
 		foreach (var item in Singleton<Table.Manager>.Inst.Data.pArms.Items)
 		{
-			if (item.Value.Grade != 6 && item.Value.Guild != 2)
+			if (item.Value.Grade != 6 || item.Value.Guild != 2)
 				continue;
 
 			curWeaponList.Add(item.Value);
@@ -222,7 +222,7 @@ public class WeaponList
 			{
 				foreach (var item in Singleton<Table.Manager>.Inst.Data.pArms.Items)
 				{
-					if (item.Value.Grade != 6 && item.Value.Guild != 2)
+					if (item.Value.Grade != 6 || item.Value.Guild != 2)
 						continue;
 
 					count++;
