@@ -265,6 +265,10 @@ public class WeaponSavePanel : TSBasePanel
 	// 덱 불러오기
 	void LoadDeck(int idx)
 	{
+		if (!Global.Data.User.Decks.ContainsKey(idx))
+		{
+			return;
+		}
 		Deck temp = Global.Data.User.Decks[idx];
 		Dictionary<string, int>.Enumerator e = temp.items.GetEnumerator();
 		while (e.MoveNext())
