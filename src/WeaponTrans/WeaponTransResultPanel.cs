@@ -49,6 +49,7 @@ namespace WeaponTrans
             Global.Data.User.WeaponTransBuy(this.weaponIdx, (ex, pAck) => {
                 if (ex != null)
                 {
+                    this.isClick = false;
                     Global.Manager.UI.Panel.ShowPanel(UI_PANEL.POPUP_PANEL, new object[] { Global.Manager.UI.Util.UIText("UI_ETC_140"), Global.Manager.UI.Util.UIText(ex.Message) });
                 }
                 else
