@@ -174,6 +174,8 @@ public class WeaponUpPanel : TSBasePanel
         int grade = Global.Manager.UI.Data.Weapon.items[weaponIdx].GetGrade();
         if( grade == (int)App.Enum.WEAPON_GRADE.Holy )
         {
+            NextBtn = mainPanel.transform.Find("BtnGrp").Find("NextBtn");
+            PreBtn = mainPanel.transform.Find("BtnGrp").Find("PreBtn");
             SetHolyBtn();
             return;
         }
