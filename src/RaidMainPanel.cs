@@ -124,7 +124,7 @@ public class RaidMainPanel : BasePanel
         var maxBossHpValue = new BigInteger(bossHpMaxValue);
         var nowHpValue = nowState.GetBossHp();
         var hpMaxValue = bossHpMaxValue;
-        var nowHpConvert = System.Convert.ToDouble(nowHpValue.ToString());
+        var nowHpConvert = System.Convert.ToDouble(nowHpValue.ToString(), System.Globalization.CultureInfo.InvariantCulture);
         var bossSliderVaule = nowHpConvert / hpMaxValue;
 
         nodes["GOBossHP"].GameObject.GetComponent<UISlider>().value = (float)bossSliderVaule;

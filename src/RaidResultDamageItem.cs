@@ -60,8 +60,8 @@ public class RaidResultDamageItem : UnityEngine.MonoBehaviour
     {
         nodes["LBDealNum"].Label.text = charDamage.ToDisplay();
 
-        double dDamage = System.Convert.ToDouble(charDamage.ToString());
-        double dTotalDamage = System.Convert.ToDouble(totalDamage.ToString());
+        double dDamage = System.Convert.ToDouble(charDamage.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+        double dTotalDamage = System.Convert.ToDouble(totalDamage.ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
         double dVal = dDamage / dTotalDamage;
         UISlider uiSlider = nodes["GOSlider"].GameObject.GetComponent<UISlider>();

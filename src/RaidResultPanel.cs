@@ -86,7 +86,7 @@ public class RaidResultPanel : TSBasePanel
 
         Core.BigInt.BigInteger bigHpNow = (Core.BigInt.BigInteger)raid.GetBossHp();
         double totalHp = (double)bossItem.HP * raidItem.HP_Rate;
-        double bossHp = Convert.ToDouble(bigHpNow.ToString());
+        double bossHp = Convert.ToDouble(bigHpNow.ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
         double dHpRatio = bossHp / totalHp;
         UISlider uiSlider = nodes["GOSliderHp"].GameObject.GetComponent<UISlider>();

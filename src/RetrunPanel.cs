@@ -248,7 +248,7 @@ public class RetrunPanel : TSBasePanel
             //--- 획득한 카르마를 화면에 표시 [ 단위 시간당 획득 카르마 단위 표시 ]
             BigInteger      byReward = Global.Manager.Battle.Scenario.RebornReward(false);
 
-            double doubleReward = Convert.ToDouble(byReward.ToString());
+            double doubleReward = Convert.ToDouble(byReward.ToString(), System.Globalization.CultureInfo.InvariantCulture);
             double perMin       = (double)( doubleReward / (double)offline * 60f );
 
             info += Global.Manager.UI.Util.UIText("UI_SLEEPMODE_02") + " : + " + (new BigInteger((BigInteger)perMin)).ToDisplay() + " " + string.Format(Global.Manager.UI.Util.UIText("UI_SLEEPMODE_03"), new BigInteger(Global.Data.User.Reborn.karmaPerMin).ToDisplay()) +"\n";

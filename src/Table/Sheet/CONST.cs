@@ -49,7 +49,7 @@ public class Item{
 	/// </summary>
 	public float Value{
     	get{
-			return (float)System.Convert.ToDouble(_items[1]);
+			return (float)System.Convert.ToDouble(_items[1], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 

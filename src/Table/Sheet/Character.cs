@@ -139,7 +139,7 @@ public class Item{
 	/// </summary>
 	public float Scale{
     	get{
-			return (float)System.Convert.ToDouble(_items[10]);
+			return (float)System.Convert.ToDouble(_items[10], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -166,7 +166,7 @@ public class Item{
 	/// </summary>
 	public float HP{
     	get{
-			return (float)System.Convert.ToDouble(_items[13]);
+			return (float)System.Convert.ToDouble(_items[13], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -175,7 +175,7 @@ public class Item{
 	/// </summary>
 	public float ATK{
     	get{
-			return (float)System.Convert.ToDouble(_items[14]);
+			return (float)System.Convert.ToDouble(_items[14], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -184,7 +184,7 @@ public class Item{
 	/// </summary>
 	public float DEF{
     	get{
-			return (float)System.Convert.ToDouble(_items[15]);
+			return (float)System.Convert.ToDouble(_items[15], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -193,7 +193,7 @@ public class Item{
 	/// </summary>
 	public float CRIT{
     	get{
-			return (float)System.Convert.ToDouble(_items[16]);
+			return (float)System.Convert.ToDouble(_items[16], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -202,7 +202,7 @@ public class Item{
 	/// </summary>
 	public float CPOW{
     	get{
-			return (float)System.Convert.ToDouble(_items[17]);
+			return (float)System.Convert.ToDouble(_items[17], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -211,7 +211,7 @@ public class Item{
 	/// </summary>
 	public float HIT{
     	get{
-			return (float)System.Convert.ToDouble(_items[18]);
+			return (float)System.Convert.ToDouble(_items[18], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -220,7 +220,7 @@ public class Item{
 	/// </summary>
 	public float DOD{
     	get{
-			return (float)System.Convert.ToDouble(_items[19]);
+			return (float)System.Convert.ToDouble(_items[19], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -229,7 +229,7 @@ public class Item{
 	/// </summary>
 	public float ATTDELAY{
     	get{
-			return (float)System.Convert.ToDouble(_items[20]);
+			return (float)System.Convert.ToDouble(_items[20], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -238,7 +238,7 @@ public class Item{
 	/// </summary>
 	public float MOVSPD{
     	get{
-			return (float)System.Convert.ToDouble(_items[21]);
+			return (float)System.Convert.ToDouble(_items[21], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -247,7 +247,7 @@ public class Item{
 	/// </summary>
 	public float HP_inc{
     	get{
-			return (float)System.Convert.ToDouble(_items[22]);
+			return (float)System.Convert.ToDouble(_items[22], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -256,7 +256,7 @@ public class Item{
 	/// </summary>
 	public float ATT_inc{
     	get{
-			return (float)System.Convert.ToDouble(_items[23]);
+			return (float)System.Convert.ToDouble(_items[23], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -265,7 +265,7 @@ public class Item{
 	/// </summary>
 	public float DEF_inc{
     	get{
-			return (float)System.Convert.ToDouble(_items[24]);
+			return (float)System.Convert.ToDouble(_items[24], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -274,7 +274,7 @@ public class Item{
 	/// </summary>
 	public float Max_ATTDELAY{
     	get{
-			return (float)System.Convert.ToDouble(_items[25]);
+			return (float)System.Convert.ToDouble(_items[25], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 
@@ -283,7 +283,7 @@ public class Item{
 	/// </summary>
 	public float Max_MOVSPD{
     	get{
-			return (float)System.Convert.ToDouble(_items[26]);
+			return (float)System.Convert.ToDouble(_items[26], System.Globalization.CultureInfo.InvariantCulture);
     	}
 	}//float
 

@@ -77,11 +77,11 @@ namespace Table.Sheet
 			/// <summary>
 			/// 적 체력 계수
 			/// </summary>
-			public Single MonsterHPRatio => (Single)Convert.ToDouble(_items[5]);
+			public Single MonsterHPRatio => (Single)Convert.ToDouble(_items[5], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// 시작 레벨
 			/// </summary>
-			public Single MonsterLevel => (Single)Convert.ToDouble(_items[6]);
+			public Single MonsterLevel => (Single)Convert.ToDouble(_items[6], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// HIT 증가시작 레벨
 			/// </summary>
@@ -89,11 +89,11 @@ namespace Table.Sheet
 			/// <summary>
 			/// HIT증감수치
 			/// </summary>
-			public Single HIT_inc => (Single)Convert.ToDouble(_items[8]);
+			public Single HIT_inc => (Single)Convert.ToDouble(_items[8], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// DOD증가수치
 			/// </summary>
-			public Single DOD_inc => (Single)Convert.ToDouble(_items[9]);
+			public Single DOD_inc => (Single)Convert.ToDouble(_items[9], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// 자동 진행 가능 횟수
 			/// </summary>
@@ -109,7 +109,7 @@ namespace Table.Sheet
 			/// <summary>
 			/// 오토셋 몬스터 레벨
 			/// </summary>
-			public Single AutoMonsterLevel => (Single)Convert.ToDouble(_items[13]);	/// <summary>
+			public Single AutoMonsterLevel => (Single)Convert.ToDouble(_items[13], System.Globalization.CultureInfo.InvariantCulture);	/// <summary>
 			/// 오토셋 데이터
 			/// </summary>
 			public List<Int32> AutoLevelData => m_AutoLevelData.obj;

@@ -62,15 +62,15 @@ namespace Table.Sheet
 			/// <summary>
 			/// 이펙트 x좌표
 			/// </summary>
-			public Single posX => (Single)Convert.ToDouble(_items[5]);
+			public Single posX => (Single)Convert.ToDouble(_items[5], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// 이펙트 y좌표
 			/// </summary>
-			public Single posY => (Single)Convert.ToDouble(_items[6]);
+			public Single posY => (Single)Convert.ToDouble(_items[6], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// 이펙트 z좌표
 			/// </summary>
-			public Single posZ => (Single)Convert.ToDouble(_items[7]);
+			public Single posZ => (Single)Convert.ToDouble(_items[7], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// Y축 회전값
 			/// </summary>

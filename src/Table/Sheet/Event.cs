@@ -61,7 +61,7 @@ namespace Table.Sheet
 			/// <summary>
 			/// 이벤트 수치
 			/// </summary>
-			public Single Opt => (Single)Convert.ToDouble(_items[5]);
+			public Single Opt => (Single)Convert.ToDouble(_items[5], System.Globalization.CultureInfo.InvariantCulture);
 			/// <summary>
 			/// 이벤트 명(인게임) - 실제 연출 필요없으므로 사용하지 않음
 			/// </summary>

@@ -41,7 +41,7 @@ namespace Table.Sheet
 				get { return Const; }
 			}
 	        public string Const => System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(_items[0]));
-	        public float Value => (float)Convert.ToDouble(_items[1]);
+	        public float Value => (float)Convert.ToDouble(_items[1], System.Globalization.CultureInfo.InvariantCulture);
 	    }// Item
 	}
 }

@@ -53,47 +53,47 @@ namespace Table.Sheet
 			}
 			public float Scale
 			{
-				get{  return (float)System.Convert.ToDouble(_items[6]); }
+				get{  return (float)System.Convert.ToDouble(_items[6], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float HP
 			{
-				get{  return (float)System.Convert.ToDouble(_items[7]); }
+				get{  return (float)System.Convert.ToDouble(_items[7], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float ATK
 			{
-				get{  return (float)System.Convert.ToDouble(_items[8]); }
+				get{  return (float)System.Convert.ToDouble(_items[8], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float DEF
 			{
-				get{  return (float)System.Convert.ToDouble(_items[9]); }
+				get{  return (float)System.Convert.ToDouble(_items[9], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float CRIT
 			{
-				get{  return (float)System.Convert.ToDouble(_items[10]); }
+				get{  return (float)System.Convert.ToDouble(_items[10], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float CPOW
 			{
-				get{  return (float)System.Convert.ToDouble(_items[11]); }
+				get{  return (float)System.Convert.ToDouble(_items[11], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float HIT
 			{
-				get{  return (float)System.Convert.ToDouble(_items[12]); }
+				get{  return (float)System.Convert.ToDouble(_items[12], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float DOD
 			{
-				get{  return (float)System.Convert.ToDouble(_items[13]); }
+				get{  return (float)System.Convert.ToDouble(_items[13], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float HP_inc
 			{
-				get{  return (float)System.Convert.ToDouble(_items[14]); }
+				get{  return (float)System.Convert.ToDouble(_items[14], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float ATT_inc
 			{
-				get{  return (float)System.Convert.ToDouble(_items[15]); }
+				get{  return (float)System.Convert.ToDouble(_items[15], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float DEF_inc
 			{
-				get{  return (float)System.Convert.ToDouble(_items[16]); }
+				get{  return (float)System.Convert.ToDouble(_items[16], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public int HIT_inc_start_Lv
 			{
@@ -101,23 +101,23 @@ namespace Table.Sheet
 			}
 			public float HIT_inc
 			{
-				get{  return (float)System.Convert.ToDouble(_items[18]); }
+				get{  return (float)System.Convert.ToDouble(_items[18], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float DOD_inc
 			{
-				get{  return (float)System.Convert.ToDouble(_items[19]); }
+				get{  return (float)System.Convert.ToDouble(_items[19], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float WalkorRun
 			{
-				get{  return (float)System.Convert.ToDouble(_items[20]); }
+				get{  return (float)System.Convert.ToDouble(_items[20], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float Walk
 			{
-				get{  return (float)System.Convert.ToDouble(_items[21]); }
+				get{  return (float)System.Convert.ToDouble(_items[21], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float Run
 			{
-				get{  return (float)System.Convert.ToDouble(_items[22]); }
+				get{  return (float)System.Convert.ToDouble(_items[22], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public List<int> SkillSeq
 			{

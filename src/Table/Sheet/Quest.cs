@@ -30,7 +30,7 @@ namespace Table.Sheet
 			}
 			public float JumpCost
 			{
-				get{  return (float)System.Convert.ToDouble(_items[2]); }
+				get{  return (float)System.Convert.ToDouble(_items[2], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public BigInteger CurrentLevelCost
 			{
@@ -38,23 +38,23 @@ namespace Table.Sheet
 			}
 			public float Par1
 			{
-				get{  return (float)System.Convert.ToDouble(_items[4]); }
+				get{  return (float)System.Convert.ToDouble(_items[4], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float Par2
 			{
-				get{  return (float)System.Convert.ToDouble(_items[5]); }
+				get{  return (float)System.Convert.ToDouble(_items[5], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float Reward
 			{
-				get{  return (float)System.Convert.ToDouble(_items[6]); }
+				get{  return (float)System.Convert.ToDouble(_items[6], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float QuestCooltime
 			{
-				get{  return (float)System.Convert.ToDouble(_items[7]); }
+				get{  return (float)System.Convert.ToDouble(_items[7], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float CharCostRatio
 			{
-				get{  return (float)System.Convert.ToDouble(_items[8]); }
+				get{  return (float)System.Convert.ToDouble(_items[8], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 		}
 		protected readonly Dictionary<int, Item> items = new Dictionary<int, Item>();

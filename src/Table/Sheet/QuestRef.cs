@@ -42,7 +42,7 @@ namespace Table.Sheet
 			}
 			public double coolTime
 			{
-				get{  return System.Convert.ToDouble(_items[4]); }
+				get{  return System.Convert.ToDouble(_items[4], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 		}
 		protected readonly Dictionary<int, Item> items = new Dictionary<int, Item>();

@@ -53,11 +53,11 @@ namespace Table.Sheet
 			}
 			public float Reward_Init
 			{
-				get{  return (float)System.Convert.ToDouble(_items[6]); }
+				get{  return (float)System.Convert.ToDouble(_items[6], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float Reward_Inc
 			{
-				get{  return (float)System.Convert.ToDouble(_items[7]); }
+				get{  return (float)System.Convert.ToDouble(_items[7], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public List<float> Reward_par
 			{
@@ -73,7 +73,7 @@ namespace Table.Sheet
 			}
 			public float Shop_Par
 			{
-				get{  return (float)System.Convert.ToDouble(_items[11]); }
+				get{  return (float)System.Convert.ToDouble(_items[11], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public int BuyingCash
 			{

@@ -31,15 +31,15 @@ namespace Table.Sheet
 			}
 			public float posX
 			{
-				get{  return (float)System.Convert.ToDouble(_items[3]); }
+				get{  return (float)System.Convert.ToDouble(_items[3], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float posY
 			{
-				get{  return (float)System.Convert.ToDouble(_items[4]); }
+				get{  return (float)System.Convert.ToDouble(_items[4], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 			public float posZ
 			{
-				get{  return (float)System.Convert.ToDouble(_items[5]); }
+				get{  return (float)System.Convert.ToDouble(_items[5], System.Globalization.CultureInfo.InvariantCulture); }
 			}
 		}
 		protected readonly Dictionary<int, Item> items = new Dictionary<int, Item>();
