@@ -107,7 +107,7 @@ public class DungeonJoin : GameBase
 				continue;
 			}
 
-			if (AutoPC.Contains(enumer.Current))
+			if (AutoPC != null && AutoPC.Contains(enumer.Current))
 			{
 				continue;
 			}
