@@ -161,6 +161,8 @@ public class RaidResultPanel : TSBasePanel
     
     public int CompareDamage(Core.BigInt.BigInteger x, Core.BigInt.BigInteger y)
     {
+        if ( x == y )
+            return 0;
         if ( x <= y )
             return 1;
 
