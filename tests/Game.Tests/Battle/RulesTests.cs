@@ -58,6 +58,7 @@ namespace Game.Tests.Battle
 			account.characters["1001"] = knight;
 			account.characters["1002"] = Hero(1002, 1201, 1, 0);
 			account.weaponInven.Add(new App.Net.WeaponItem(1101, 9, 1));
+			account.helpers["3001"] = new Helper { idx = 3001 };
 			Global.Data.User = new SignedInUser(account);
 
 			var stats = new GameStats().Calculate(account, 0);
@@ -72,6 +73,8 @@ namespace Game.Tests.Battle
 			Assert.Equal(0.26, stats.chars[1001].stats[STATS.HP], 5);
 			Assert.Equal(0.0, stats.chars[1002].stats[STATS.ATK], 5);
 			Assert.Equal(0.06, stats.chars[1002].stats[STATS.HP], 5);
+			// The helper (Helper 3001, UnitType 9) holds no weapon of its type, so the sword's ATK doesn't reach it.
+			Assert.Equal(0.0, stats.chars[3001].stats[STATS.ATK], 5);
 		}
 
 		[Fact]
@@ -104,6 +107,13 @@ namespace Game.Tests.Battle
 
 			// Monster 5101: DEF 2, DEF_inc 1.05, level 3: 2 * 1.05^2 = 2.205
 			Assert.Equal("2.205", scenario.DEF(goblinKing, new App.BuffList()).ToString());
+			// Its skills (SkillSeq 1, 1, 2) each keep their own index.
+			Assert.Equal(1, goblinKing.Active[1].Idx);
+
+			// The ATK stat raised to 1 (a weapon levelled up) counts at once, at the same level and grade:
+			// 20 * 1.2 * (1 + 1) * 1.1^2 * 22 = 1277.76
+			Global.Data.User.GameStats.chars[1001].stats[STATS.ATK] = 1f;
+			Assert.Equal("1277.76", scenario.ATK(hero, buffs).ToString());
 		}
 
 		[Fact]

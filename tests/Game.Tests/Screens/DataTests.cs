@@ -27,6 +27,8 @@ namespace Game.Tests.Screens
 
 			Assert.True(run.Shows("characterinfopanel/MainPanel/LBCharacterName: Rael"));
 			Assert.True(run.Shows("characterinfopanel/MainPanel/LBGrade: 0"));
+			// A new account has no karma for the grade-up.
+			Assert.True(run.Shows("gameinfopanel/CharInfoGrp/GOInactiveBtn/LBInactiveTitle: Not enough karma"));
 			Assert.True(run.Shows("newguildcreatepanel/MainPanel/NameGrp/LBGuildName: Enter at least 2 letters."));
 		}
 

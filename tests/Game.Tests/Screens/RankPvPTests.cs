@@ -31,6 +31,10 @@ namespace Game.Tests.Screens
 			Assert.True(run.Shows("GroupGrp/Scroll/GOItemGrid/Rival/LBName: Rival"));
 			Assert.True(run.Shows("RewardWaitGrp/Scroll/GOItemGrid/0/LBRanking: -"));
 			Assert.True(run.Shows("HelpRewardGrp/Scroll/GOItemGrid/11/LBName: 2 ~ 10"));
+			// Ranking_Reward 11: 2 of the main box and 1 of box 201, each shown in place of its "no reward" note.
+			Assert.True(run.Shows("HelpRewardGrp/Scroll/GOItemGrid/11/GORankReward/LBRankRewardCnt: x 2"));
+			Assert.False(run.Shows("HelpRewardGrp/Scroll/GOItemGrid/11/LBRewardNone"));
+			Assert.False(run.Shows("HelpRewardGrp/Scroll/GOItemGrid/11/LBAddRewardNone"));
 			Assert.Matches(@"rankinfopanel/.*LBContentTitle: Hero score", run.Output);
 		}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using Xunit;
 
@@ -20,6 +21,18 @@ namespace Game.Tests.Table
 			Assert.Equal(2, sheet.Items.Count);
 			Assert.Equal(300f, sheet.Items["MAX_LEVEL"].Value);
 			Assert.Equal(1.5f, sheet.Items["GOLD_RATE"].Value);
+
+			// A device whose locale writes a decimal comma reads the tables' decimal points alike.
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Assert.Equal(1.5f, new global::Table.Sheet.CONST(body).Items["GOLD_RATE"].Value);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 	}
 }
