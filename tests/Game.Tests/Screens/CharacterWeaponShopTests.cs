@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Screens
 {
-	// Jobs 4, 5 and 6: character, weapon and shop screens from their buttons on the running program.
+	// Character, weapon and shop screens from their buttons on the running program.
 	public class CharacterWeaponShopTests
 	{
 		// The start, then the given acts: "--wait N", or a node to click.

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Screens
 {
-	// Job 7's pushes: two devices on one server stand-in, each in its own running session.
+	// The guild's pushes: two devices on one server stand-in, each in its own running session.
 	public class GuildPushTests : IDisposable
 	{
 		readonly GameServer.Server server = new GameServer.Server();

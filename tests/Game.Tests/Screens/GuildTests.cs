@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests.Screens
 {
-	// Job 7: the guild screens from the main screen's guild button on the running program.
+	// The guild screens from the main screen's guild button on the running program.
 	public class GuildTests
 	{
 		static readonly Guild.Emblem Emblem = new Guild.Emblem { mark = 1, bg = 1, color = 1 };

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Screens
 {
-	// Jobs 8, 9 and 11: each screen opened from its button on the running program, acted on, the server's answer shown.
+	// Missions, events and the account: each screen opened from its button on the running program, acted on, the server's answer shown.
 	public class MissionEventAccountTests
 	{
 		[Fact]

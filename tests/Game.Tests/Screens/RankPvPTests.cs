@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Screens
 {
-	// Jobs 3 and 10 on the screens' side: ranks and the PvP ticket, from their buttons on the running program.
+	// Ranks and the PvP ticket, from their buttons on the running program.
 	public class RankPvPTests
 	{
 		// Another player, master of the guild Rivals, is on the server: each tab lists him with his guild beside the player, who

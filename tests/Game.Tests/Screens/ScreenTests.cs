@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Screens
 {
-	// Jobs 5 and 6 and the device's back key: a weapon equipped from the list, both sudden sale screens from the main
+	// Weapons, shops and the device's back key: a weapon equipped from the list, both sudden sale screens from the main
 	// panel's sale button, the back key closing a screen or offering to quit.
 	public class ScreenTests
 	{

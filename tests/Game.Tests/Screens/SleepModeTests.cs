@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Screens
 {
-	// Job 9's sleep mode: after a rebirth the buff shop offers Goodnight; sleeping goes to the Goodnight scene, waking up back to battle.
+	// The sleep mode: after a rebirth the buff shop offers Goodnight; sleeping goes to the Goodnight scene, waking up back to battle.
 	public class SleepModeTests
 	{
 		[Fact]
