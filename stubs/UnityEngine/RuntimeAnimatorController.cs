@@ -64,10 +64,10 @@ namespace UnityEngine
 					}
 					if (colon <= 0)
 						throw new System.FormatException("expected 'State: clip' or 'Param = value'");
-					string[] state = line.Substring(0, colon).Split('*');
-					controller.states[state[0].Trim()] = AnimationClip.Parse(line.Substring(colon + 1).Trim());
-					if (state.Length > 1)
-						controller.speedParameters[state[0].Trim()] = state[1].Trim();
+					string[] stateAndParameter = line.Substring(0, colon).Split('*');
+					controller.states[stateAndParameter[0].Trim()] = AnimationClip.Parse(line.Substring(colon + 1).Trim());
+					if (stateAndParameter.Length > 1)
+						controller.speedParameters[stateAndParameter[0].Trim()] = stateAndParameter[1].Trim();
 				}
 				catch (System.Exception e)
 				{

@@ -78,11 +78,11 @@ namespace UnityEngine
 		}
 
 		// Moving under an inactive (or active) parent sends OnDisable (or Awake / OnEnable) as the active state changes.
-		public void SetParent(Transform p, bool worldPositionStays)
+		public void SetParent(Transform parent, bool worldPositionStays)
 		{
-			if (ReferenceEquals(p, parentValue))
+			if (ReferenceEquals(parent, parentValue))
 				return;
-			for (Transform node = p; node != null; node = node.parentValue)
+			for (Transform node = parent; node != null; node = node.parentValue)
 			{
 				if (node == this)
 				{
@@ -95,13 +95,13 @@ namespace UnityEngine
 			Vector3 worldScale = lossyScale;
 			bool wasLive = gameObject.isLive;
 			Detach();
-			if (p != null)
-				Attach(p);
+			if (parent != null)
+				Attach(parent);
 			if (worldPositionStays)
 			{
 				position = worldPosition;
 				rotation = worldRotation;
-				Vector3 parentScale = p == null ? Vector3.one : p.lossyScale;
+				Vector3 parentScale = parent == null ? Vector3.one : parent.lossyScale;
 				localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
 			}
 			bool isLive = gameObject.isLive;
@@ -111,10 +111,10 @@ namespace UnityEngine
 				PlayerLoop.Activate(gameObject);
 		}
 
-		internal void Attach(Transform p)
+		internal void Attach(Transform parent)
 		{
-			parentValue = p;
-			p.children.Add(this);
+			parentValue = parent;
+			parent.children.Add(this);
 		}
 
 		internal void Detach()
