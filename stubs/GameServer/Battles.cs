@@ -58,7 +58,7 @@ namespace GameServer
 			record["joins"] = Grades(account, team?["join"]);
 			record["standBy"] = Grades(account, team?["standBy"]);
 			ack["point"] = AddAsset(account, RAID_POINT, int.Parse(row[13]));
-			ack["diamond"] = AddAsset(account, DIAMOND, int.Parse(row[14]));
+			ack["diamond"] = AddAsset(account, ASSET_DIAMOND, int.Parse(row[14]));
 			int box = int.Parse(row[16]);
 			if (box > 0)
 			{
@@ -137,7 +137,7 @@ namespace GameServer
 			ack["pvpResult"] = result;
 			ack["point"] = pvpPoints[result];
 			ack["pvp"] = pvp.DeepClone();
-			ack["diamond"] = AddAsset(account, DIAMOND, 0);
+			ack["diamond"] = AddAsset(account, ASSET_DIAMOND, 0);
 			string[] reward = tables.Rows("PvPReward").Find(row => int.Parse(row[1]) == pvp.Value<int>("league"));
 			int box = reward != null ? Ints(reward[6])[0] : 0;
 			if (box > 0)

@@ -10,9 +10,8 @@ namespace GameServer
 	public partial class Apis
 	{
 		// REWARD_TYPE of the client.
+		protected const int REWARD_WEAPON = 9;
 		protected const int REWARD_ARMS = 10;
-		// ASSET of the client (the account's _assets keys).
-		protected const string DIAMOND = "2";
 
 		// An auto dungeon run (DungeonAutoBegin): what it is, when it began and how long a stage takes.
 		protected class AutoRun
@@ -112,16 +111,16 @@ namespace GameServer
 			string[] price = Row("ContentPrice", priceRow);
 			JObject ticket = Ticket(account, field, priceRow);
 			int cost = Math.Min(int.Parse(price[4]) + int.Parse(price[5]) * ticket.Value<int>("_b"), int.Parse(price[6]));
-			long diamonds = long.Parse((string)account.Data["_assets"][DIAMOND] ?? "0");
+			long diamonds = long.Parse((string)account.Data["_assets"][ASSET_DIAMOND] ?? "0");
 			if (diamonds < cost)
 			{
 				return "__not_enough_diamond";
 			}
-			account.Data["_assets"][DIAMOND] = (diamonds - cost).ToString();
+			account.Data["_assets"][ASSET_DIAMOND] = (diamonds - cost).ToString();
 			ticket["_c"] = ticket.Value<int>("_c") + 1;
 			ticket["_b"] = ticket.Value<int>("_b") + 1;
 			ack["ticket"] = ticket.DeepClone();
-			ack["remain"] = new JObject { ["idx"] = int.Parse(DIAMOND), ["value"] = (diamonds - cost).ToString(), ["cost"] = (-cost).ToString() };
+			ack["remain"] = new JObject { ["idx"] = int.Parse(ASSET_DIAMOND), ["value"] = (diamonds - cost).ToString(), ["cost"] = (-cost).ToString() };
 			return SUCCESS;
 		}
 
@@ -333,13 +332,13 @@ namespace GameServer
 		{
 			int type = reward.Value<int>("type");
 			int count = reward.Value<int>("count");
-			string asset = type == 1 ? "1" : type == 2 ? "2" : type == 3 ? "5" : type == 4 ? "3" : null;
+			string asset = type == 1 ? ASSET_GOLD : type == REWARD_DIAMOND ? ASSET_DIAMOND : type == 3 ? ASSET_STONE : type == 4 ? ASSET_KARMA : null;
 			if (asset != null)
 			{
 				JObject assets = (JObject)account.Data["_assets"];
 				assets[asset] = (long.Parse((string)assets[asset] ?? "0") + count).ToString();
 			}
-			else if (type == REWARD_ARMS || type == REWARD_ARMS - 1)
+			else if (type == REWARD_ARMS || type == REWARD_WEAPON)
 			{
 				string idx = (string)reward["value"];
 				JObject weapon = account.Data["weaponInven"][idx] as JObject;

@@ -415,27 +415,27 @@ namespace GameServer
 		protected string AttendanceReward(Account account, JObject req, JObject ack)
 		{
 			JObject attendance = Child(account.Data, "attendance");
-			JProperty now = null;
+			JProperty current = null;
 			foreach (JProperty entry in attendance.Properties())
 			{
-				now = entry;
+				current = entry;
 			}
-			if (now == null || now.Value.Value<long>("joinDate") / DAY == Now() / DAY)
+			if (current == null || current.Value.Value<long>("joinDate") / DAY == Now() / DAY)
 			{
 				return OUT_OF_RANGE;
 			}
-			JObject entryNow = (JObject)now.Value;
-			int eventID = entryNow.Value<int>("eventID");
-			int step = entryNow.Value<int>("step") + 1;
+			JObject board = (JObject)current.Value;
+			int eventID = board.Value<int>("eventID");
+			int step = board.Value<int>("step") + 1;
 			string[] row = tables.Rows("Attendance").Find(r => int.Parse(r[1]) == eventID && int.Parse(r[3]) == step);
 			if (row == null)
 			{
 				return OUT_OF_RANGE;
 			}
-			entryNow["step"] = step;
-			entryNow["joinDate"] = Now();
+			board["step"] = step;
+			board["joinDate"] = Now();
 			ack["a_result"] = true;
-			ack["attendance"] = new JObject { [now.Name] = entryNow.DeepClone() };
+			ack["attendance"] = new JObject { [current.Name] = board.DeepClone() };
 			ack["rewardList"] = new JArray(GrantBox(account, int.Parse(row[5]), 1));
 			if (step >= int.Parse(row[2]) && eventID == 1)
 			{
@@ -561,7 +561,7 @@ namespace GameServer
 			dance["_d"] = today;
 			dance["_c"] = count + diamonds;
 			ack["daily"] = dance.DeepClone();
-			ack["remain"] = AddAsset(account, DIAMOND, diamonds);
+			ack["remain"] = AddAsset(account, ASSET_DIAMOND, diamonds);
 			return SUCCESS;
 		}
 

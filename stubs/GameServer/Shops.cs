@@ -58,7 +58,7 @@ namespace GameServer
 
 		protected static string NotEnough(string asset)
 		{
-			return asset == DIAMOND ? "__not_enough_diamond" : asset == ASSET_KARMA ? "__not_enough_karma" : "__not_enough_asset";
+			return asset == ASSET_DIAMOND ? "__not_enough_diamond" : asset == ASSET_KARMA ? "__not_enough_karma" : "__not_enough_asset";
 		}
 
 		// The account's character (or helper), or null.
@@ -159,10 +159,10 @@ namespace GameServer
 			}
 			int grade = unit.Value<int>("grade");
 			string[] row = tables.Rows("Reborn").Find(r => int.Parse(r[0]) == grade);
-			JObject remain = Spend(account, DIAMOND, row == null ? 0 : int.Parse(row[2]));
+			JObject remain = Spend(account, ASSET_DIAMOND, row == null ? 0 : int.Parse(row[2]));
 			if (remain == null)
 			{
-				return NotEnough(DIAMOND);
+				return NotEnough(ASSET_DIAMOND);
 			}
 			long karma = 0;
 			for (int i = 1; i <= grade; i++)
@@ -205,16 +205,16 @@ namespace GameServer
 			long reward = Long((string)req["reward"] ?? "0");
 			if (req.Value<int>("bDouble") != 0 && req.Value<int>("bViewAd") == 0)
 			{
-				JObject remain = Spend(account, DIAMOND, Long((string)req["price"] ?? "0"));
+				JObject remain = Spend(account, ASSET_DIAMOND, Long((string)req["price"] ?? "0"));
 				if (remain == null)
 				{
-					return NotEnough(DIAMOND);
+					return NotEnough(ASSET_DIAMOND);
 				}
 				ack["remain"] = remain;
 			}
 			else
 			{
-				ack["remain"] = AddAsset(account, DIAMOND, 0);
+				ack["remain"] = AddAsset(account, ASSET_DIAMOND, 0);
 			}
 			ack["karma"] = AddAsset(account, ASSET_KARMA, reward);
 			ack["accum"] = AddAsset(account, ASSET_KARMA_ACCUM, reward);
@@ -243,8 +243,8 @@ namespace GameServer
 			{
 				return "__invalid_pc";
 			}
-			string asset = req.Value<int>("asset") == 2 ? ASSET_KARMA : DIAMOND;
-			JObject remain = Spend(account, asset, int.Parse(row[asset == DIAMOND ? 34 : 35]));
+			string asset = req.Value<int>("asset") == 2 ? ASSET_KARMA : ASSET_DIAMOND;
+			JObject remain = Spend(account, asset, int.Parse(row[asset == ASSET_DIAMOND ? 34 : 35]));
 			if (remain == null)
 			{
 				return NotEnough(asset);
@@ -302,7 +302,7 @@ namespace GameServer
 			JObject costume = NewCostume(row);
 			Child(account.Data, "costumeMap")[row[0]] = costume;
 			ack["costume"] = costume.DeepClone();
-			ack["remain"] = remain ?? AddAsset(account, DIAMOND, 0);
+			ack["remain"] = remain ?? AddAsset(account, ASSET_DIAMOND, 0);
 			return SUCCESS;
 		}
 
@@ -418,10 +418,10 @@ namespace GameServer
 			if (req.Value<int>("reset") != 0)
 			{
 				string[] price = Row("ContentPrice", 7);
-				JObject remain = Spend(account, DIAMOND, int.Parse(price[4]));
+				JObject remain = Spend(account, ASSET_DIAMOND, int.Parse(price[4]));
 				if (remain == null)
 				{
-					return NotEnough(DIAMOND);
+					return NotEnough(ASSET_DIAMOND);
 				}
 				ack["remain"] = remain;
 			}
@@ -441,15 +441,15 @@ namespace GameServer
 			JObject trans = Trans(account);
 			string[] price = Row("ContentPrice", 4);
 			int cost = Math.Min(int.Parse(price[4]) + int.Parse(price[5]) * trans.Value<int>("refresh"), int.Parse(price[6]));
-			JObject remain = Spend(account, DIAMOND, cost);
+			JObject remain = Spend(account, ASSET_DIAMOND, cost);
 			if (remain == null)
 			{
-				return NotEnough(DIAMOND);
+				return NotEnough(ASSET_DIAMOND);
 			}
 			string result = DrawTrans(account, ack);
 			if (result != SUCCESS)
 			{
-				AddAsset(account, DIAMOND, cost);
+				AddAsset(account, ASSET_DIAMOND, cost);
 				return result;
 			}
 			trans["refresh"] = trans.Value<int>("refresh") + 1;
@@ -467,10 +467,10 @@ namespace GameServer
 			{
 				return "__invalid_weapon";
 			}
-			JObject remain = Spend(account, DIAMOND, prices[weapon.Value<int>("_g")]);
+			JObject remain = Spend(account, ASSET_DIAMOND, prices[weapon.Value<int>("_g")]);
 			if (remain == null)
 			{
-				return NotEnough(DIAMOND);
+				return NotEnough(ASSET_DIAMOND);
 			}
 			weapon["_g"] = weapon.Value<int>("_g") + 1;
 			ack["trans"] = Trans(account).DeepClone();
@@ -583,10 +583,10 @@ namespace GameServer
 			{
 				return "__hot_deal_sold_out";
 			}
-			JObject remain = Spend(account, DIAMOND, int.Parse(Row("HotDeal", deal.Value<int>("_i"))[5]));
+			JObject remain = Spend(account, ASSET_DIAMOND, int.Parse(Row("HotDeal", deal.Value<int>("_i"))[5]));
 			if (remain == null)
 			{
-				return NotEnough(DIAMOND);
+				return NotEnough(ASSET_DIAMOND);
 			}
 			deal["_b"] = deal.Value<int>("_b") + 1;
 			Grant(account, new JObject { ["type"] = REWARD_ARMS, ["value"] = deal["_w"], ["count"] = 1 });
@@ -614,17 +614,17 @@ namespace GameServer
 			}
 			JObject remain;
 			// Paid as its BuyingCash says: diamonds, or nothing for a buff had for an ad (BuffShopItem's GOADBuyBtnGrp) or free.
-			if (row[12] == DIAMOND)
+			if (row[12] == ASSET_DIAMOND)
 			{
-				remain = Spend(account, DIAMOND, Math.Min(int.Parse(row[13]) + level * int.Parse(row[14]), int.Parse(row[15])));
+				remain = Spend(account, ASSET_DIAMOND, Math.Min(int.Parse(row[13]) + level * int.Parse(row[14]), int.Parse(row[15])));
 				if (remain == null)
 				{
-					return NotEnough(DIAMOND);
+					return NotEnough(ASSET_DIAMOND);
 				}
 			}
 			else
 			{
-				remain = AddAsset(account, DIAMOND, 0);
+				remain = AddAsset(account, ASSET_DIAMOND, 0);
 			}
 			shop["_i"] = int.Parse(row[0]);
 			shop["_l"] = level + 1;
