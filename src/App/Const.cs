@@ -6,7 +6,7 @@ namespace App
 		public const int Version = 1;
 		public const int Bundle = 0;
 		public const int Build = 0;
-		public const int Market = 1;		// App.Enum.MARKET.GOOGLE (3 is OneStore)
+		public const int Market = (int)App.Enum.MARKET.GOOGLE;		// 3 is OneStore
 		public const string URL = "market://details?id=com.welmeza.gazua";		// store page opened by APPLICATION_UPGRADE
 	}
 }

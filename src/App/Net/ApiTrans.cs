@@ -432,7 +432,7 @@ namespace App.Net
 		protected async Task ReceiveLoop(ClientWebSocket ws)
 		{
 			byte[] buffer = new byte[64 * 1024];
-			var text = new System.IO.MemoryStream();
+			var message = new System.IO.MemoryStream();
 			try
 			{
 				while (ws.State == WebSocketState.Open)
@@ -442,13 +442,13 @@ namespace App.Net
 					{
 						break;
 					}
-					text.Write(buffer, 0, got.Count);
+					message.Write(buffer, 0, got.Count);
 					if (!got.EndOfMessage)
 					{
 						continue;
 					}
-					string json = Encoding.UTF8.GetString(text.GetBuffer(), 0, (int)text.Length);
-					text.SetLength(0);
+					string json = Encoding.UTF8.GetString(message.GetBuffer(), 0, (int)message.Length);
+					message.SetLength(0);
 					replies.Enqueue(NJson.Decode<ReplyFrame>(json));
 				}
 				OnClosed(ws, "closed by server");

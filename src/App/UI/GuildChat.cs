@@ -30,7 +30,7 @@ namespace App.UI
 				Item item = new Item();
 				item.info = chats[i];
 				item.row = chats[i].msg;
-				if (chats[i].type == 1)
+				if (chats[i].type == (int)App.Enum.GUILD_MSG_TYPE.TEXT)
 				{
 					item.rowNum = 1;
 					chatList.Add(item);

@@ -189,8 +189,8 @@ namespace Core.BigInt
 			while (unit > 0)
 			{
 				unit--;
-				name = UNIT_LETTERS[unit % 26] + name;
-				unit /= 26;
+				name = UNIT_LETTERS[unit % UNIT_LETTERS.Length] + name;
+				unit /= UNIT_LETTERS.Length;
 			}
 			return name;
 		}
