@@ -9,7 +9,7 @@ namespace GameServer
 	public partial class Apis
 	{
 		// ASSET.RAID_POINT of the client (the account's _assets key).
-		protected const string RAID_POINT = "12";
+		protected const string RAID_POINT = "7";
 		// PvPGameEnd.Ack pvpResult: 1 won, 2 lost, 3 drawn; the PvP points each gives.
 		protected static readonly int[] pvpPoints = { 0, 10, -10, 0 };
 
