@@ -137,7 +137,7 @@ public class DgPartyListPanel : TSBasePanel
 
         for (int i = 0; i < dungeon.Joins.Count; ++i)
         {
-            if(dungeonAutoJoin != null && dungeonAutoJoin.Contains(dungeon.Joins[i]))
+            if(dungeonAutoJoin.Contains(dungeon.Joins[i]))
             {
                 continue;
             }

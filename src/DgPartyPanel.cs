@@ -178,7 +178,7 @@ public class DgPartyPanel : TopMainBasePanel
             if (!dungeon.Joins.Contains(charNo))
                 continue;
             //펭귄은 제외한 슬롯 생성.
-            if (AutoPC != null && AutoPC.Contains(charNo))
+            if (AutoPC.Contains(charNo))
                 continue;
 
 

@@ -107,7 +107,7 @@ public class DungeonJoin : GameBase
 				continue;
 			}
 
-			if (AutoPC != null && AutoPC.Contains(enumer.Current))
+			if (AutoPC.Contains(enumer.Current))
 			{
 				continue;
 			}
@@ -180,7 +180,7 @@ public class DungeonJoin : GameBase
             ApiTrans.Inst.IfErrorThrowException(result);
             
             var ack = NJson.Decode<DungeonIn.Ack>(reply);
-            AutoPC = ack.autojoins;
+            AutoPC = ack.autojoins ?? new List<int>();
             units = new List<NewPC>();
             CreateCharacter();
 
