@@ -47,7 +47,6 @@ namespace App.UI
                 Global.Data.User.Achievements[msg.achieve.idx] = msg.achieve;
 
                 next.Invoke();
-                isReq = false;
                 next = null;
             }
             finally
