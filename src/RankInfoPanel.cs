@@ -634,9 +634,11 @@ public class RankInfoPanel : TSBasePanel
 
     private void OnRankUserCandyList(Exception ex, object ack)
     {
+        GameObject panel = Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL);
+        panel.GetComponent<SubBasePanel>().EndPanel();
+
         if (ex != null)
         {
-            Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL).GetComponent<SubBasePanel>().EndPanel();
             Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.POPUP_PANEL, new object[] {
                 Global.Manager.UI.Util.UIText("UI_ETC_140"),
                 Global.Manager.UI.Util.UIText(ex.Message),
@@ -644,9 +646,6 @@ public class RankInfoPanel : TSBasePanel
 
             return;
         }
-
-        GameObject panel = Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL);
-        panel.GetComponent<SubBasePanel>().EndPanel();
 
         SetUserCandyScoreRank();
     }
@@ -820,9 +819,11 @@ public class RankInfoPanel : TSBasePanel
 
     private void OnRankGuildCandyList(Exception ex, object ack)
     {
+        GameObject panel = Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL);
+        panel.GetComponent<SubBasePanel>().EndPanel();
+
         if (ex != null)
         {
-            Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL).GetComponent<SubBasePanel>().EndPanel();
             Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.POPUP_PANEL, new object[] {
                 Global.Manager.UI.Util.UIText("UI_ETC_140"),
                 Global.Manager.UI.Util.UIText(ex.Message),
@@ -830,9 +831,6 @@ public class RankInfoPanel : TSBasePanel
 
             return;
         }
-
-        GameObject panel = Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL);
-        panel.GetComponent<SubBasePanel>().EndPanel();
 
         SetGuildCandyScoreRank();
     }
@@ -1008,9 +1006,11 @@ public class RankInfoPanel : TSBasePanel
 
     private void OnRankWeaponScoreList(Exception ex, object ack)
     {
+        GameObject panel = Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL);
+        panel.GetComponent<SubBasePanel>().EndPanel();
+
         if (ex != null)
         {            
-            Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL).GetComponent<SubBasePanel>().EndPanel();
             Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.POPUP_PANEL, new object[] {
                 Global.Manager.UI.Util.UIText("UI_ETC_140"),
                 Global.Manager.UI.Util.UIText(ex.Message),
@@ -1018,9 +1018,6 @@ public class RankInfoPanel : TSBasePanel
             return;
         }
         
-        GameObject panel = Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL);
-        panel.GetComponent<SubBasePanel>().EndPanel();
-
         SetWeaponScoreRank();
     }
 
@@ -1209,9 +1206,11 @@ public class RankInfoPanel : TSBasePanel
 
     private void OnRankCharacterScoreList(Exception ex, object ack)
     {
+        GameObject panel = Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL);
+        panel.GetComponent<SubBasePanel>().EndPanel();
+
         if (ex != null)
         {
-            Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL).GetComponent<SubBasePanel>().EndPanel();
             Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.POPUP_PANEL, new object[] {
                 Global.Manager.UI.Util.UIText("UI_ETC_140"),
                 Global.Manager.UI.Util.UIText(ex.Message),
@@ -1219,9 +1218,6 @@ public class RankInfoPanel : TSBasePanel
 
             return;
         }
-
-        GameObject panel = Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL);
-        panel.GetComponent<SubBasePanel>().EndPanel();
 
         SetCharacterScoreRank();
     }
@@ -1450,9 +1446,11 @@ public class RankInfoPanel : TSBasePanel
 
     private void OnGroupRankList(Exception ex, object ack)
     {
+        GameObject panel = Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL);
+        panel.GetComponent<SubBasePanel>().EndPanel();
+
         if (ex != null)
         {
-            Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL).GetComponent<SubBasePanel>().EndPanel();
             Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.POPUP_PANEL, new object[] {
                 Global.Manager.UI.Util.UIText("UI_ETC_140"),
                 Global.Manager.UI.Util.UIText(ex.Message),
@@ -1460,9 +1458,6 @@ public class RankInfoPanel : TSBasePanel
 
             return;
         }
-
-        GameObject panel = Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL);
-        panel.GetComponent<SubBasePanel>().EndPanel();
 
         SetGroupRank();
     }
@@ -2209,9 +2204,11 @@ public class RankInfoPanel : TSBasePanel
 
     private void OnRankUserStageList(Exception ex, object ack)
     {
+        GameObject panel = Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL);
+        panel.GetComponent<SubBasePanel>().EndPanel();
+
         if (ex != null)
         {
-            Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL).GetComponent<SubBasePanel>().EndPanel();
             Global.Manager.UI.Panel.ShowPanel(App.Enum.UI_PANEL.POPUP_PANEL, new object[] {
                 Global.Manager.UI.Util.UIText("UI_ETC_140"),
                 Global.Manager.UI.Util.UIText(ex.Message),
@@ -2219,9 +2216,6 @@ public class RankInfoPanel : TSBasePanel
 
             return;
         }
-
-        GameObject panel = Global.Manager.UI.Panel.LoadPanel(App.Enum.UI_PANEL.SMALL_CONNECTING_PANEL);
-        panel.GetComponent<SubBasePanel>().EndPanel();
 
         SetUserStageRank();
     }
