@@ -111,16 +111,15 @@ namespace GameServer
 			string[] price = Row("ContentPrice", priceRow);
 			JObject ticket = Ticket(account, field, priceRow);
 			int cost = Math.Min(int.Parse(price[4]) + int.Parse(price[5]) * ticket.Value<int>("_b"), int.Parse(price[6]));
-			long diamonds = long.Parse((string)account.Data["_assets"][ASSET_DIAMOND] ?? "0");
-			if (diamonds < cost)
+			JObject remain = Spend(account, ASSET_DIAMOND, cost);
+			if (remain == null)
 			{
-				return "__not_enough_diamond";
+				return NotEnough(ASSET_DIAMOND);
 			}
-			account.Data["_assets"][ASSET_DIAMOND] = (diamonds - cost).ToString();
 			ticket["_c"] = ticket.Value<int>("_c") + 1;
 			ticket["_b"] = ticket.Value<int>("_b") + 1;
 			ack["ticket"] = ticket.DeepClone();
-			ack["remain"] = new JObject { ["idx"] = int.Parse(ASSET_DIAMOND), ["value"] = (diamonds - cost).ToString(), ["cost"] = (-cost).ToString() };
+			ack["remain"] = remain;
 			return SUCCESS;
 		}
 
