@@ -34,7 +34,7 @@ namespace App.Data {
 			set { this.character.param = value; }
 		}
 
-		public void LevelUp(int level) {
+		public virtual void LevelUp(int level) {
 			if (this.character == null) {
 				return;
 			}
@@ -42,7 +42,7 @@ namespace App.Data {
 			Global.Data.User.OnLevelUp(this.Idx, level, this.unitType);
 		}
 
-		public void GradeUp(int grade) {
+		public virtual void GradeUp(int grade) {
 			for (var i = 0; i <= grade; i++) {
 				foreach (var item in Singleton<Table.Manager>.Inst.Data.pActive.Items) {
 					if (item.Value.charIdx != Idx || i < item.Value.OpenGrade || active.ContainsKey(item.Value.SeqNo)) {
@@ -176,11 +176,11 @@ namespace App.Data {
 			this.gameStats = stats.chars[this.Idx].stats;
 		}
 
-		public void LevelUp(int level) {
+		public override void LevelUp(int level) {
 
 		}
 
-		public void GradeUp(int grade) {
+		public override void GradeUp(int grade) {
 
 		}
 

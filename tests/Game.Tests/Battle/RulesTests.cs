@@ -116,6 +116,23 @@ namespace Game.Tests.Battle
 			Assert.Equal("1277.76", scenario.ATK(hero, buffs).ToString());
 		}
 
+		// A PvP hero fights with the skills its account holds: making it adds none to that account and raises no grade-up for the player.
+		[Fact]
+		public void APvPOpponentKeepsItsOwnSkillsAndRaisesNoGradeUp()
+		{
+			Global.Data.User = new SignedInUser(new Account());
+			int gradeUps = 0;
+			Global.Data.User.GradeUpEvt += (charIdx, param) => gradeUps++;
+			var opponent = Hero(1001, 1101, 1, 1);
+			var stats = new GameStats.Result();
+			stats.chars[1001] = new GameStats.Result.Character();
+
+			new App.Data.PvP(opponent, UNIT_GROUP.ENEMY, stats, opponent.weapon);
+
+			Assert.Empty(opponent.active);
+			Assert.Equal(0, gradeUps);
+		}
+
 		[Fact]
 		public void ABoughtSpeedBuffRunsOutAfterItsTimeAndTheNextStageRunsAtNormalSpeed()
 		{
