@@ -307,8 +307,7 @@ namespace App.Data
                             GetRank.UserCandyScoreAck.Summary sumUser = ackUser.ranker[i];
                             ackUser.ranker[i].idx = i;
 
-                            string rank = i.ToString();
-                            rankMap[rank] = sumUser.ranking;
+                            rankMap[sumUser.nick] = sumUser.ranking;
                             newUserCandyRanks[i] = sumUser;
                         }
 
@@ -411,12 +410,12 @@ namespace App.Data
                 return 0;
             }
 
-            if (!ranker.ContainsKey(Global.Data.User.Nick))
+            if (Global.Data.Guild.Data == null || !ranker.ContainsKey(Global.Data.Guild.Data.name))
             {
                 return 0;
             }
 
-            return ranker[Global.Data.User.Nick];
+            return ranker[Global.Data.Guild.Data.name];
         }
 
         public int GetGuildCandyScoreRank(string nick)
@@ -480,8 +479,7 @@ namespace App.Data
                             GetRank.GuildCandyScoreAck.Summary sumGuild = ackGuild.ranker[i];
                             ackGuild.ranker[i].idx = i;
 
-                            string rank = i.ToString();
-                            rankMap[rank] = sumGuild.ranking;
+                            rankMap[sumGuild.guildName] = sumGuild.ranking;
                             newGuildCandyRanks[i] = sumGuild;
                         }
 
@@ -595,8 +593,7 @@ namespace App.Data
                                     DailyStageAck.Summary sum = data.ranker[i];
                                     data.ranker[i].idx = i;
 
-                                    string rank = i.ToString();
-                                    rankMap[rank] = sum.ranking;
+                                    rankMap[sum.nick] = sum.ranking;
                                     stageRanks[i] = sum;
                                 }
 
@@ -670,8 +667,7 @@ namespace App.Data
                             GetRank.DailyStageAck.Summary sum = ack.ranker[i];
                             ack.ranker[i].idx = i;
 
-                            string rank = i.ToString();
-                            rankMap[rank] = sum.ranking;
+                            rankMap[sum.nick] = sum.ranking;
                             newstageRanks[i] = sum;
                         }
 
@@ -871,8 +867,7 @@ namespace App.Data
                                     WeaponScoreAck.Summary sum = data.ranker[i];
                                     data.ranker[i].idx = i;
 
-                                    string rank = i.ToString();
-                                    rankMap[rank] = sum.ranking;
+                                    rankMap[sum.nick] = sum.ranking;
                                     weaponScoreRanks[i] = sum;
                                 }
 
@@ -947,8 +942,7 @@ namespace App.Data
                             GetRank.WeaponScoreAck.Summary sum = ack.ranker[i];
                             ack.ranker[i].idx = i;
 
-                            string rank = i.ToString();
-                            rankMap[rank] = sum.ranking;
+                            rankMap[sum.nick] = sum.ranking;
                             newweaponScoreRanks[i] = sum;
                         }
 
@@ -1151,8 +1145,7 @@ namespace App.Data
                                     CharacterScoreAck.Summary sum = data.ranker[i];
                                     data.ranker[i].idx = i;
 
-                                    string rank = i.ToString();
-                                    rankMap[rank] = sum.ranking;
+                                    rankMap[sum.nick] = sum.ranking;
                                     characterScoreRanks[i] = sum;
                                 }
 
@@ -1227,8 +1220,7 @@ namespace App.Data
                             GetRank.CharacterScoreAck.Summary sum = ack.ranker[i];
                             ack.ranker[i].idx = i;
 
-                            string rank = i.ToString();
-                            rankMap[rank] = sum.ranking;
+                            rankMap[sum.nick] = sum.ranking;
                             newcharacterScoreRanks[i] = sum;
                         }
 
@@ -1437,8 +1429,7 @@ namespace App.Data
                             GetRank.DailyStageAck.Summary sum = ack.ranker[i];
                             ack.ranker[i].idx = i;
 
-                            string rank = i.ToString();
-                            rankMap[rank] = sum.ranking;
+                            rankMap[sum.nick] = sum.ranking;
                             newGroupstageRanks[i] = sum;
                         }
 
@@ -1542,19 +1533,19 @@ namespace App.Data
 
 
 
-        public DailyStageAck.Summary GetGroupStageRankInfo(int rank, bool isList = false)
+        public GetRank.DailyStageAck.Summary GetGroupStageRankInfo(int rank, bool isList = false)
         {
             if (isList)
             {
                 rank++;
             }
 
-            if (stageRanks == null || stageRanks.Count <= rank || rank < 0)
+            if (newGroupstageRanks == null || newGroupstageRanks.Count <= rank || rank < 0)
             {
                 return null;
             }
 
-            return stageRanks[rank];
+            return newGroupstageRanks[rank];
         }
 
 
@@ -1643,8 +1634,7 @@ namespace App.Data
                             GetRank.WeaponScoreAck.Summary sum = ack.ranker[i];
                             ack.ranker[i].idx = i;
 
-                            string rank = i.ToString();
-                            rankMap[rank] = sum.ranking;
+                            rankMap[sum.nick] = sum.ranking;
                             newGroupweaponScoreRanks[i] = sum;
                         }
 
@@ -1857,8 +1847,7 @@ namespace App.Data
                             GetRank.CharacterScoreAck.Summary sum = ack.ranker[i];
                             ack.ranker[i].idx = i;
 
-                            string rank = i.ToString();
-                            rankMap[rank] = sum.ranking;
+                            rankMap[sum.nick] = sum.ranking;
                             newGroupcharacterScoreRanks[i] = sum;
                         }
 
@@ -2064,8 +2053,7 @@ namespace App.Data
 
                             ack.ranker[i].idx = idxCounter;
 
-                            string rank = idxCounter.ToString();
-                            rankMap[rank] = sum.ranking;
+                            rankMap[sum.nick] = sum.ranking;
                             karmaAccountRanks[idxCounter] = sum;
                             idxCounter++;
                         }

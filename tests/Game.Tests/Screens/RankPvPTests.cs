@@ -38,6 +38,23 @@ namespace Game.Tests.Screens
 			Assert.Matches(@"rankinfopanel/.*LBContentTitle: Hero score", run.Output);
 		}
 
+		// The rank lists as the server sends them: each player's rank is found by his nick (the medals beside the names read it
+		// so), a guild's by its name; the karma list leaves out who holds none, and the group stage list gives its own rows.
+		[Fact]
+		public void TheRankListsFindEachRankByNickAndTheGroupStageListItsOwnRows()
+		{
+			var ranking = new App.Data.Ranking();
+			ranking.AckRankList("success", "{\"ranker\":[{\"ranking\":1,\"nick\":\"Rival\"},{\"ranking\":2,\"nick\":\"Dan\"}]}", null);
+			ranking.AckGroupKamraAccount("success", "{\"ranker\":[{\"ranking\":1,\"nick\":\"Rival\",\"KarmaAccum\":\"0\"},{\"ranking\":2,\"nick\":\"Dan\",\"KarmaAccum\":\"5\"}]}", null);
+			ranking.AckGuildCandyRankList("success", "{\"ranker\":[{\"ranking\":1,\"guildName\":\"Rivals\"}]}", null);
+			ranking.AckGroupRankList("success", "{\"ranker\":[{\"ranking\":1,\"nick\":\"Group\"}]}", null);
+
+			Assert.Equal(2, ranking.GetStageRank("Dan"));
+			Assert.Equal(2, ranking.GetGroupKarmaAccountRank("Dan"));
+			Assert.Equal(1, ranking.GetGuildCandyScoreRank("Rivals"));
+			Assert.Equal("Group", ranking.GetGroupStageRankInfo(0).nick);
+		}
+
 		[Fact]
 		public void APvPTicketIsBoughtWithGems()
 		{
