@@ -128,13 +128,13 @@ public class BoxOpenPanel : TSBasePanel
                 continue;
             }
 
+            if (rewardList[idx].type == (int)REWARD_TYPE.PC)
+            {
+                Global.Manager.UI.Panel.PCUpdate(rewardList[idx].value, 1);
+            }
+
             for (int nowIdx = 0, nowCount = nowList.Count; nowIdx < nowCount; nowIdx++)
             {
-                if (rewardList[idx].type == (int)REWARD_TYPE.PC)
-                {
-                    Global.Manager.UI.Panel.PCUpdate(rewardList[idx].value, 1);
-                }
-
                 if (nowList[nowIdx].type == rewardList[idx].type && nowList[nowIdx].value == rewardList[idx].value)
                 {
                     nowList[nowIdx].count += rewardList[idx].count;

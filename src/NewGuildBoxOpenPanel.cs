@@ -133,13 +133,13 @@ public class NewGuildBoxOpenPanel : TSBasePanel {
 			if (rewardList[i].count < 1) { continue; }
 			if (rewardList[i].type == 11) { continue; }// PC
 			if (rewardList[i].type == 19) { continue; }//경험치
+			if (rewardList[i].type == 6)
+			{
+				Global.Manager.UI.Panel.PCUpdate(rewardList[i].value, 1);
+			}
+
 			for (int j = 0, cntj = nowList.Count; j < cntj; j++)
 			{
-				if (rewardList[i].type == 6)
-				{
-					Global.Manager.UI.Panel.PCUpdate(rewardList[i].value, 1);
-				}
-
 				if (nowList[j].type == rewardList[i].type && nowList[j].value == rewardList[i].value)
 				{
 					nowList[j].count += rewardList[i].count;
