@@ -501,7 +501,7 @@ public class CashShopList
         if (ttl == 0)
             return;
         long inter = this.ttl - Global.Utils.Secs() - Global.Utils.TzBySec;
-        if (inter > 24 * 3600 && inter < 0)
+        if (inter > 24 * 3600 || inter < 0)
             return;
 
         UILabel timer = soldOut.Find("TimerGrp/Label").GetComponent<UILabel>();

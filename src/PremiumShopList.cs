@@ -624,7 +624,7 @@ public class PremiumShopList
 
         long ctl = ttl - Utils.Secs () - Utils.TzBySec;
 
-        if(ctl > (24 * 60 * 60) && ctl < 0)
+        if(ctl > (24 * 60 * 60) || ctl < 0)
             return;
 
         UILabel Timer = soldOut.Find ("TimerGrp").Find ("Label").GetComponent<UILabel>();

@@ -686,7 +686,7 @@ public class PromotionShopList
 
         long remainSec = (ttl - Global.Utils.Secs()) - Global.Utils.TzBySec;
 
-        if (remainSec > 24 * 3600 && remainSec < 0)
+        if (remainSec > 24 * 3600 || remainSec < 0)
         {
             return;
         }
