@@ -97,13 +97,13 @@ public class FackbookSharePanel : TSBasePanel
         switch (go.name)
         {
             case "GONeverSee":
-                Global.Info.LocalOption.FBShareOndayDeny = true;
+                Global.Info.LocalOption.FBShareEveryDeny = true;
                 Global.Info.SaveLocalOption();
                 ClickCloseBtn(go);
                 break;
 
             case "GOOneDay":
-                Global.Info.LocalOption.FBShareEveryDeny = true;
+                Global.Info.LocalOption.FBShareOndayDeny = true;
                 Global.Info.SaveLocalOption();
                 ClickCloseBtn(go);
                 break;
