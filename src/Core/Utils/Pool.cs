@@ -4,6 +4,7 @@ namespace Core.Utils
 {
 	/// <summary>
 	/// 객체 풀. 반납된 객체를 같은 키로 꺼낼 때 다시 쓰고, 없으면 새로 만든다.
+	/// 풀의 목록은 잠가서 다룬다: 소멸자(~Unit 등)가 GC 의 스레드에서 반납한다.
 	/// </summary>
 	public class Pool<T> where T : PooledObject, new()
 	{
@@ -11,13 +12,16 @@ namespace Core.Utils
 
 		public T GetObject(object key = null)
 		{
-			for (int i = free.Count - 1; i >= 0; i--)
+			lock (free)
 			{
-				T item = free[i];
-				if (Equals(item.poolKey, key))
+				for (int i = free.Count - 1; i >= 0; i--)
 				{
-					free.RemoveAt(i);
-					return item;
+					T item = free[i];
+					if (Equals(item.poolKey, key))
+					{
+						free.RemoveAt(i);
+						return item;
+					}
 				}
 			}
 			T obj = new T();
@@ -32,12 +36,18 @@ namespace Core.Utils
 				return;
 			}
 			obj.CleanUp();
-			free.Add(obj);
+			lock (free)
+			{
+				free.Add(obj);
+			}
 		}
 
 		public void Clear()
 		{
-			free.Clear();
+			lock (free)
+			{
+				free.Clear();
+			}
 		}
 	}
 }
