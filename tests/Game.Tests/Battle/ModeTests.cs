@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
+using System.Threading;
 using App.Net;
 using Game.Tests.Support;
 using Xunit;
@@ -17,10 +19,24 @@ namespace Game.Tests.Battle
 			return run;
 		}
 
+		// The arena closes for its clearing from 23:50 to midnight of the game's clock (UTC+9; MainPanel.IsPvPClearingTime with
+		// the shipped CONST's PvP_StartTime 0 and PvP_Time_Delay 300): a match that would reach it waits for its end, as a
+		// person would (a run clicks the arena's button within its first two minutes).
+		static void AfterTheArenasClearing()
+		{
+			DateTime now = DateTime.UtcNow.AddHours(9);
+			DateTime closes = now.Date.AddHours(23).AddMinutes(50);
+			if (now > closes.AddMinutes(-3) && now < closes.AddMinutes(10))
+			{
+				Thread.Sleep(closes.AddMinutes(10).AddSeconds(5) - now);
+			}
+		}
+
 		// The README's arena clicks on this server: Rael saved as the team on the top bar's arena screen, then a match found
 		// by the main screen's PvP button.
 		static PlayerRun FightInTheArena(ServerFixture fixture, string seconds)
 		{
+			AfterTheArenasClearing();
 			return Run("--server", fixture.Server.Url, "--seconds", seconds, "--click", "UtilGrp/PvPBtnGrp", "--click", "GODeckBtn",
 				"--click", "GOItemGrid/1001/GOChangeBtn", "--click", "GOSaveBtn", "--click", "pvpinfopanel/MainPanel/BtnGrp/GOCloseBtn", "--click", "PvPBtnGrp/GOPvPStartGrp");
 		}
@@ -164,6 +180,7 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void APvPMatchIsFoundByTheMainScreensButtonAndEndsWithItsResult()
 		{
+			AfterTheArenasClearing();
 			var run = Run("--seconds", "25", "--click", "PvPBtnGrp/GOPvPStartGrp");
 
 			Assert.Matches(@"_pvp_next_get success[\s\S]*_pvp_game_start success[\s\S]*_pvp_game_end success[\s\S]*PVP ends", run.Output);
